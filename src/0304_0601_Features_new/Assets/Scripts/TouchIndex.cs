@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TouchIndex : MonoBehaviour {
+
+	public int index{ get; set;}
+}

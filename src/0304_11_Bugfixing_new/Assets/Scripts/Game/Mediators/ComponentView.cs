@@ -1,0 +1,177 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using shaco.Base;
+using shaco;
+using PathologicalGames;
+using Alsanor.Utils.Math;
+
+namespace Alsanor.Hex4
+{
+	[System.Serializable()]
+	public class ComponentView : RegistryView, IComponentView
+	{
+		private IDictionary<int, GameObject> _layers = new Dictionary<int, GameObject>();
+	    
+		private ComponentEventReceiverBase[] _evenReceivers = new ComponentEventReceiverBase[0];
+
+		private void Awake()
+		{
+			_evenReceivers = GetComponentsInChildren<ComponentEventReceiverBase>();
+		}
+		public void SetToInitalState()
+		{
+			gameObject.SetActive(true);
+			var animation = GetComponentInChildren<Animation>(true);
+			if(animation!=null){
+				animation.Stop();
+			}
+
+			var normalGemAlphaAnimation = GetComponentInChildren<NormalGermAlphaAnimation>(true);
+			if(normalGemAlphaAnimation!=null){
+				normalGemAlphaAnimation.Reset();
+			}
+
+			var effectView = GetComponentInChildren<ComponentEffectView>(true);
+			if(effectView!=null){
+				effectView.AddEffectPrefabToCache();
+			}
+			var initialEvent = new ItemEvents.Event() 
+			{ 
+				id = ItemEventId.Initial,
+			};
+
+			HandleItemEvent(initialEvent);
+		}
+
+        public float HandleItemEvents(List<ItemEvents.Event> listOfEvents)
+		{
+			List<ItemEvents.Event> list = RemoveConflictingEvents(listOfEvents);
+			float num = 0f;
+			using (List<ItemEvents.Event>.Enumerator enumerator = list.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					ItemEvents.Event current = enumerator.Current;
+					num = Mathf.Max(num, this.HandleItemEvent(current));
+				}
+			}
+			return num;
+		}
+
+		private float HandleItemEvent(ItemEvents.Event itemEvent)
+		{
+			float num = 0f;
+			int num2 = 0;
+			while (num2 < this._evenReceivers.Length)
+			{
+                float num3 = this._evenReceivers[num2].OnEvent(itemEvent);
+				if (num3 > num)
+				{
+					num = num3;
+				}
+				num2++;
+			}
+			return num;
+		}
+
+		public void UpdatePosition(float x, float y)
+		{
+			var helper = transform.localPosition;
+			helper.x = x;
+			helper.y = y;
+			transform.localPosition = helper;
+		}
+
+		public void UpdateLayer(int index, string spriteName, string layerName, int cullingLayer, Vector4<float> color = null)
+		{
+			StopAllCoroutines();
+			if (gameObject.activeInHierarchy) {
+				StartCoroutine (DelayedUpdateLayerRoutine (index, spriteName, layerName, cullingLayer, color));
+			}else {
+				Debug.LogError("xxxxxxxxxx");
+			}
+		}
+
+		public void Remove(float delay=0)
+		{
+			var effectView = GetComponentInChildren<ComponentEffectView>(true);
+			if(effectView!=null){
+				effectView.CleanUp();
+			}
+
+			if(PoolManager.Pools["Gems"].IsSpawned(transform)){
+				transform.SetParent(null);
+				PoolManager.Pools["Gems"].Despawn(transform, delay);
+			}
+			else
+				GamePool.instance.Despawn(transform, delay);
+		}
+
+		private GameObject CreateLayer(int index)
+		{
+			var obj = PoolManager.Pools["Gems"].Spawn("BoardItemLayer", transform).gameObject;
+			obj.transform.parent = transform.GetChild(0).transform;
+			obj.transform.localPosition = Vector3.zero;
+			_layers[index] = obj;
+			return obj;
+		}
+
+        private List<ItemEvents.Event> RemoveConflictingEvents(List<ItemEvents.Event> listOfEvents)
+		{
+			ExcludeEventsOfType(listOfEvents, ItemEventId.Dissolve, ItemEventId.Idle);
+			ExcludeEventsOfType(listOfEvents, ItemEventId.Activated, ItemEventId.Idle);
+			ExcludeEventsOfType(listOfEvents, ItemEventId.SpiralIn, ItemEventId.Dissolve);
+			return listOfEvents;
+		}
+        private static void ExcludeEventsOfType(List<ItemEvents.Event> listOfEvents, ItemEventId lookForID, ItemEventId removeID)
+		{
+            ItemEvents.Event @event;
+			for (int i = 0; i < listOfEvents.Count; i++)
+			{
+				@event = listOfEvents[i];
+				if (@event.id == lookForID)
+				{
+					listOfEvents.RemoveAll((ItemEvents.Event e1) => e1.id == removeID);
+					break;
+				}
+			}
+		}
+
+		private IEnumerator DelayedUpdateLayerRoutine(int index, string spriteName, string layerName, int cullingLayer, Vector4<float> color=null)
+		{
+			yield return new WaitForEndOfFrame();
+			GameObject layer;
+			_layers.TryGetValue(index, out layer);
+			if (spriteName == null)
+			{
+				if (layer != null)
+				{
+					_layers.Remove(index);
+					if(PoolManager.Pools["Gems"].IsSpawned(layer.transform)){
+						layer.transform.SetParent(null);
+						PoolManager.Pools["Gems"].Despawn(layer.transform, 0);
+					}else{
+						Destroy(layer,0);
+					}
+				}
+				yield break;
+			}
+			layer = layer ?? CreateLayer(index);
+			
+			layer.layer = cullingLayer;
+			var sr = layer.GetComponent<SpriteRenderer>();
+			sr.sprite = spriteRegistry.GetSprite(spriteName);
+			sr.sortingLayerName = layerName;
+
+			float scaleValue = 0.75f;
+						
+			layer.transform.localScale = new Vector3(scaleValue, scaleValue, 1);
+			if (color != null) {
+				sr.material.color = new Color(color.r, color.g, color.b, color.a);
+			}
+
+			yield break;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+namespace Alsanor.Hex4
+{
+
+	public class HandleEditorDragInputSignal : Signal<PairData>
+	{
+
+	}
+}

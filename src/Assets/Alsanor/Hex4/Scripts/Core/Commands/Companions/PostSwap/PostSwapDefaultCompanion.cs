@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+    class PostSwapDefaultCompanion :  PostSwapCompanion
+    {
+       
+    }
+}

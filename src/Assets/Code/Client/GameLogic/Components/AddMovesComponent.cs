@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+    public class AddMovesComponent : Hex4Component
+    {
+        public int moves;
+    }
+}

@@ -1,0 +1,20 @@
+using Entitas;
+
+namespace Alsanor.Hex4
+{
+	public class ActivateSkillCrossLineCompanion : SkillPlaceSpecialCompanion
+	{
+		public ActivateSkillCrossLineCompanion ()
+		{
+		}
+
+		protected override void InitSpecial(Entity item, int index)
+		{
+			skillType = CompanionTypeId.S_ActivateCrossLine;
+			itemFactory.InitSkillCrossLine (item, index);
+			item.AddComponent<Activated> (CId.Activated);
+		
+		}
+
+	}
+}

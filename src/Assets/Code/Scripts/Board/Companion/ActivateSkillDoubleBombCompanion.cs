@@ -1,0 +1,19 @@
+using Entitas;
+
+namespace Alsanor.Hex4
+{
+	public class ActivateSkillDoubleBombCompanion : SkillPlaceSpecialCompanion
+	{
+		public ActivateSkillDoubleBombCompanion ()
+		{
+		}
+
+		protected override void InitSpecial(Entity item, int index)
+		{
+			skillType = CompanionTypeId.S_ActovateDoubleBomb;
+			itemFactory.InitSkillDoubleBomb (item, index);
+			item.AddComponent<Activated> (CId.Activated);
+		}
+
+	}
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+
+namespace Alsanor.Hex4
+{
+    public class IntroNewMediator : ManagedMediator<IIntroNewView>
+    {
+        [Inject]
+        public IFacebookService facebookService { get; set; }
+        [Inject]
+        public IUser user { get; set; }
+        [Inject]
+        public ILevelList levelList { get; set; }
+        [Inject]
+        public CurrentLevelIndexChangedSignal currentLevelIndexChanged { get; set; }
+        [Inject]
+        public TrackFunnelSignal trackFunnel { get; set; }
+
+        protected override void WireUp()
+        {
+            view.onStart += OnStart;
+            view.onAnimationFinished += OnAnimationFinished;
+            view.onEdit += OnEdit;
+            
+            facebookService.onLogin += UpdateForFacebookStatus;
+        }
+
+        protected override void TearDown()
+        {
+            view.onStart -= OnStart;
+            view.onAnimationFinished -= OnAnimationFinished;
+            view.onEdit -= OnEdit;
+            
+            facebookService.onLogin -= UpdateForFacebookStatus;
+        }
+
+        void UpdateForFacebookStatus()
+        {
+            view.SetLoginIncentiveTextAction(facebookService.state == FacebookState.LoggedOut);
+        }
+
+        protected override void OnShow()
+        {
+            view.startButtonText = localizationService.GetText("button_newintro_play");
+            view.facebookLoginText = localizationService.GetText("button_newintro_login");
+            view.loginIncentiveText = localizationService.GetText("ui_newintro_login_incentive");
+            UpdateForFacebookStatus();
+            base.OnShow();
+        }
+
+        void OnStart()
+        {
+            audioService.Play(AudioId.NeutralButton, true);
+            audioService.Play(AudioId.IntroScreenLaunchCat, true);
+        }
+        
+        void OnAnimationFinished()
+        {
+            if (user.maxLevelIndex > 0)
+            {
+                managedViewEvent.Dispatch("!ShowWorldMap");
+            }
+            else
+            {
+                levelList.currentLevelIndex = 0;
+                currentLevelIndexChanged.Dispatch();
+                managedViewEvent.Dispatch("!StartLevel");
+            }
+
+            trackFunnel.Dispatch(10, "play_button");
+        }
+        
+        void OnEdit()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+
+
+namespace Alsanor.Hex4 {
+    public class HandleTapInputSignal : Signal<int> {}
+
+}

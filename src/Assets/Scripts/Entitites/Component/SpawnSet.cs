@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alsanor.Hex4
+{
+    public class SpawnSet : Hex4Component
+    {
+        public string spawnSetName;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+    public class BossDamage : Hex4Component
+    {
+        public int amount;
+    }
+}

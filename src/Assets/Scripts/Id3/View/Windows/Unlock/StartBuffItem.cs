@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StartBuffItem : MonoBehaviour {
+
+	[HideInInspector]
+	public Custem_Level_Item itemData;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Alsanor.Hex4 {
+public class WheelLightView : MonoBehaviour {
+	public ColorId color;
+}
+}

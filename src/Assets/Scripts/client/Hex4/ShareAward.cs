@@ -1,0 +1,24 @@
+using UnityEngine;
+
+using Alsanor.Coroutines;
+
+namespace Alsanor.Hex4
+{
+    public class ShareAward
+    {
+        public enum State
+        {
+            Finish,
+            Avilable,
+            No
+        }
+        public IReward award;
+
+        public State state;
+
+        public bool isDirty = false;
+
+        public int num;
+        public int leftNum;
+    }
+}

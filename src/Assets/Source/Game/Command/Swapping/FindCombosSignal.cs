@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using strange.extensions.signal.impl;
+
+namespace Alsanor.Hex4
+{
+	public class FindCombosSignal : Signal<IList<Combo>, IList<int>, bool>
+	{
+	}
+}

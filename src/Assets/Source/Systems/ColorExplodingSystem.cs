@@ -1,0 +1,47 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Alsanor.UnityFramework;
+
+namespace Alsanor.Hex4
+{
+	public class ColorExplodingSystem : ColorHandlingSystem
+	{			
+		[Inject]
+		public SpawnItemOnColorsSignal spawnItemOnColors {get; set;}
+		
+		[Inject]
+		public ISettings settings {get; set;}
+		
+		[Inject]
+		public RemoveAndScoreItemSignal removeAndScoreItem {get; set;}
+		
+		[Inject]
+		public IItemFactory itemFactory {get; set;}
+		
+		protected override int[] GetTypeIds()
+		{
+			return new int[]{ CId.BoardPosition, CId.ColorExploding, CId.Activated };
+		}
+		
+		protected override void Process( Entity item )
+		{
+			int index = item.GetComponent<BoardPosition>(CId.BoardPosition).index;
+			ColorId colorId = GetColorId( item );
+			HitItem(item);	// Let item be affected by colorsolving bomb first.
+			
+			item.RemoveComponent(CId.ColorExploding);
+			ItemEvents itemEvents = item.EnsureComponent<ItemEvents>( CId.ItemEvents );
+			ItemEvents.Event itemEvent = new ItemEvents.Event{ id = ItemEventId.Activated };
+			itemEvents.events.Add(itemEvent);
+			
+			
+			List<int> processedIndices = new List<int>();
+			spawnItemOnColors.Dispatch(  new ReturnValue<ColorId>{ value = colorId }, "b", processedIndices, index );
+            
+            item.EnsureComponent<Damage>(CId.Damage).destroy = true;
+			
+			PlaySound playSound = item.AddComponent<PlaySound>(CId.PlaySound);
+			playSound.audioId = AudioId.Rainbomb;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using Alsanor.UnityFramework;
+using UnityEngine;
+
+namespace Alsanor.Hex4
+{
+	public class StopViralSpreadingSystem : Hex4System
+	{
+		[Inject]
+		public IViralSpread viralSpread {get; set;}
+		
+		
+		protected override int[] GetTypeIds()
+		{
+			return new int[]{ CId.Viral, CId.Damage };
+		}
+
+		protected override void Process( Entity item )
+		{
+			viralSpread.isSpreading = false;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Entitas;
+using strange.extensions.command.impl;
+using strange.extensions.signal.impl;
+using UnityEngine;
+using Alsanor.Coroutines;
+using Alsanor.UI;
+using Alsanor.Hex4;
+
+namespace Alsanor.Hex4 {
+	public class EnterSwitcherSystemSignal : Signal
+	{
+	}
+
+	public class UpdatePipeMoveSignal : Signal	
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Alsanor.Applifier.Zone.View;
+using Alsanor.Strange.Mediators;
+using UnityEngine.UI;
+namespace Alsanor.Hex4 {
+	public class GameContainerView : MediatableView, IGameContainerView {
+		
+	}
+}

@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using strange.extensions.context.api;
+using strange.extensions.injector.api;
+using strange.extensions.reflection.api;
+using strange.extensions.pool.api;
+using strange.extensions.signal.impl;
+using strange.extensions.mediation.api;
+using strange.extensions.mediation.impl;
+using strange.extensions.command.api;
+using strange.extensions.command.impl;
+using strange.extensions.implicitBind.api;
+using strange.extensions.promise.api;
+using strange.extensions.promise.impl;
+using strange.extensions.dispatcher.api;
+using strange.extensions.sequencer.api;
+using Alsanor.Unity;
+using Alsanor.Unity.Native;
+using Alsanor.Signals;
+using Alsanor.Foundation.Json;
+
+using Alsanor.Coroutines;
+using Alsanor.SceneManagement;
+using Alsanor.AssetManagement;
+using Alsanor.Threading;
+using Alsanor.Email;
+using Alsanor.UnityFormsSupport;
+using Alsanor.Utils;
+using Alsanor.Foundation.Tasks;
+using Alsanor.Foundation.LifecycleManagement;
+
+using Alsanor.Squirrel;
+using Alsanor.Squirrel.Mediation;
+using Ninject.Modules;
+using Alsanor.Squirrel.GameServer;
+using Alsanor.Foundation.Support.GameData;
+using Alsanor.Foundation.CoreMetrics;
+using Alsanor.Wacc;
+using Alsanor.Issues;
+using Alsanor.Squirrel.User.BirthDateCollection;
+using Alsanor.Platforms.iOS.GameCenter;
+using Alsanor.Foundation.Support.Configuration;
+using Alsanor.Squirrel.Support.Configuration;
+using Alsanor.QualityAssuranceSuite;
+
+using Entitas;
+using UnityEngine;
+using DG.Tweening;
+using Alsanor.Hex;
+
+namespace Alsanor.Hex4
+{   
+    public class ReplaceSkillQuestionCompanion_R : SkillPlaceSpecialCompanion
+    {
+        [Inject]
+        public IColors colors {get;set;}
+
+        protected override void AddSpecial(int index)
+        {
+            InitSpecial(null, 0);
+            skillType = CompanionTypeId.S_ReplaceQuestion;
+        }
+
+        protected override void InitSpecial(Entity item, int index)
+        {
+            ISkill skill = skillDic.getSkillByID(companion.skillID);
+
+            int count = skill.param_1;
+            string setName = skill.param_3;
+
+            var normalGemIndices = board.FindItemsWithComponent(LayerId.Items, CId.ItemColor);
+            var normalIndices = new List<int>();
+
+            GetNormalGems(normalGemIndices, normalIndices);
+
+            var flyItemIndices = new List<int>();
+            AddFlyIndices(normalIndices, flyItemIndices, count);
+
+            int flyItemIndex = 0;
+
+            for(int i = 0; i < flyItemIndices.Count; i++)
+            {
+                flyItemIndex = flyItemIndices[i];
+
+                Entity replacedItem = board.GetItemAt(LayerId.Items, flyItemIndex);
+                ItemColor colorComponent = replacedItem.GetComponent<ItemColor>(CId.ItemColor);
+
+                ColorId colorID = ColorId.Color0;
+                if (colorComponent != null)
+                {
+                    colorID = colorComponent.id;
+                }
+                else
+                {
+                    colorID = colors.GetRandColor();
+                }
+
+                replacedItem = RemoveItem(flyItemIndex);
+
+                itemFactory.InitQuestionBox(replacedItem, GetMoveStartIndex(), colorID);
+                replacedItem.AddComponent(CId.Companion_Skill_Add);
+                SpawnSet spawnset = replacedItem.AddComponent<SpawnSet>(CId.SpawnSet);
+                spawnset.spawnSetName = setName;
+
+                AddMoveAnimation(replacedItem, flyItemIndex, GetMoveDelay(i));
+            }
+        }
+
+        protected override void EnterHandleItemsPhase()
+        {
+            phases.Enter(PhaseType.RenderBoostAnimation);
+        }
+    }
+}

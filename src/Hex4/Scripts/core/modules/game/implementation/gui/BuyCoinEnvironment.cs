@@ -1,0 +1,15 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public class BuyCoinEnvironment : IBuyCoinEnvironment
+	{
+		public BuyCoinEnvironment ()
+		{
+		}
+		public Action completeHandler {
+			get;
+			set;
+		}
+	}
+}

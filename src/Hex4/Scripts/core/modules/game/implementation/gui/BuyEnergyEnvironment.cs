@@ -1,0 +1,16 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public class BuyEnergyEnvironment : IBuyEnergyEnvironment
+	{
+		public BuyEnergyEnvironment ()
+		{
+		}
+
+		public Action completeHandler {
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Alsanor.Foundation.Json;
+using Alsanor.Lambda;
+using Alsanor.Lambda.Network;
+using UnityEngine;
+
+namespace Pitaya.Services {
+	public class CodeData {
+		public int status {get;set;}
+		public int type { get; set; }
+		public string content { get; set; }
+		public string code { get; set; }
+		public FacebookData facebook { get; set; }
+	}
+
+	public class FacebookData {
+		public string link { get; set; }
+	}
+}

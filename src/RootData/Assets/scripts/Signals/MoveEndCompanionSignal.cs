@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace Alsanor.Hex4
+{
+    public class MoveEndCompanionSignal : Signal
+    {
+    }
+}

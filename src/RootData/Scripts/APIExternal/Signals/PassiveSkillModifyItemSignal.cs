@@ -1,0 +1,10 @@
+using strange.extensions.signal.impl;
+
+
+
+namespace Alsanor.Hex4
+{
+	public class PassiveSkillModifyItemSignal : Signal
+	{
+	}
+}

@@ -1,0 +1,4 @@
+namespace Alsanor.Hex4
+{
+	public class ExecuteGMCommandSignal : strange.extensions.signal.impl.Signal{}
+}

@@ -1,0 +1,10 @@
+using strange.extensions.command.impl;
+using strange.extensions.signal.impl;
+using Entitas;
+
+namespace Alsanor.Hex4
+{
+    public class ScoreItemHitsSignal : Signal<Entity>
+    {
+    }
+}

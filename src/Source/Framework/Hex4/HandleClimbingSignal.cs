@@ -1,0 +1,13 @@
+using Entitas;
+using strange.extensions.signal.impl;
+using UnityEngine;
+using Alsanor.Coroutines;
+using Alsanor.UI;
+using Alsanor.Hex4;
+
+namespace Alsanor.Hex4 {
+	public class HandleClimbingSignal : Signal<ReturnValue<bool>>
+	{
+
+	}
+}

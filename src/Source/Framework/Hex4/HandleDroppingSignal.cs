@@ -1,0 +1,11 @@
+using Entitas;
+using strange.extensions.signal.impl;
+using Alsanor.Coroutines;
+using Alsanor.Hex4;
+
+namespace Alsanor.Hex4 {
+	public class EnterHandleItemsSignal : Signal
+	{
+
+	}
+}

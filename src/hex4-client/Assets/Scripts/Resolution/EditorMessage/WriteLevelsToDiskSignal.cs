@@ -1,0 +1,5 @@
+using strange.extensions.signal.impl;
+
+namespace Alsanor.Hex4 {
+	public class WriteLevelsToDiskSignal : Signal { }
+}

@@ -1,0 +1,6 @@
+namespace Alsanor.Hex4
+{
+	public class GatherAppTrackingDataSignal : strange.extensions.signal.impl.Signal<AppTrackingData>
+	{
+	}
+}

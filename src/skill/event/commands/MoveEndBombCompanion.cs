@@ -1,0 +1,23 @@
+using Entitas;
+using Alsanor.UnityFramework;
+
+namespace Alsanor.Hex4
+{
+	class MoveEndBombCompanion : MoveEndCompanion
+	{
+		[Inject]
+		public IRound round { get; set; }
+
+		public MoveEndBombCompanion()
+		{
+		}
+
+		public override void Execute()
+		{
+			base.Execute();
+			if(companion.remainingMoves == 0)
+			{
+			}
+		}
+	}
+}
