@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine's script attributes (Unity engine not available here).
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	// Instantiate copies a private field of a game class when it has this attribute, as Unity does.
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute
+	{
+	}
+
+	// AddComponent adds the required component first when it is missing.
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		internal readonly Type m_Type;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			m_Type = requiredComponent;
+		}
+	}
+}
