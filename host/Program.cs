@@ -42,24 +42,22 @@ namespace Hex4.Host
 			return go;
 		}
 
-		// as NGUI's UICamera delivers a tap: press, release, click
+		// as NGUI's UICamera delivers a tap (press, release, click), and FingerGestures' tap recognizers see it
 		static void Tap(GameObject go)
 		{
 			if (go == null) return;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			FingerGestures.SimulateTap(go);
 			PlayerLoop.RunFrame();
 		}
 
-		// a swipe: pressed on the first object, dragged over the second, released there
+		// a swipe from one object to another, as FingerGestures' drag recognizers see it
 		static void Drag(GameObject from, GameObject to)
 		{
 			if (from == null || to == null) return;
-			from.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			from.SendMessage("OnDrag", to.transform.position - from.transform.position, SendMessageOptions.DontRequireReceiver);
-			to.SendMessage("OnDragOver", from, SendMessageOptions.DontRequireReceiver);
-			from.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			FingerGestures.SimulateDrag(from, to);
 			PlayerLoop.RunFrame();
 		}
 

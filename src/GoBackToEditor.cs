@@ -1,6 +1,5 @@
 using strange.extensions.command.impl;
 
-using Alsanor.Foundation.Time;
 
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using strange.extensions.command.impl;
 
-using Alsanor.Foundation.Time;
 
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using Alsanor.Utils;
-using strange.extensions.mediation.api;
 using strange.extensions.signal.impl;
-using Alsanor.Foundation.Assets;
-using Alsanor.Foundation.DependencyInjection;
 using System.Collections.Generic;
 using strange.extensions.context.api;
 using Alsanor.Utils.Math;

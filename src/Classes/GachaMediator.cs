@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using strange.extensions.mediation.impl;
 
 namespace Alsanor.Hex4
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using strange.extensions.mediation.impl;
 
-using Com.IsartDigital.Touch;
-using Com.IsartDigital.Touch.Gestures;
 
 
 namespace Alsanor.Hex4

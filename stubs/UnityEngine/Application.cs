@@ -45,9 +45,14 @@ namespace UnityEngine
 			Debug.Log("Application.Quit");
 		}
 
-		public static void CaptureScreenshot(string filename)
+		// Writes a blank PNG of the screen's size (times superSize) to the file; a relative path is
+		// taken in persistentDataPath, as on the phones.
+		public static void CaptureScreenshot(string filename, int superSize)
 		{
-			Debug.Log("Application.CaptureScreenshot " + filename);
+			int factor = Math.Max(superSize, 1);
+			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename);
+			File.WriteAllBytes(path, ImageFiles.BlankPng(Screen.width * factor, Screen.height * factor));
+			Debug.Log("Application.CaptureScreenshot " + path);
 		}
 
 		// There are no scene files: the host builds the scene's objects. The operation is done at once.

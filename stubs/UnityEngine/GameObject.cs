@@ -79,8 +79,10 @@ namespace UnityEngine
 		}
 
 		// Awake (and OnEnable) run at once when the object is active; Start before its first Update.
+		// A RectTransform takes the place of the object's Transform (see UseRectTransform).
 		public Component AddComponent(Type componentType)
 		{
+			if (componentType == typeof(RectTransform)) return UseRectTransform();
 			if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract
 				|| componentType == typeof(Transform))
 			{
@@ -103,6 +105,33 @@ namespace UnityEngine
 			m_Components.Add(component);
 			PlayerLoop.OnComponentAdded(component);
 			return component;
+		}
+
+		// The object's Transform becomes a RectTransform at the same place in the tree, as Unity's UI
+		// objects have; a reference to the old Transform then compares equal to null.
+		internal RectTransform UseRectTransform()
+		{
+			var rect = m_Transform as RectTransform;
+			if (rect != null) return rect;
+			var old = m_Transform;
+			rect = new RectTransform();
+			rect.m_GameObject = this;
+			rect.m_LocalPosition = old.m_LocalPosition;
+			rect.m_LocalRotation = old.m_LocalRotation;
+			rect.m_LocalScale = old.m_LocalScale;
+			rect.m_Parent = old.m_Parent;
+			if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rect;
+			foreach (var child in old.m_Children)
+			{
+				child.m_Parent = rect;
+				rect.m_Children.Add(child);
+			}
+			old.m_Children.Clear();
+			old.m_Parent = null;
+			old.m_Destroyed = true;
+			m_Components[m_Components.IndexOf(old)] = rect;
+			m_Transform = rect;
+			return rect;
 		}
 
 		public T GetComponent<T>()

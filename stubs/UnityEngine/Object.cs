@@ -99,6 +99,19 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj)
 		{
+			DestroyImmediate(obj, false);
+		}
+
+		// allowDestroyingAssets: an asset (a loaded prefab) may be destroyed too; it is then dropped
+		// from what Resources hands out.
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			var go = obj as GameObject ?? (obj is Component ? ((Component)obj).m_GameObject : null);
+			if (go != null && !go.m_InScene && !allowDestroyingAssets)
+			{
+				Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+				return;
+			}
 			PlayerLoop.DestroyNow(obj);
 		}
 

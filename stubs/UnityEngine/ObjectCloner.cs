@@ -121,13 +121,13 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsNeverCopied(Type t)
+		internal static bool IsNeverCopied(Type t)
 		{
 			return typeof(Delegate).IsAssignableFrom(t) || typeof(IDictionary).IsAssignableFrom(t);
 		}
 
 		// The field types Unity serializes.
-		static bool IsSerializable(Type t)
+		internal static bool IsSerializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());

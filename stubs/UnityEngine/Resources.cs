@@ -7,10 +7,20 @@ namespace UnityEngine
 {
 	// Loads assets from the files under the Resources folder next to the running assembly
 	// (AppContext.BaseDirectory/Resources/, where src/Assets/Resources/ is copied). A path names a file
-	// without its extension, as in Unity. Each asset is built once and then handed out again.
+	// without its extension, as in Unity; of the files of that name, the first (by name) that makes an
+	// asset of the asked type is taken:
+	// - <path>.prefab: a GameObject (the prefab asset, built by PrefabLoader; see PREFABS.md), or the
+	//   asked component on its root;
+	// - <path>.png/.jpg/.jpeg: a Texture2D of the image's size (blank), or a Sprite of the whole of it;
+	// - <path>.json/.txt/.bytes/.xml/.csv: a TextAsset with the file's text and bytes.
+	// Each asset is built once and then handed out again (until destroyed).
 	public static class Resources
 	{
-		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+		enum Kind { None, Prefab, Image, Text }
+
+		// By file: the asset built from it; an image's Sprite apart.
+		static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Sprite> s_Sprites = new Dictionary<string, Sprite>();
 
 		static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -24,18 +34,22 @@ namespace UnityEngine
 			return Load(path, typeof(T)) as T;
 		}
 
-		// null when no file is there or no asset of that type is built from it.
+		// null when no file is there or no asset of that type is made from it.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (path == null) return null;
-			Object asset;
-			if (s_Loaded.TryGetValue(path, out asset) && !Object.IsNull(asset))
-				return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-			string file = FindFile(path);
+			if (path == null || systemTypeInstance == null) return null;
+			string file = FindFile(path, systemTypeInstance);
 			if (file == null) return null;
-			asset = BuildAsset(file, systemTypeInstance);
-			if (Object.IsNull(asset)) return null;
-			s_Loaded[path] = asset;
+			Object asset;
+			if (!s_Assets.TryGetValue(file, out asset) || Object.IsNull(asset))
+			{
+				asset = BuildAsset(file);
+				if (Object.IsNull(asset)) return null;
+				s_Assets[file] = asset;
+			}
+			var go = asset as GameObject;
+			if (go != null && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+			if (asset is Texture2D && systemTypeInstance == typeof(Sprite)) return SpriteOf(file, (Texture2D)asset);
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
 		}
 
@@ -50,11 +64,34 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
-			s_Loaded.Clear();
+			s_Assets.Clear();
+			s_Sprites.Clear();
+		}
+
+		static Kind KindOf(string file)
+		{
+			switch (Path.GetExtension(file).ToLowerInvariant())
+			{
+				case ".prefab": return Kind.Prefab;
+				case ".png": case ".jpg": case ".jpeg": return Kind.Image;
+				case ".json": case ".txt": case ".bytes": case ".xml": case ".csv": return Kind.Text;
+				default: return Kind.None;
+			}
+		}
+
+		static bool Makes(Kind kind, Type type)
+		{
+			switch (kind)
+			{
+				case Kind.Prefab: return type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type);
+				case Kind.Image: return type.IsAssignableFrom(typeof(Texture2D)) || type == typeof(Sprite);
+				case Kind.Text: return type.IsAssignableFrom(typeof(TextAsset));
+				default: return false;
+			}
 		}
 
 		// The file for a Resources path ("Configuration/levels" -> Resources/Configuration/levels.json).
-		static string FindFile(string path)
+		static string FindFile(string path, Type type)
 		{
 			string full = Path.Combine(Folder, path.Replace('\\', '/'));
 			string directory = Path.GetDirectoryName(full), name = Path.GetFileName(full);
@@ -62,16 +99,38 @@ namespace UnityEngine
 			var files = Directory.GetFiles(directory, name + ".*");
 			Array.Sort(files, StringComparer.Ordinal);
 			foreach (var file in files)
-				if (Path.GetFileNameWithoutExtension(file) == name && !file.EndsWith(".meta", StringComparison.Ordinal)) return file;
+				if (Path.GetFileNameWithoutExtension(file) == name && Makes(KindOf(file), type)) return file;
 			return null;
 		}
 
-		// Where the asset of that type is made from its file: a prefab (GameObjects made while
-		// GameObject.s_AssetDepth > 0 are assets: outside the scene and given no messages until
-		// instantiated), a TextAsset... Nothing is built yet.
-		static Object BuildAsset(string file, Type type)
+		// GameObjects made while GameObject.s_AssetDepth > 0 are assets: outside the scene and given no
+		// messages until instantiated (PrefabLoader sees to it).
+		static Object BuildAsset(string file)
 		{
-			return null;
+			string name = Path.GetFileNameWithoutExtension(file);
+			switch (KindOf(file))
+			{
+				case Kind.Prefab:
+					return PrefabLoader.Load(file);
+				case Kind.Image:
+					var texture = new Texture2D(0, 0) { m_Name = name };
+					if (!texture.LoadImage(File.ReadAllBytes(file))) Debug.LogWarning("Resources: " + file + " is no PNG or JPG image");
+					return texture;
+				case Kind.Text:
+					return new TextAsset(name, File.ReadAllBytes(file));
+				default:
+					return null;
+			}
+		}
+
+		static Sprite SpriteOf(string file, Texture2D texture)
+		{
+			Sprite sprite;
+			if (s_Sprites.TryGetValue(file, out sprite) && !Object.IsNull(sprite) && sprite.texture == texture) return sprite;
+			sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+			sprite.m_Name = texture.m_Name;
+			s_Sprites[file] = sprite;
+			return sprite;
 		}
 	}
 }

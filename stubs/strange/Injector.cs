@@ -15,6 +15,7 @@ namespace strange.extensions.injector.api
 	{
 		IInjectionBinding To<T>();
 		IInjectionBinding To(Type type);
+		IInjectionBinding To(object value);
 		IInjectionBinding ToValue(object value);
 		IInjectionBinding ToSingleton();
 		IInjectionBinding ToName(object name);
@@ -69,6 +70,12 @@ namespace strange.extensions.injector.impl
 		{
 			concrete = type;
 			return this;
+		}
+
+		public IInjectionBinding To(object value)
+		{
+			var type = value as Type;
+			return type != null ? To(type) : ToValue(value);
 		}
 
 		public IInjectionBinding ToValue(object v)

@@ -1,6 +1,5 @@
 using strange.extensions.command.impl;
 using strange.extensions.signal.impl;
-using strange.framework.api;
 using Alsanor.Utils;
 
 namespace Alsanor.Hex4

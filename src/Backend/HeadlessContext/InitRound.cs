@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using strange.extensions.command.impl;
-using Alsanor.Coconut;
 using Alsanor.Utils;
 
 namespace Alsanor.Hex4

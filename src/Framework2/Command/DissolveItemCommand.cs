@@ -1,7 +1,6 @@
 using UnityEngine;
 using Entitas;
 using strange.extensions.command.impl;
-using Alsanor.Coroutines;
 
 namespace Alsanor.Hex4 {
     public class DissolveItem : Command {

@@ -1,5 +1,4 @@
-using Alsanor.UnityFramework.Debug;
-using Alsanor.UnityFramework;
+using strange.extensions.command.impl;
 
 namespace Alsanor.Hex4
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Alsanor.Hex4;
 using shaco.Base;
+using Alsanor.Strange.Mediators;
 
 namespace Alsanor.Hex4 {
     /// <summary>

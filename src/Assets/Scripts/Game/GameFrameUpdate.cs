@@ -1,7 +1,6 @@
 using UnityEngine;
 using Alsanor.Hex4;
 using Alsanor.Utils;
-using Debug = Alsanor.Utils.Debug;
 
 namespace Alsanor.Hex4
 {

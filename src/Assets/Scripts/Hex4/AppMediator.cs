@@ -1,18 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.Hex4.UI;
 using Pitaya;
 using Alsanor.ThreadSafe;
 using Alsanor.Utils;
-using Alsanor.Hex4.Analytics;
-using Alsanor.Hex4.Gameplay.Input.Swipe;
-using Alsanor.Hex4.Gameplay.Boosts;
-using Alsanor.Hex4.Gameplay.Input;
-using Alsanor.Hex4.Social;
-using Alsanor.Hex4.Logging;
-using Alsanor.Hex4.Requirement;
-using Alsanor.Hex4.Gameplay;
-using Alsanor.Hex4.Analytics.Events.Requirement;
 
 namespace Alsanor.Hex4
 {

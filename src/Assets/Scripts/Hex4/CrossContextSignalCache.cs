@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
 using strange.extensions.context.api;
-using Alsanor.Qore.Client;
-using Alsanor.Signals;
 
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,4 @@
 using Entitas;
-using Alsanor.Signals;
 
 namespace Alsanor.Hex4
 {

@@ -93,7 +93,7 @@ namespace Alsanor.Hex4
 
 				IfLoggedIn(() =>
 				{
-					Social.ReportProgress(id, 100.0, onFinish);
+					UnityEngine.Social.ReportProgress(id, 100.0, onFinish);
 				});
 			}
 		}

@@ -1,7 +1,6 @@
 using strange.extensions.command.impl;
 using strange.extensions.injector.api;
 using Entitas;
-using strange.extensions.dispatcher.eventdispatcher.api;
 
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,5 @@
+using Entitas;
 using UnityEngine;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

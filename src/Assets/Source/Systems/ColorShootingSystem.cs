@@ -1,6 +1,6 @@
+using Entitas;
 using UnityEngine;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,5 @@
+using Entitas;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

@@ -1,6 +1,6 @@
+using Entitas;
 using UnityEngine;
 
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

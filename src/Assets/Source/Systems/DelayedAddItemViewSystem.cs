@@ -1,7 +1,7 @@
+using Entitas;
 using UnityEngine;
 using System.Collections.Generic;
 
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

@@ -1,4 +1,4 @@
-using Alsanor.UnityFramework;
+using Entitas;
 
 namespace Alsanor.Hex4
 {

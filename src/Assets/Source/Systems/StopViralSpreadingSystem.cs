@@ -1,4 +1,4 @@
-using Alsanor.UnityFramework;
+using Entitas;
 using UnityEngine;
 
 namespace Alsanor.Hex4

@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using File = System.IO.File;
 using Facebook.Unity;
 using Alsanor.Foundation.Json;
 using Alsanor.Utils;
-using Junfine.Debuger;
 using Pitaya.Services;
 
 namespace Alsanor.Hex4

@@ -1,6 +1,3 @@
-using Alsanor.Services.SBS;
-using Alsanor.Services.SBS.Networking;
-using Alsanor.Services.SBS.Signals;
 
 
 using UnityEngine;

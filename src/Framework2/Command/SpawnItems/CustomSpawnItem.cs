@@ -1,7 +1,6 @@
 using Entitas;
 using strange.extensions.command.impl;
 using UnityEngine;
-using Alsanor.Coroutines;
 using Alsanor.Hex4;
 using Alsanor.Utils;
 

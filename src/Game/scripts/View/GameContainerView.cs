@@ -1,4 +1,3 @@
-using Alsanor.Applifier.Zone.View;
 using Alsanor.Strange.Mediators;
 using UnityEngine.UI;
 namespace Alsanor.Hex4 {

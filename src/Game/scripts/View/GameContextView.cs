@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using Alsanor.Signals;
 using Alsanor.Foundation.Json;
 using UnityEngine;
 namespace Alsanor.Hex4

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Pitaya.Services;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 namespace Alsanor.Hex4
 {
 	public class IAPService : MonoBehaviour, IStoreListener

@@ -1,6 +1,4 @@
 using Alsanor.Foundation.Json;
-using Alsanor.Lambda;
-using Alsanor.Lambda.Network;
 using UnityEngine;
 
 namespace Pitaya.Services {

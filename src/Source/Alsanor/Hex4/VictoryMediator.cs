@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using strange.extensions.mediation.impl;
 using System;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Entitas;
 using strange.extensions.command.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using Alsanor.Coroutines;
 using Alsanor.Hex4;
 
 namespace Alsanor.Hex4 {

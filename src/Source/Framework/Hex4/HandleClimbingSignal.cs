@@ -1,7 +1,6 @@
 using Entitas;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using Alsanor.Coroutines;
 using Alsanor.UI;
 using Alsanor.Hex4;
 

@@ -1,6 +1,5 @@
 using Entitas;
 using strange.extensions.signal.impl;
-using Alsanor.Coroutines;
 using Alsanor.Hex4;
 
 namespace Alsanor.Hex4 {

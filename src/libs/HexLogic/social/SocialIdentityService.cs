@@ -7,7 +7,6 @@ using Alsanor.Services.Identity;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using Alsanor.Services.KeyValueStore;
-using Alsanor.CoreServices.Identity;
 using Alsanor.Utils;
 using Alsanor.ThreadSafe;
 using Alsanor.Lambda.Control.Monad;

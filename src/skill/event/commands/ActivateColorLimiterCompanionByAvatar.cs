@@ -1,6 +1,4 @@
-using Alsanor.UnityFramework.Debug;
 using Alsanor.Utils;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,4 @@
 using Entitas;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

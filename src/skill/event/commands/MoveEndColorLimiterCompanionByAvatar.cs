@@ -1,4 +1,3 @@
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

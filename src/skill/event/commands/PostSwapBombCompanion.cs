@@ -1,7 +1,4 @@
 using Entitas;
-using Strange.Extensions.Signal.Impl;
-using Strange.Extensions.Command.Impl;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

@@ -1,6 +1,4 @@
 using Alsanor.Utils;
-using Alsanor.UnityFramework.Debug;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

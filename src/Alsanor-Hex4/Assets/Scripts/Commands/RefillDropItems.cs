@@ -4,8 +4,6 @@ using System.Collections;
 using Entitas;
 using strange.extensions.command.impl;
 using Alsanor.Utils;
-using Alsanor.Coroutines;
-using Alsanor.Signals;
 using UnityEngine;
 
 namespace Alsanor.Hex4

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Entitas;
-using EntityDebugger.infrastructure;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
-using strange.extensions.mediation.impl;
-using GameplayEntities;
-using lambda.services;
 using Newtonsoft.Json;
 using Pitaya.Services;
 using strange.extensions.signal.impl;
@@ -12,7 +8,6 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Metrics = vi.app2;
 using System;
-using Alsanor.Lambda;
 using Object = UnityEngine.Object;
 using shaco;
 using shaco.Base;

@@ -3,8 +3,6 @@ using System;
 using Entitas;
 using strange.extensions.injector.api;
 using System.Collections.Generic;
-using Substance.Game;
-using Alsanor.Lambda;
 using Alsanor.Utils.Math;
 using Alsanor.Utils;
 using Alsanor.Hex4;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using strange.extensions.mediation.impl;
 
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using strange.extensions.mediation.impl;
 using System;
 using System.Collections.Generic;
 

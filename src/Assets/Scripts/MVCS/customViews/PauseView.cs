@@ -1,5 +1,4 @@
 using System;
-using Alsanor.Wand;
 using UnityEngine;
 
 namespace Alsanor.Hex4

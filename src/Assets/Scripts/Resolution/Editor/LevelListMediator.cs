@@ -2,7 +2,6 @@ using Alsanor.Foundation.Json;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityBasedContent.Shared;
 
 namespace Alsanor.Hex4 {
 	public class LevelListMediator : ManagedMediator<ILevelListView> {

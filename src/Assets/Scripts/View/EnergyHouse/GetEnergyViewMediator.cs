@@ -1,5 +1,4 @@
 using UnityEngine;
-using Alsanor.UnityFramework;
 using Alsanor.Foundation.Json;
 using Pitaya.Services;
 

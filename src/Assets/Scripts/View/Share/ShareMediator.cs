@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PokonyanPoker;
-using Alsanor.UnityFramework;
+using Alsanor.Hex4;
 public class ShareAward
 {
     public enum State{

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Alsanor.UnityFramework;
-using PokonyanPoker;
 using Alsanor.ThreadSafe;
 
 namespace Alsanor.Hex4

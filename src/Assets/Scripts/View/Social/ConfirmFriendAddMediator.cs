@@ -1,6 +1,4 @@
 using UnityEngine;
-using Alsanor.UnityFramework;
-using PokonyanPoker;
 
 namespace Alsanor.Hex4
 {

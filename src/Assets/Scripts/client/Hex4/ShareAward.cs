@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Alsanor.Coroutines;
 
 namespace Alsanor.Hex4
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using Alsanor.Foundation.Json;
-using Alsanor.Foundation.Json.Mutable;
 
 namespace Alsanor.Hex4
 {

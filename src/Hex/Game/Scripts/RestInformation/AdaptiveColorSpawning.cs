@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Entitas;
-using Entitas.Alsanor;
 
 namespace Alsanor.Hex4
 {

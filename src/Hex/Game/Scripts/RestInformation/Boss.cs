@@ -1,5 +1,4 @@
 using Entitas;
-using Entitas.Alsanor;
 
 namespace Alsanor.Hex4
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Entitas;
-using Entitas.Alsanor;
 using Alsanor.Utils;
 
 namespace Alsanor.Hex4

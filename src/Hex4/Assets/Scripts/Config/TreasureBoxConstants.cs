@@ -2,6 +2,7 @@ using UnityEngine;
 // ReSharper disable CheckNamespace
 using System.Collections.Generic;
 using Alsanor.Foundation.Json;
+using Alsanor.Hex4;
 
 public class TreasureBoxConstants : Alsanor.Hex4.IUpdateable, ITreasureBoxConstants
 {

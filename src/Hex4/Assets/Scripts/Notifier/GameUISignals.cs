@@ -1,6 +1,5 @@
 using UnityEngine;
 using strange.extensions.signal.impl;
-using strange.extensions.mediation.impl;
 using Alsanor.Hex4;
 
 namespace Alsanor.Hex4

@@ -1,6 +1,5 @@
 using Alsanor.ThreadSafe;
 using System;
-using Alsanor.UIFlow;
 
 namespace Alsanor.Hex4
 {

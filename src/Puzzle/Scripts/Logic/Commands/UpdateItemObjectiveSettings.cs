@@ -1,6 +1,5 @@
 using strange.extensions.command.impl;
 using LitJson;
-using GAF.Extensions;
 using UnityEngine;
 
 namespace Alsanor.Hex4 {

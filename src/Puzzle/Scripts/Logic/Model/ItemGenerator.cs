@@ -1,6 +1,5 @@
 using strange.extensions.signal.impl;
 using UnityEngine;
-using GAF.Extensions;
 
 namespace Alsanor.Hex4 {
 	public class BrushCategory

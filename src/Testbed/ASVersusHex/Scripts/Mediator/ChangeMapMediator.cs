@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
-using Alsanor.UnityFramework;
-using GameplayEntities;
-using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
-using lambda.core.command;
-using lambda.services;
 using Pitaya.Services;
 using shaco;
 

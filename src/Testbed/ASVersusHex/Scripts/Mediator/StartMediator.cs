@@ -1,17 +1,10 @@
 using System;
-using GameplayEntities;
-using lambda.core.command;
-using lambda.services;
 using Pitaya.Services;
 using shaco;
-using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using Alsanor.UnityFramework;
 
 using Metrics = vi.app2;
-using Alsanor.Lambda;
-using Alsanor.Lambda.Storage;
 using Debug = UnityEngine.Debug;
 namespace Alsanor.Hex4
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Entitas;
 using strange.extensions.command.impl;
-using strange.extensions.injector;
 using UnityEngine;
 
 namespace Alsanor.Hex4

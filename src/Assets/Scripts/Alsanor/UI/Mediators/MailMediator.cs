@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pitaya.Services;
 using UnityEngine;
 using Alsanor.Foundation.Json;
-using Alsanor.Lambda.Logging.Output;
 using Alsanor.Strange.Mediators;
 
 namespace Alsanor.Hex4 {

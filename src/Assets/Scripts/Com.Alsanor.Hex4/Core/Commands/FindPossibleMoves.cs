@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Entitas;
 using strange.extensions.command.impl;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

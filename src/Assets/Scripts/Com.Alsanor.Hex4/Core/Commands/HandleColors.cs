@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using strange.extensions.command.impl;
-using Alsanor.UnityFramework;
 using Alsanor.Utils;
 
 namespace Alsanor.Hex4

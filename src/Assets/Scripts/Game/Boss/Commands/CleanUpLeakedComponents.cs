@@ -1,4 +1,3 @@
-using Entitas.Unity;
 using strange.extensions.command.impl;
 
 namespace Alsanor.Hex4

@@ -1,5 +1,3 @@
-using AppsFlyer;
-using Tapjoy;
 using UnityEngine;
 using Alsanor.Foundation.Json;
 using Alsanor.Tracking;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Tapjoy;
-using AppsFlyer;
 
 using Pitaya;
 using Pitaya.Services;

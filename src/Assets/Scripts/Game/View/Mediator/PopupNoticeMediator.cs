@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GooglePlayGames;
-using AppsFlyer;
 
 using Pitaya.Utils;
 

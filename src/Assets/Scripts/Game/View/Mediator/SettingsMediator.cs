@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using GooglePlayGames;
-using AppsFlyer;
 
 using Pitaya;
 using Pitaya.Services;
@@ -12,7 +11,6 @@ using Pitaya.Utils;
 
 using Alsanor.Services.Identity;
 using Alsanor.Hex4;
-using Alsanor.HelpCenter;
 
 namespace Alsanor.Hex4
 {
@@ -135,13 +133,13 @@ namespace Alsanor.Hex4
 
         private void OnFAQ()
         {
-            if (settings.isImaginerFAQ > 0)
+            if (settings.isValmetiaFAQ > 0)
             {
                 string clientVersion = BuildEnvironmentConfig.current.appVersion;
                 string deviceType = Alsanor.Tracking.Parameters.DeviceType.type;
                 string osVer = Alsanor.Tracking.Parameters.OperatingSystem.version;
 
-                string postFixConnStr = settings.imaginerFAQUrl_jp.Contains("?") ? "&" : "?";
+                string postFixConnStr = settings.valmetiaFAQUrl_jp.Contains("?") ? "&" : "?";
                 string serviceID = string.Empty;
                 bool isSdkHasLogin = false;
                 pitaya.GetServiceID(out isSdkHasLogin, out serviceID);
@@ -156,13 +154,13 @@ namespace Alsanor.Hex4
                 switch (language)
                 {
                     case "jp":
-                        Application.OpenURL(settings.imaginerFAQUrl_jp + urlArg);
+                        Application.OpenURL(settings.valmetiaFAQUrl_jp + urlArg);
                         break;
                     case "en":
-                        Application.OpenURL(settings.imaginerFAQUrl_en + urlArg);
+                        Application.OpenURL(settings.valmetiaFAQUrl_en + urlArg);
                         break;
                     case "zh_hant":
-                        Application.OpenURL(settings.imaginerFAQUrl_ch + urlArg);
+                        Application.OpenURL(settings.valmetiaFAQUrl_ch + urlArg);
                         break;
                     default:
                         break;
@@ -183,14 +181,14 @@ namespace Alsanor.Hex4
 
         private void OnFeedback()
         {
-            if (settings.isImaginerFAQ > 0)
+            if (settings.isValmetiaFAQ > 0)
             {
 
                 string clientVersion = BuildEnvironmentConfig.current.appVersion;
                 string deviceType = Alsanor.Tracking.Parameters.DeviceType.type;
                 string osVer = Alsanor.Tracking.Parameters.OperatingSystem.version;
 
-                string postFixConnStr = settings.imaginerFeedUrl_jp.Contains("?") ? "&" : "?";
+                string postFixConnStr = settings.valmetiaFeedUrl_jp.Contains("?") ? "&" : "?";
 
                 string serviceID = string.Empty;
                 bool isSdkHasLogin = false;
@@ -206,13 +204,13 @@ namespace Alsanor.Hex4
                 switch (language)
                 {
                     case "jp":
-                        Application.OpenURL(settings.imaginerFeedUrl_jp + urlArg + "&ra=jp");
+                        Application.OpenURL(settings.valmetiaFeedUrl_jp + urlArg + "&ra=jp");
                         break;
                     case "en":
-                        Application.OpenURL(settings.imaginerFeedUrl_en + urlArg + "&ra=en");
+                        Application.OpenURL(settings.valmetiaFeedUrl_en + urlArg + "&ra=en");
                         break;
                     case "zh_hant":
-                        Application.OpenURL(settings.imaginerFeedUrl_ch + urlArg + "&ra=cn");
+                        Application.OpenURL(settings.valmetiaFeedUrl_ch + urlArg + "&ra=cn");
                         break;
                     default:
                         break;
@@ -248,7 +246,7 @@ namespace Alsanor.Hex4
         {
             if (PlayGamesPlatform.Instance.IsAuthenticated())
             {
-                Social.ShowAchievementsUI();
+                UnityEngine.Social.ShowAchievementsUI();
             }
             else
             {

@@ -1,5 +1,4 @@
 using Alsanor.Strange.Mediators;
-using Alsanor.SignalOnDelegate;
 
 namespace Alsanor.Hex4
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Alsanor.Strange.Mediators;
-using Alsanor.SignalOnDelegate;
 using System.Collections.Generic;
 
 namespace Alsanor.Hex4

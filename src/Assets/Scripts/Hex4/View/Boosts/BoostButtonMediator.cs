@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Alsanor.Strange.Mediators;
-using Alsanor.SignalOnDelegate;
-using Alsanor.Tick;
-using Alsanor.Hex4.Data;
 
 namespace Alsanor.Hex4
 {

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Alsanor.Strange.Mediators;
-using Alsanor.SignalOnDelegate;
-using Alsanor.Hex4.Data;
 
 namespace Alsanor.Hex4
 {

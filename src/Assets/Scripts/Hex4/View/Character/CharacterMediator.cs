@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Alsanor.Strange.Mediators;
-using Alsanor.SignalOnDelegate;
 
 namespace Alsanor.Hex4
 {

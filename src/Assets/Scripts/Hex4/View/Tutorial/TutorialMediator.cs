@@ -1,4 +1,3 @@
-using Alsanor.SignalOnDelegate;
 using Alsanor.Strange.Mediators;
 using Alsanor.Utils.Math;
 

@@ -1,4 +1,3 @@
-using Alsanor.UserInterface;
 using UnityEngine;
 
 namespace Alsanor.Utils

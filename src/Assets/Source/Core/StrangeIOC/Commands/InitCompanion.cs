@@ -1,7 +1,4 @@
 using System;
-using Alsanor.Hex4.Characters;
-using Alsanor.Hex4.Characters.Avatars;
-using Alsanor.Hex4.Challenges;
 using strange.extensions.command.impl;
 
 namespace Alsanor.Hex4 {

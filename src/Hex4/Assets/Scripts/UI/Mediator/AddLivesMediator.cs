@@ -1,6 +1,5 @@
 using System;
 
-using Alsanor.Core.Haxe;
 using Alsanor.Foundation.Json;
 using Alsanor.Strange.Mediators;
 using Alsanor.ThreadSafe;

@@ -1,5 +1,4 @@
 using Alsanor.Strange.Mediators;
-using Alsanor.Core.Haxe;
 
 namespace Alsanor.Hex4
 {

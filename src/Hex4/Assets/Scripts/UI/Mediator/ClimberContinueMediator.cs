@@ -1,6 +1,4 @@
 using UnityEngine;
-using Alsanor.Core.Haxe;
-using Alsanor.Core.Haxe.Events;
 using Alsanor.Strange.Mediators;
 
 namespace Alsanor.Hex4

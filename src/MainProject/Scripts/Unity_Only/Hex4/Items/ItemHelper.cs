@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Entitas;
 using UnityEngine;
-using Alsanor.Hex4.Story;
-using Alsanor.Signals;
 
 
 namespace Alsanor.Hex4

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Entitas;
-using Alsanor.Signals;
 
 namespace Alsanor.Hex4
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Alsanor.Hex4;
-using Alsanor.Hex4.Config;
-using Alsanor.Sila.Cloud.Facebook;
 using Alsanor.Strange.Mediators;
 
 namespace Alsanor.Hex4

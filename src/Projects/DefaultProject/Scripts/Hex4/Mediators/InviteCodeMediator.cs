@@ -2,7 +2,6 @@ using UnityEngine;
 using Pitaya;
 using Pitaya.Services;
 using Alsanor.Foundation.Json;
-using Alsanor.Hex4.Config;
 
 namespace Alsanor.Hex4
 {

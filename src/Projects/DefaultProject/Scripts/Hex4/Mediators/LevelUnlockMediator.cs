@@ -1,7 +1,6 @@
 using UnityEngine;
 using Pitaya;
 using Pitaya.Services;
-using Alsanor.Hex4.Config;
 
 namespace Alsanor.Hex4
 {

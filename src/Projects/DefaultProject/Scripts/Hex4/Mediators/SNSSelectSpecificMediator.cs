@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.Hex4.Config;
 using Alsanor.Foundation.Json;
 using TwitterKit.Unity;
 using Pitaya;

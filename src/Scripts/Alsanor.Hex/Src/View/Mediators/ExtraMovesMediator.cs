@@ -2,8 +2,6 @@ using System.Linq;
 using Alsanor.Utils;
 using System;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
-using Alsanor.Pitaya;
 using Pitaya.Services;
 using UnityEngine;
 

@@ -1,10 +1,8 @@
 using Alsanor.Utils;
-using Alsanor.Pitaya;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 namespace Alsanor.Hex4
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using strange.extensions.mediation.impl;
 using Alsanor.Hex4;
 
 namespace Alsanor.Hex4

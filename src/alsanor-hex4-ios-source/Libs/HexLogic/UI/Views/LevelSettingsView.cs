@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Linq;
 
 namespace Alsanor.Hex4

@@ -1,5 +1,4 @@
 namespace Alsanor.Hex4 {
-    using strange.extensions.mediation.impl;
 
     class SelectBrushMediator : ManagedMediator<ISelectBrushView> {
 		bool _isInitialized = false;

@@ -4,7 +4,6 @@ using Alsanor.Tracking;
 using Alsanor.Utils;
 using Alsanor.DeviceInfo;
 using System.IO;
-using Alsanor.Services.SBS;
 using Alsanor.ThreadSafe;
 
 namespace Alsanor.Hex4

@@ -1,8 +1,5 @@
 using UnityEngine;
 using strange.extensions.command.impl;
-using Alsanor.Coroutines;
-using Alsanor.Storage.Json;
-using Alsanor.Lambda;
 using Pitaya.Services;
 
 namespace Alsanor.Hex4

@@ -5,7 +5,6 @@ namespace Alsanor.Hex4
     using UnityEngine;
     using System.Collections.Generic;
     using Alsanor.Hex4;
-    using Alsanor.Hex4.Commands;
 
     public class BoostActivateColorCollectCompanion : BoostActivateCompanion
     {

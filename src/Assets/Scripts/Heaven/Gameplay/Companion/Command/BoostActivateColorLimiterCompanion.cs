@@ -3,7 +3,6 @@ namespace Alsanor.Hex4
     using Entitas;
     using System.Collections.Generic;
     using Alsanor.Hex4;
-    using Alsanor.Hex4.Commands;
 
     public class BoostActivateColorLimiterCompanion : BoostActivateCompanion
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using calmefen;
 using Alsanor.Foundation.Json;
 using Alsanor.Hex4;
 

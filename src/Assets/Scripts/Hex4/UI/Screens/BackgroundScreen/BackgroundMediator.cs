@@ -1,9 +1,6 @@
 using UnityEngine;
 using Alsanor.Utils;
 using Alsanor.Utils.Math;
-using Alsanor.Utils.Json;
-using Extensions;
-using Alsanor.Signals;
 using Alsanor.Foundation.Json;
 
 namespace Alsanor.Hex4

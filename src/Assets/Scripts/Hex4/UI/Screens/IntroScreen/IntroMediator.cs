@@ -7,9 +7,6 @@ using Alsanor.Foundation.Json;
 using Pitaya;
 using Pitaya.Services;
 using Alsanor.Foundation.Json;
-using Alsanor.Hex4.Social;
-using Facebook.Unity.DotNet;
-using Alsanor.Signals;
 namespace Alsanor.Hex4
 {
     public class IntroMediator : ManagedMediator<IIntroView>

@@ -4,12 +4,8 @@ using System.Collections.Generic;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.Signals;
 using Pitaya.Services;
-using Alsanor.Hex4.BottomMenu;
-using Alsanor.Hex4.Requirement;
 using System.Linq;
-using Alsanor.Hex4.BottomMenu.UrgentEvent;
 
 #endregion using directives
 

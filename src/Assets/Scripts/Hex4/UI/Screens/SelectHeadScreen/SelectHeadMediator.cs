@@ -3,10 +3,7 @@ using System.Collections.Generic;
 
 using System;
 using UnityEngine;
-using Alsanor.Signals;
 using Pitaya.Services;
-using Alsanor.Hex4.BottomMenu;
-using Alsanor.Hex4.Requirement;
 
 #endregion using directives
 

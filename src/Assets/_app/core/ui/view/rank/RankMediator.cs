@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using strange.extensions.mediation.impl;
 using Alsanor.Foundation.Json;
 using Pitaya.Services;
 

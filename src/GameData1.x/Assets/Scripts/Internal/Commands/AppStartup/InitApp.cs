@@ -1,7 +1,6 @@
 using UnityEngine;
 using Alsanor.Hex4;
 using Alsanor.Foundation;
-using Alsanor.Threading;
 
 namespace Alsanor.Hex4
 {

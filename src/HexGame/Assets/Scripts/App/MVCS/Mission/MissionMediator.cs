@@ -1,6 +1,5 @@
 using System;
 using Alsanor.Strange.Mediators;
-using strange.extensions.mediation.impl;
 using Pitaya.Services;
 using Alsanor.Hex4;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.UnityFramework;
 using System.Collections;
 
 namespace Alsanor.Hex4

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Alsanor.UnityFramework;
 
 
 namespace Alsanor.Hex4

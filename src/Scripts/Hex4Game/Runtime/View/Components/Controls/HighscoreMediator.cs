@@ -1,9 +1,7 @@
 using Alsanor.Strange.Mediators;
-using Alsanor.EventLogger.V4;
 using UnityEngine;
 using Alsanor.Hex4;
 using System;
-using Alsanor.Coroutines;
 using System.Collections.Generic;
 using Alsanor.Utils;
 

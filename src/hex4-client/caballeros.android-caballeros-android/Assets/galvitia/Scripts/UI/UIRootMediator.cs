@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Alsanor.Strange.Mediators;
-using Alsanor.Hex4.Scr;
-using Alsanor.Unity.Mediators;
 using Alsanor.Foundation.Json;
-using Substance.Game;
 
 namespace Alsanor.Hex4
 {

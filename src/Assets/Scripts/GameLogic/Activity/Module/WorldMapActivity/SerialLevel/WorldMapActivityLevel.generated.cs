@@ -6,7 +6,6 @@ using shaco.Base;
 using Pitaya.Services;
 using UnityEngine;
 using Alsanor.Hex4;
-using Alsanor.Hex4.TweenAction;
 
 public class WorldMapActivityLevel : WorldMapActivity
 {

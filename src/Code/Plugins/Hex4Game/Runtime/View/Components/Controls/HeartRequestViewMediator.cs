@@ -1,8 +1,5 @@
 using UnityEngine;
-using Alsanor.UnityFramework;
-using Alsanor.Coroutines;
 using Alsanor.Hex4;
-using Alsanor.EventLogger.V4;
 
 namespace Alsanor.Hex4
 {

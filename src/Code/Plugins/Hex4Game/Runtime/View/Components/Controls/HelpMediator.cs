@@ -1,6 +1,5 @@
 using Alsanor.Hex4;
 using Alsanor.Foundation;
-using Alsanor.Coroutines;
 
 
 namespace Alsanor.Hex4

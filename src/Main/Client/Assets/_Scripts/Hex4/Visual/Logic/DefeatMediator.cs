@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using strange.extensions.mediation.impl;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

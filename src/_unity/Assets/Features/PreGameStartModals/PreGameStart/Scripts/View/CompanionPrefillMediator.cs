@@ -1,7 +1,6 @@
 using Alsanor.Strange.Mediators;
 using UnityEngine;
 using System.Collections.Generic;
-using Alsanor.Foundation.Logging;
 
 namespace Alsanor.Hex4
 {

@@ -1,8 +1,6 @@
-using Alsanor.Foundation.Logging;
 using UnityEngine;
 using Alsanor.Strange.Mediators;
 using System;
-using Alsanor.Substance.Collections.Immutable;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Alsanor.Hex4.Skills.Signals;
 
 namespace Alsanor.Hex4
 {

@@ -3,7 +3,6 @@ using strange.extensions.injector.api;
 using System.Collections.Generic;
 using System.Linq;
 using Entitas;
-using Alsanor.Hex4.Skills;
 
 namespace Alsanor.Hex4
 {

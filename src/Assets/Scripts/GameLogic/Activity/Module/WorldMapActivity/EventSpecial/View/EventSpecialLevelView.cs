@@ -3,7 +3,6 @@ using System.Collections;
 using shaco;
 using Alsanor.Hex4;
 using System.Collections.Generic;
-using Alsanor.Hex4.TweenAction;
 using UnityEngine;
 
 namespace Alsanor.Hex4

@@ -1,6 +1,5 @@
+using strange.extensions.command.impl;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
-using Alsanor.UnityFramework.Debug;
 using Alsanor.Utils;
 
 namespace Alsanor.Hex4

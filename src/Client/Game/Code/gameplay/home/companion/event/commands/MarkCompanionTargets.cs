@@ -1,5 +1,5 @@
+using strange.extensions.command.impl;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.Hex4
 {

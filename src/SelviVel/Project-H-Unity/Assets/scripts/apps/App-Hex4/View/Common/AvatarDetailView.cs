@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using shacoMVC;
 namespace Alsanor.Hex4
 {
     public class AvatarDetailView : WireableView, IAvatarDetailView

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using GAF.Core;
-using shacoMVC;
 using GAFInternal.Core;
 namespace Alsanor.Hex4
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using shacoMVC;
 
 public class BannerSettingItem : MonoBehaviour
 {

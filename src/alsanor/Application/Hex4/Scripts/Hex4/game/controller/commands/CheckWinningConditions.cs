@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Alsanor.Hex4;
-using Alsanor.Hex4.Audio;
-using Alsanor.Framework;
 using strange.extensions.command.impl;
 
 

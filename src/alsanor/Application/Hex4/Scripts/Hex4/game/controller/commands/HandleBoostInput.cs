@@ -1,12 +1,5 @@
-using Alsanor.Core.Events;
-using Alsanor.Framework;
-using Alsanor.Hex4.Audio;
 using Alsanor.Hex4;
-using Alsanor.Wsm;
-using Alsanor.Hex4.World;
 using Entitas;
-using Alsanor.UserInterface;
-using Alsanor.UserInterface.Providers;
 using strange.extensions.signal.impl;
 
 namespace Alsanor.Hex4

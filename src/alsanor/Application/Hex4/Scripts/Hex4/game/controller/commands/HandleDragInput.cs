@@ -1,5 +1,4 @@
 using Alsanor.Hex4;
-using Alsanor.Hex4.Audio;
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
 

@@ -1,10 +1,5 @@
 using UnityEngine;
-using Alsanor.Core.Events;
-using Alsanor.Core.Social;
-using Alsanor.Framework;
-using Alsanor.Hex4.Audio;
 using Alsanor.Hex4;
-using Alsanor.Wsm;
 using strange.extensions.signal.impl;
 
 namespace Alsanor.Hex4

@@ -1,5 +1,4 @@
 using Alsanor.Hex4;
-using Alsanor.Framework;
 using strange.extensions.signal.impl;
 
 namespace Alsanor.Hex4

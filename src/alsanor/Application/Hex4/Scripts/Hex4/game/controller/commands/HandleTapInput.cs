@@ -1,6 +1,4 @@
 using Alsanor.Hex4;
-using Alsanor.Hex4.Audio;
-using Alsanor.Framework;
 
 namespace Alsanor.Hex4
 {

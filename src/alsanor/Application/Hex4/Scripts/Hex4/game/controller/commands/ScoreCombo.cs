@@ -1,6 +1,5 @@
 using UnityEngine;
 using Alsanor.Hex4;
-using Alsanor.Framework;
 using strange.extensions.command.impl;
 
 namespace Alsanor.Hex4

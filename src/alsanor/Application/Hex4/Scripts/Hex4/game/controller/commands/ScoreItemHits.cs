@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Alsanor.Hex4.World;
-using Alsanor.Framework;
 using Alsanor.Hex4;
 using strange.extensions.command.impl;
 

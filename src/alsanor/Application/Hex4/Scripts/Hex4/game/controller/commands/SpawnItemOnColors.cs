@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Alsanor.Hex4;
-using Alsanor.Framework;
 using strange.extensions.signal.impl;
 
 namespace Alsanor.Hex4

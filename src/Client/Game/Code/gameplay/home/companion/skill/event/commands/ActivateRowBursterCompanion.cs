@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Alsanor.UnityFramework;
-using Alsanor.UnityFramework.Debug;
 
 namespace Alsanor.Hex4
 {

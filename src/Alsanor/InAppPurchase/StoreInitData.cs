@@ -1,0 +1,9 @@
+namespace Alsanor.InAppPurchase
+{
+	/// <summary>What the store is started with: the product ids to list and the app's store key.</summary>
+	public class StoreInitData
+	{
+		public string[] productIds { get; set; }
+		public string publicKey { get; set; }
+	}
+}

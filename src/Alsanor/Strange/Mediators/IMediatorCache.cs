@@ -1,0 +1,11 @@
+using System;
+
+namespace Alsanor.Strange.Mediators
+{
+	public interface IMediatorCache
+	{
+		void Add(Type type, IMediator mediator);
+		IMediator GetMediator(Type type);
+		void Remove(IMediator mediator);
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Alsanor.UI
+{
+	/// <summary>The UI's way to run an action on the main thread after a delay: through the Loom.</summary>
+	public static class LoomEx
+	{
+		public static void QueueOnMainThread(Action action, float delaySeconds)
+		{
+			Loom.QueueOnMainThread(action, delaySeconds);
+		}
+	}
+}

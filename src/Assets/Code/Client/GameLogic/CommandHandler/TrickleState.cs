@@ -1,0 +1,8 @@
+namespace Alsanor.Hex4
+{
+	public enum TrickleState
+	{
+		LookForBlocker,
+		LookForTrickling
+	}
+}

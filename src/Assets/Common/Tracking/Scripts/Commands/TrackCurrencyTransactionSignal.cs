@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace Alsanor.Hex4
+{
+	public class TrackCurrencyTransactionSignal : Signal<TrackCurrencyTransaction.TransactionData> {}
+}

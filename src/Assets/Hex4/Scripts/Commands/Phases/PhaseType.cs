@@ -1,0 +1,38 @@
+namespace Alsanor.Hex4
+{
+	public enum PhaseType
+	{
+		None,
+		Ready,
+		RenderInitialBoard,
+		WaitingForInput,
+		ReceivingInput,
+		EditorInput,
+		ActivatingBoost,
+		RenderBoostAnimation,
+		ActivatingCompanion,
+		RenderMagneto,
+		HandleItems,
+		RenderDissolving,
+		Scoring,
+		CleaningUp,
+		RenderRefilling,
+		AdjustRefilledColors,
+		AutoMerge,
+		RenderResultingBoard,
+		RenderSnappingBack,
+		RenderSnappingIn,
+		RenderSpiderViews,
+		BossAction,
+		TurnEndActions,
+		LastHurrahRenderItemPlacing,
+		LastHurrahHandleItems,
+		LastHurrahRenderFireworks,
+		LastHurrahScoring,
+		LastHurrahCleanUp,
+		Pausing,
+		Winning,
+		Losing,
+		Quitting
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface IExtraMovesView : IWireableView
+	{
+		event Action onBuyMoves;
+		event Action onContinue;
+		event Action onResumeGame;
+		string titleText { get; set; }
+		void OnEsc();
+		void SetPriceAndMoves(int price, int moves, bool isDiscount, string originPriceStr, string discountStr);
+		void Restart();
+	}
+}

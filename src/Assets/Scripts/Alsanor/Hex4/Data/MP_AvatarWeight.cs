@@ -1,0 +1,11 @@
+using Alsanor.Foundation.Json;
+
+namespace Alsanor.Hex4
+{
+	public class MP_AvatarWeight : IMP_AvatarWeight
+	{
+		public void Update(JSONNode data)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface IBoostUnlockedView : IWireableView
+	{
+		event Action onContinue;
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface IPopupCallBackOldPlayerView : IWireableView
+	{
+		event Action onClose;
+		void SetLangPic(string pic);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IGame
+	{
+		bool loaded { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IWorlds : IUpdateable
+	{
+		World GetWorldFor(int levelIndex);
+	}
+}

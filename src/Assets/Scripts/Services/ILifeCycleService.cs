@@ -1,0 +1,8 @@
+namespace Alsanor.Hex4
+{
+	public interface ILifeCycleService
+	{
+		AwakeFromBackgroundSignal awakeFromBackgroundSignal { get; set; }
+		GoToBackgroundSignal goToBackgroundSignal { get; set; }
+	}
+}

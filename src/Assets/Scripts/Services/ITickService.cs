@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface ITickService
+	{
+		event System.Action<float> onFrameUpdate;
+	}
+}

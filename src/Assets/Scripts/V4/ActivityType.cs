@@ -1,0 +1,51 @@
+namespace Alsanor.Hex4
+{
+	// An activity's type as the activity config gives it (activity.type), and the event maps' ids.
+	// Fixed by the code: SKillLevelUp 7 and DailyLogin 9 (looked up by number), HalloweenLogin 20,
+	// Christmas 21 and NewYear 23 (the event ids they set), DefaultEventMap 400, and RateUp1000..5000 whose
+	// last two digits are the avatar type's number (GachaMediator, GachaView: type % 100).
+	public enum ActivityType
+	{
+		FreeEnergy = 1,
+		OfficialRank = 2,
+		DiscountCurrency = 3,
+		DiscountEnergy = 4,
+		DiscountCoin = 5,
+		DiscountBuff = 6,
+		SKillLevelUp = 7,
+		DiscountSkill = 8,
+		DailyLogin = 9,
+		EnergyRecharge = 10,
+		DiscountGacha = 11,
+		GachaCreditUp = 12,
+		DiscountRevive = 13,
+		ToysScoreUp = 14,
+		PayUnlockMini = 15,
+		FirstCoinDouble = 16,
+		FirstCoinMultiple = 17,
+		CallBackOldPlayer = 18,
+		ThemeScoreUp = 19,
+		HalloweenLogin = 20,
+		Christmas = 21,
+		NewYear = 23,
+		FreeBuff = 24,
+		FreeLuckyBonus = 25,
+		CheckMissionConfigActivityOpen = 26,
+		RewardNumRateUP = 27,
+		RewardNumRateUp = 28,
+		DiamondPackagesShop = 29,
+		FirstGoldBox = 30,
+		TreasureChallengeTimes = 31,
+		TreasureRewardUp = 32,
+		DefaultLinkage = 33,
+		RateUpThemes = 34,
+		November2017 = 80,
+		RateUp1000 = 101,
+		RateUp2000 = 102,
+		RateUp3000 = 103,
+		RateUp4000 = 104,
+		RateUp5000 = 105,
+		DefaultEventMap = 400,
+		DefaultEventMapShop = 401,
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface ICommandBucketService
+	{
+		event Action onCheckNewCommands;
+		void GetGMCommand();
+	}
+}

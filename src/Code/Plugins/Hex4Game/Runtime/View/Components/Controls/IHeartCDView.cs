@@ -1,0 +1,10 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface IHeartCDView : IWireableView
+	{
+		event Action onCancel;
+		event Action onFriend;
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Alsanor.Hex4
+{
+	public interface IHeartRequestView : IWireableView
+	{
+		event Action onSend;
+		event Action onSelectAll;
+	}
+}

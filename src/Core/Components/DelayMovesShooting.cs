@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public class DelayMovesShooting : Hex4Component
+	{
+		public int deltaMoves { get; set; }
+	}
+}

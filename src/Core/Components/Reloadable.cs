@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public class Reloadable : Hex4Component
+	{
+		public int[] componentIdsToReload { get; set; }
+	}
+}

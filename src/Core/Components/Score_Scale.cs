@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public class Score_Scale : Hex4Component
+	{
+		public float scale { get; set; }
+	}
+}

@@ -1,0 +1,13 @@
+using Alsanor.Strange.Mediators;
+
+namespace Alsanor.Hex4
+{
+	public interface INetScoutView : IMediatableView
+	{
+		void ShowWait();
+		void ShowNetError(string errorText);
+		void ShowKickOut();
+		void ShowMaintain();
+		void HideAll();
+	}
+}

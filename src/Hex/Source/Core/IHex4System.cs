@@ -1,0 +1,9 @@
+namespace Alsanor.Hex4
+{
+    public interface IHex4System
+    {
+        void Execute();
+
+        bool isEmpty { get; }
+    }
+}

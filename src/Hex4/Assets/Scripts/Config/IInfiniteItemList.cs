@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IInfiniteItemList : IUpdateable
+	{
+		int GetInfiniteHeartMinutes(int id);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface ILongChallengeConfig : IUpdateable
+	{
+		LongChallengeConfig.LongChallengeInfo GetChallengeInfo(int activityID, int longchallengeID);
+	}
+}

@@ -1,0 +1,3 @@
+public interface ITreasureBoxConstants : Alsanor.Hex4.IUpdateable
+{
+}

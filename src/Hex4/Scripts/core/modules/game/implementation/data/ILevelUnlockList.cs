@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface ILevelUnlockList : IUpdateable
+	{
+		ILevelUnlock GetLevelUnlockConfig(int level);
+	}
+}

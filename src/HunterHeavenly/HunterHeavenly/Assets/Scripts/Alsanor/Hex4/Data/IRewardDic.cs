@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IRewardDic : IUpdateable
+	{
+		IReward GetItemByID(int id);
+	}
+}

@@ -1,0 +1,12 @@
+namespace Alsanor.Hex4
+{
+	public enum CompanionState
+	{
+		None,
+		Idle,
+		Charging,
+		Ready,
+		Activated,
+		Running
+	}
+}

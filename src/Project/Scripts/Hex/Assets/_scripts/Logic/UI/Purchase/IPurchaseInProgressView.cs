@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IPurchaseInProgressView : IWireableView
+	{
+		string infoText { set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Hex4
+{
+	public interface IAvatarDetailView : IWireableView
+	{
+		void RefreshBtns(bool pre, bool next);
+	}
+}

@@ -1,0 +1,6 @@
+namespace Alsanor.Hex4
+{
+	public interface IBuff : IUpdateable
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using Alsanor.Foundation.Json;
+
+namespace Alsanor.Hex4
+{
+	public class MainLineRewardConfig : IMainLineRewardConfig
+	{
+		public void Update(JSONNode data)
+		{
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Alsanor.Hex4
+{
+	public interface IClimberContinueView : IWireableView
+	{
+		event System.Action onBuyContinue;
+		event System.Action onContinue;
+		event System.Action onResumeGame;
+		string titleText { get; set; }
+		void OnEsc();
+		void SetPrice(int price, bool isDiscount);
+		void Restart();
+	}
+}

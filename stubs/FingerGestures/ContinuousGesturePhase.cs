@@ -1,0 +1,11 @@
+// Stand-in for FingerGestures' ContinuousGesturePhase (FingerGestures is not served by any registry here).
+
+// The phase of a continuous gesture (a drag) in the event being delivered.
+public enum ContinuousGesturePhase
+{
+	Started,
+	Updated,
+	// The name WorldMapView_New uses for Updated.
+	Updating = Updated,
+	Ended,
+}

@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine's Social (Unity engine not available here).
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+	// There is no social platform (Game Center, Google Play Games) here: nobody is signed in.
+	public static class Social
+	{
+		sealed class LocalUser : ILocalUser
+		{
+			// Empty: not signed in.
+			public string id { get { return ""; } }
+		}
+
+		static readonly ILocalUser s_LocalUser = new LocalUser();
+
+		public static ILocalUser localUser { get { return s_LocalUser; } }
+
+		// Not signed in: the report fails (callback false).
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			if (callback != null) callback(false);
+		}
+
+		public static void ShowAchievementsUI()
+		{
+			Debug.Log("Social.ShowAchievementsUI: no social platform here");
+		}
+	}
+}
