@@ -1,7 +1,10 @@
 // The main scene's root objects, as the Unity scene holds them: the Services object with the service
-// components BindServices looks up, the UI roots, and last the app's ContextView, whose Awake starts the app.
+// components BindServices looks up, the UI root, the font container, and last the app's ContextView,
+// whose Awake starts the app context and its init commands.
 using System.Collections.Generic;
 using Alsanor.Hex4;
+using Alsanor.Strange.Mediators;
+using Pitaya.Services;
 using UnityEngine;
 
 namespace Hex4.Host
@@ -14,13 +17,47 @@ namespace Hex4.Host
 		{
 			var services = new GameObject("Services");
 			services.tag = "Services";
+			services.AddComponent<PitayaService>();
+			services.AddComponent<TickService>();
+			services.AddComponent<LifeCycleService>();
+			services.AddComponent<TrackingService>();
+			services.AddComponent<SbsCoreService>();
+			services.AddComponent<ConfigService>();
+			services.AddComponent<UserDataService>();
+			services.AddComponent<CommandBucketService>();
+			services.AddComponent<LocalizationService>();
+			services.AddComponent<FacebookImageService>();
+			services.AddComponent<FriendScoresService>();
+			services.AddComponent<ImageCachingService>();
+			services.AddComponent<FacebookService>();
+			services.AddComponent<NotificationService>();
+			services.AddComponent<IAPService>();
+			services.AddComponent<AudioService>();
+			services.AddComponent<AchievementsService>();
+
+			new GameObject("LocalFontContainer").AddComponent<LocalFontContainer>();
 
 			uiRoots.Clear();
-			uiRoots.Add(new GameObject("UI Root"));
+			var uiRoot = new GameObject("UI Root");
+			uiRoot.tag = "UI";
+			uiRoot.AddComponent<UIRootView>();
+			uiRoots.Add(uiRoot);
 
+			// as the scene is loaded: the app's fields are set before its Awake, which activation calls
 			var app = new GameObject("App");
-			app.AddComponent<AppContextView>();
+			app.SetActive(false);
+			var appView = app.AddComponent<AppContextView>();
+			appView.appBackgroundView = Child(app, "Background").AddComponent<BackgroundView>();
+			appView.uiAnimationView = Child(app, "UIAnimation").AddComponent<MediatableView>();
+			app.SetActive(true);
 			return app;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform);
+			return child;
 		}
 	}
 }

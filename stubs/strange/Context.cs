@@ -37,7 +37,7 @@ namespace strange.extensions.context.impl
 		{
 			if (firstContext == null) firstContext = this;
 			contextView = view;
-			_injectionBinder.crossContextBinder = firstContext == this ? _injectionBinder : firstContext._injectionBinder;
+			_injectionBinder.crossContextBinder = firstContext == this ? new InjectionBinder() : firstContext._injectionBinder.crossContextBinder;
 			_commandBinder.injectionBinder = _injectionBinder;
 			_injectionBinder.Bind<IInjectionBinder>().ToValue(_injectionBinder);
 			_injectionBinder.Bind<ICommandBinder>().ToValue(_commandBinder);

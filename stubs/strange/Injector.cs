@@ -57,6 +57,9 @@ namespace strange.extensions.injector.impl
 		public object value;
 		public bool hasValue, singleton, crossContext, injected;
 
+		// the binder that made the binding injects what it gives, also when another context asks for it
+		internal InjectionBinder owner { get { return _binder; } }
+
 		public InjectionBinding(InjectionBinder binder, Type key)
 		{
 			_binder = binder;
@@ -144,7 +147,7 @@ namespace strange.extensions.injector.impl
 
 		internal void ShareCrossContext(InjectionBinding binding)
 		{
-			if (crossContextBinder != null && crossContextBinder != this)
+			if (crossContextBinder != null)
 				crossContextBinder._bindings[Key(binding.key, binding.name)] = binding;
 		}
 
@@ -158,7 +161,7 @@ namespace strange.extensions.injector.impl
 			if (_bindings.TryGetValue(Key(type, name), out binding))
 			{
 				_bindings.Remove(Key(type, name));
-				if (binding.crossContext && crossContextBinder != null && crossContextBinder != this)
+				if (binding.crossContext && crossContextBinder != null)
 					crossContextBinder._bindings.Remove(Key(type, name));
 			}
 		}
@@ -171,8 +174,7 @@ namespace strange.extensions.injector.impl
 		{
 			InjectionBinding binding;
 			if (_bindings.TryGetValue(Key(type, name), out binding)) return binding;
-			if (crossContextBinder != null && crossContextBinder != this
-				&& crossContextBinder._bindings.TryGetValue(Key(type, name), out binding)) return binding;
+			if (crossContextBinder != null && crossContextBinder._bindings.TryGetValue(Key(type, name), out binding)) return binding;
 			return null;
 		}
 
@@ -191,12 +193,13 @@ namespace strange.extensions.injector.impl
 			if (binding == null)
 				throw new InjectionException("Injection has no binding for " + type + (name == null ? "" : " named " + name));
 
+			var injector = binding.owner;
 			if (binding.hasValue)
 			{
 				if (!binding.injected)
 				{
 					binding.injected = true;
-					Inject(binding.value);
+					injector.Inject(binding.value);
 				}
 				return binding.value;
 			}
@@ -205,10 +208,10 @@ namespace strange.extensions.injector.impl
 				binding.hasValue = true;
 				binding.injected = true;
 				binding.value = Activator.CreateInstance(binding.concrete);
-				Inject(binding.value);
+				injector.Inject(binding.value);
 				return binding.value;
 			}
-			return Inject(Activator.CreateInstance(binding.concrete));
+			return injector.Inject(Activator.CreateInstance(binding.concrete));
 		}
 
 		/// <summary>Injects the target with the given values standing for their types (a signal's arguments).</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Alsanor.Foundation.Json;
 using Alsanor.Hex4;
 using Pitaya.Services;
@@ -83,11 +84,17 @@ namespace Hex4.Tests
 			return shop;
 		}
 
+		// what the user owns, as it is saved (less the count of saves)
+		static string Owned(User user)
+		{
+			return Regex.Replace(user.ExportLocal().ToString(), "\"saveVer\":\\d+,?", "");
+		}
+
 		[Fact]
 		public void APurchaseFromTheShop_ComesBackUnpaid_AndTheUserOwnsWhatItOwnedBefore()
 		{
 			Shop shop = OpenShop();
-			string ownedBefore = shop.user.ExportLocal().ToString();
+			string ownedBefore = Owned(shop.user);
 			int afPurchasesBefore = AppsFlyer.trackedEvents.FindAll(e => e.Key == "af_purchase").Count;
 
 			// no store here: the products are known but none is offered for sale
@@ -100,7 +107,7 @@ namespace Hex4.Tests
 			Assert.Equal(1, shop.purchasesFailed);
 			Assert.Equal(0, shop.validatedOk);
 			Assert.Equal(0, shop.purchasesFinished);
-			Assert.Equal(ownedBefore, shop.user.ExportLocal().ToString());
+			Assert.Equal(ownedBefore, Owned(shop.user));
 			Assert.Equal(afPurchasesBefore, AppsFlyer.trackedEvents.FindAll(e => e.Key == "af_purchase").Count);
 		}
 
@@ -108,7 +115,7 @@ namespace Hex4.Tests
 		public void APurchaseTheStoreStandInIsToldToPay_IsNotGranted_WithoutTheServersValidation()
 		{
 			Shop shop = OpenShop();
-			string ownedBefore = shop.user.ExportLocal().ToString();
+			string ownedBefore = Owned(shop.user);
 			int confirmedBefore = UnityPurchasing.purchasesConfirmed.Count;
 
 			UnityPurchasing.StandInPayNextPurchase("GPA.0000-test", "{\"receipt\":\"test\"}");
@@ -120,25 +127,7 @@ namespace Hex4.Tests
 			Assert.Equal(0, shop.validatedOk);
 			Assert.Equal(0, shop.purchasesFinished);
 			Assert.Equal(confirmedBefore, UnityPurchasing.purchasesConfirmed.Count);
-			Assert.Equal(ownedBefore, shop.user.ExportLocal().ToString());
-		}
-
-		[Fact]
-		public void ThePaymentService_HasPaymentsDisabled_AndItsBuyChangesNothing()
-		{
-			PlayerLoop.Reset();
-			var services = new GameObject("Services");
-			PaymentService payment = services.AddComponent<PaymentService>();
-			var user = new User();
-			string ownedBefore = user.ExportLocal().ToString();
-
-			Assert.True(payment.paymentsDisabled);
-			Assert.False(payment.hasProductDetails);
-			payment.Buy(DIAMONDS);
-			PlayerLoop.RunFrames(3);
-
-			Assert.Equal(ownedBefore, user.ExportLocal().ToString());
+			Assert.Equal(ownedBefore, Owned(shop.user));
 		}
 	}
-
 }

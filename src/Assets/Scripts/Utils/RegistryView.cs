@@ -29,5 +29,10 @@ public class RegistryView : MonoBehaviour {
             return _animationRegistry;
         }
     }
+
+    // a new instance of the prefab (or other asset) at path under Resources
+    protected static T CreateFromResources<T>(string path) where T : Object {
+        return Instantiate(Resources.Load<T>(path));
+    }
 }
 }

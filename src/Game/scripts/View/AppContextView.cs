@@ -7,7 +7,7 @@ namespace Alsanor.Hex4
 	public class AppContextView : ContextView, IAppView
 	{
 		//the views the app mediator mediates with the app
-		public MediatableView appBackgroundView;
+		public BackgroundView appBackgroundView;
 
 		public MediatableView uiAnimationView;
 

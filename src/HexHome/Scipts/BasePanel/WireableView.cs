@@ -32,6 +32,8 @@ namespace Alsanor.Hex4 {
 		}
         private const float BUTTON_CLICK_ANIMATION_TIME = 0.2f;
         private const float BUTTON_CLICK_LOCK_TIME = 0.4f;
+        protected const float ViewCloseTime = BUTTON_CLICK_LOCK_TIME;
+        protected const float ViewExitTime = BUTTON_CLICK_ANIMATION_TIME;
         private IOrientatedView _orientatedView;
 
 

@@ -6,6 +6,8 @@ namespace Alsanor.Hex4
 {
     public class ManagedMediator<T> : OrientatedMediator<T>, IManageMediator where T : IWireableView
     {
+        protected const string UI_EVENT = "";
+
         protected UIFlow.ViewState _viewState;
         protected IManagedView _managedView;
 

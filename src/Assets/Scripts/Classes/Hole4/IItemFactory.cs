@@ -58,5 +58,22 @@ namespace Alsanor.Hex4
 		void InitBulletBomb(Entity item, int index);
 		void InitBulletStar(Entity item, int index);
 		void InitDoubleBomb(Entity item, int index);
+		void InitBlockingGem(Entity item, int index);
+		void InitGlue(Entity item, int index);
+		void InitBoss(Entity item, int index);
+		void InitBossPart(Entity item, int index);
+		void InitCannon(Entity item, int index, bool isRotating);
+		void InitCleaner(Entity item, int index, bool isRotating, int direction);
+		void InitSnake(Entity item, int index);
+		void InitEventDroppingItem(Entity item, int index, ItemTypeId typeId);
+		void InitAddMoves(Entity item, int index, int moves, bool initFromLevelData = false);
+		void InitStone(Entity item, int index);
+		void InitStoneBomb(Entity item, int index);
+		void InitTreasureBox(Entity item, int index);
+		void InitTreasureBoxPart(Entity item, int index);
+		void InitDoubleRainbow(Entity item, int index);
+		void InitRainBomb(Entity item, int index);
+		void InitRainBullet(Entity item, int index);
+		void InitWheel(Entity item, int index, bool initFromLevelData = false, int colorCount = 6);
 	}
 }

@@ -9,7 +9,8 @@ namespace Alsanor.Hex4
         {
             Finish,
             Avilable,
-            No
+            No,
+            Done
         }
         public IReward award;
 

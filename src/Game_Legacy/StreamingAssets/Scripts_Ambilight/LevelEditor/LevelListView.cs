@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace Alsanor.Hex4 {
-	public class LevelListView : WireableView, ILevelListView {
+	public class LevelListView : WireableView, ILevelListView, ILevelSelectorView {
 		private const int itemsYOffset = 840;
 
 		public UIScrollView scrollView;

@@ -134,11 +134,11 @@ namespace Alsanor.Hex4
         { 
             var shouldAct = (
                 boss.currentBossData != null &&
-                round.lastActionType == ActionType.Spawn &&
+                round.lastActionType == LastActionType.Swap &&
                 !boss.executedAction && 
                 !boss.isStunned);
 
-            if(round.lastActionType == ActionType.Spawn && shouldAct && !boss.isWake)
+            if(round.lastActionType == LastActionType.Swap && shouldAct && !boss.isWake)
             {
                 boss.isWake = true;
                 return false;

@@ -345,8 +345,8 @@ namespace Alsanor.Hex4
             string sString = localizationService.GetText("ui_settings_sound_option");
             string mString = localizationService.GetText("ui_settings_music_option");
 
-            view.InitSoundOption(user.hasSound, sString, left, right, !withHandlers ? null : OnSound);
-            view.InitMusicOption(user.hasMusic, mString, left, right, !withHandlers ? null : OnMusic);
+            view.InitSoundOption(user.hasSound, sString, left, right, !withHandlers ? null : (Action<bool>)OnSound);
+            view.InitMusicOption(user.hasMusic, mString, left, right, !withHandlers ? null : (Action<bool>)OnMusic);
         }
 
         private void OnSound(bool isOn)

@@ -90,7 +90,7 @@ namespace Alsanor.Hex4
 		void HideTutorial()
 		{
 			view.Hide();
-			if (level.companionType == CompanionType.Regular)
+			if (level.companionType == CompanionTypeId.None)
 			{
 				showCompanionAtPositionSignal.Dispatch(CharacterPosition.off, 0, null);
 			}

@@ -21,7 +21,7 @@ namespace Alsanor.Hex4
 		protected override void Process(Entity item)
 		{
 			Rotating	rotating = item.GetComponent<Rotating>(CId.Rotating);
-            if (rotating.isRotating && round.lastActionType == RoundActionType.NONE)
+            if (rotating.isRotating && round.lastActionType == LastActionType.Swap)
             {
 				if(settings.rotateCannonRandomly)
 				{

@@ -20,6 +20,7 @@ public class SocialConflictData
 	{
 		OLD_SOCIALID_VS_NEW_SOCIALID,
 		NO_SOCIALID_VS_OLD_SOCIALID,
-		NONE
+		NONE,
+		FBID_CONFILICT
 	}
 }

@@ -9,7 +9,7 @@ using shaco.Base;
 
 namespace Alsanor.Hex4
 {
-    public class EventWorldMapView : WireableView, IEventWorldMapView
+    public class EventWorldMapView : WireableView, IEventWorldMapView, IBaseWorldMapView
     {
 
         #region Fields

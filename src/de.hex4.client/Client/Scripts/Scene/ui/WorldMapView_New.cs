@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Alsanor.Hex4
 {
-    public class WorldMapView_New : WireableView, IWorldMapView
+    public class WorldMapView_New : WireableView, IWorldMapView, IBaseWorldMapView
     {
         private const string ANIMATION_STATE_TRIGGER_HIDE = "Hide";
         private const string ANIMATION_STATE_TRIGGER_SHOW = "Show";

@@ -75,7 +75,7 @@ namespace Alsanor.Hex4
             dragView.scrollView = scrollView;
             itemView.Init(itemData, thousandsSeparator);
 
-            if (itemData.sendType != SendType.NONE && itemData.sendAvailable)
+            if (itemData.sendType != HighscoreItemData.FacebookSendType.None && itemData.sendAvailable)
             {
                 itemView.onClick += OnItemClicked;
             }

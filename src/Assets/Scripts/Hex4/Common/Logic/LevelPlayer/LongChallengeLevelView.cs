@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using shaco;
 using Alsanor.Foundation.Json;
 using Alsanor.Hex4;
 
@@ -35,7 +36,7 @@ public class LongChallengeLevelView : UnityEngine.MonoBehaviour
 
 		if (info == null)
 		{
-			calmefen.Log.Info("LongChallengeLevelView OnClickDoorCallBack error: not found condition information by id=" + activityID);
+			shaco.Log.Info("LongChallengeLevelView OnClickDoorCallBack error: not found condition information by id=" + activityID);
 			return;
 		}
 
@@ -81,7 +82,7 @@ public class LongChallengeLevelView : UnityEngine.MonoBehaviour
 
 		if (!levelListService2.longchallengeOpenedLevelIDs.ContainsKey(levelIndex))
 		{
-			calmefen.Log.Info("LongChallengeLevelView OnClickLevelNode error: unopened level id=" + levelIndex);
+			shaco.Log.Info("LongChallengeLevelView OnClickLevelNode error: unopened level id=" + levelIndex);
 
 			var commonConfirmContext = Alsanor.Hex4.ModelInstance.Instance.commonConfirmContext;
 			var localization = Alsanor.Hex4.ModelInstance.Instance.localizationService;
@@ -94,7 +95,7 @@ public class LongChallengeLevelView : UnityEngine.MonoBehaviour
         var hasbestStars = user.GetStars(levelIndex) > 0;
 		if (hasbestStars)//如果有星星则提示玩过这一关
 		{
-			calmefen.Log.Info("LongChallengeLevelNode OnClickLevelNode: has played level id=" + levelIndex);
+			shaco.Log.Info("LongChallengeLevelNode OnClickLevelNode: has played level id=" + levelIndex);
 		}
 		else 
 		{
@@ -408,7 +409,7 @@ public class LongChallengeLevelView : UnityEngine.MonoBehaviour
 
 		if (info == null)
 		{
-			calmefen.Log.Error("LongChallengeLevelView GetConditionInfo error: not found condition information by activity id=" + activityID +" challenge id="+longchallengeID);
+			shaco.Log.Error("LongChallengeLevelView GetConditionInfo error: not found condition information by activity id=" + activityID +" challenge id="+longchallengeID);
 			return null;
 		}
 

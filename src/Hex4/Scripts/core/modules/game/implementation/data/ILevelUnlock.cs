@@ -2,5 +2,8 @@ namespace Alsanor.Hex4
 {
 	public interface ILevelUnlock : IUpdateable
 	{
+		int levelNO { get; }
+		int needCoin { get; }
+		int needFriendPoint { get; }
 	}
 }

@@ -143,7 +143,7 @@ namespace Alsanor.Hex4
 				view.defeatTip = localizationService.GetText ("stage_fail_tips_item");
 			}
 
-			if(roundStats.result == RoundResult.Lost){
+			if(roundStats.result == RoundStats.Result.Lost){
 				puzzleMissionDone.Dispatch();
 			}
 

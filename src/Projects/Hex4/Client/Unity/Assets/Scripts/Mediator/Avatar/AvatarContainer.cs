@@ -6,7 +6,8 @@ public class AvatarContainer : MonoBehaviour {
         None,
         Selected,
         Normal,
-        Disabled
+        Disabled,
+        Naked
     }
     private AvatarState _state = AvatarState.None;
 

@@ -4,6 +4,14 @@ public class AvatarTab : MonoBehaviour {
 
     public const int STATE_OPEN = 1;
     public const int STATE_CLOSE = 0;
+
+    // the tab states SetTabState takes
+    public static class State
+    {
+        public const int IsClickable = STATE_OPEN;
+        public const int UnClickable = STATE_CLOSE;
+    }
+
     public int currentState = 0;
 	public GameObject selectedObj;
 	public GameObject unSelectedObj;

@@ -1,0 +1,9 @@
+namespace Alsanor.Hex4
+{
+    public class BoostDissolveCageCompanion : BoostDissolveCompanion
+    {
+        protected override ItemTypeId dissolvedType {
+            get { return ItemTypeId.Caged; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alsanor.Hex4
+{
+    public class BoostDissolveViralCompanion : BoostDissolveCompanion
+    {
+        protected override ItemTypeId dissolvedType {
+            get { return ItemTypeId.Viral; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Alsanor.Strange.Mediators;
+
+namespace Alsanor.Hex4
+{
+	// A view shown inside a game container view (IGameContainerView).
+	public interface IManagedSubview : IMediatableView
+	{
+	}
+}
