@@ -8,12 +8,12 @@ namespace Promises
 	{
 		public static void Init()
 		{
-			Loom.QueueOnMainThread(delegate { });
+			Alsanor.Hex4.Loom.QueueOnMainThread(delegate { });
 		}
 
 		public static void Dispatch(Action action)
 		{
-			Loom.QueueOnMainThread(action);
+			Alsanor.Hex4.Loom.QueueOnMainThread(action);
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace Alsanor.UI
 	{
 		public static void QueueOnMainThread(Action action, float delaySeconds)
 		{
-			Loom.QueueOnMainThread(action, delaySeconds);
+			Alsanor.Hex4.Loom.QueueOnMainThread(action, delaySeconds);
 		}
 	}
 }

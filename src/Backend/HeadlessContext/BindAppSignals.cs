@@ -46,6 +46,7 @@ namespace Alsanor.Hex4
 			BindSignal<GetLuckyBonusSignal> ();
 			BindSignal<GetNewAvatarSignal> ();
 			BindSignal<GoToBackgroundSignal> ();
+			BindSignal<HandleGiveUpSignal> ();
 			BindSignal<HandleMatchEndSignal> ();
 			BindSignal<HideCommonTutorialSignal> ();
 			BindSignal<HideHitMessageSignal> ();
@@ -104,12 +105,14 @@ namespace Alsanor.Hex4
 			BindSignal<StartLastHurrahSignal> ();
 			BindSignal<SubtractLifeSignal> ();
 			BindSignal<SyncUserSignal> ();
+			BindSignal<TrackBoostSignal> ();
 			BindSignal<TrackBoostSignalCrossContex> ();
 			BindSignal<TrackCurrencyTransactionSignal> ();
 			BindSignal<TrackForceUpdateSignal> ();
 			BindSignal<TrackFunnelSignal> ();
 			BindSignal<TrackGachaSignal> ();
 			BindSignal<TrackLangSignal> ();
+			BindSignal<TrackMissionSignal> ();
 			BindSignal<TrackPaymentSignal> ();
 			BindSignal<TrackPuzzleSignal> ();
 			BindSignal<TrackSignal> ();

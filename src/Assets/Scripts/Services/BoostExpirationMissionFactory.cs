@@ -13,7 +13,7 @@ namespace Alsanor.Hex4
 		public int done_times;
 		public bool replace;
 
-		public MissionVO(int type, int param, int done_times, bool replace)
+		public MissionVO(int type, int param = 0, int done_times = 1, bool replace = false)
 		{
 			this.mission_type = type;
 			this.mission_param = param;

@@ -6,7 +6,6 @@ using strange.extensions.command.impl;
 using Alsanor.Foundation.Json;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Metrics = vi.app2;
 using System;
 using Object = UnityEngine.Object;
 using shaco;

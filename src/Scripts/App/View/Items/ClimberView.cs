@@ -72,7 +72,7 @@ namespace Alsanor.Hex4
 
 		private Sprite GetSprite (string color, string name)
 		{
-			return ResourcesEx.LoadResourcesOrLocal(color+"_" + name, typeof(Sprite)) as Sprite;
+			return shaco.ResourcesEx.LoadResourcesOrLocal(color+"_" + name, typeof(Sprite)) as Sprite;
 		}
 
 		public override float OnEvent (ItemEvents.Event itemEvent)

@@ -4,7 +4,6 @@ using shaco;
 using strange.extensions.signal.impl;
 using UnityEngine;
 
-using Metrics = vi.app2;
 using Debug = UnityEngine.Debug;
 namespace Alsanor.Hex4
 {

@@ -130,7 +130,7 @@ public class PositionGrid : MonoBehaviour
 		return true;
 	}
 
-	public AStartIndex GetRandomPosition(int num, List<int> forbiddenPos)
+	public AStartIndex GetRandomPosition(int num, List<int> forbiddenPos = null)
 	{		
 		List<AStartIndex> result = GetValidPositions(num, forbiddenPos);
 		if(result.Count == 0)

@@ -5,6 +5,7 @@ namespace Alsanor.Hex4
 {
 	public interface IGameHUDView : IWireableView
 	{
+		void Init(System.Collections.Generic.IList<int> starPosition, string thousandsSeparator);
 		event System.Action onPause;
 		event System.Action<int> onNewStarActivate;
 		string movesText { set; }

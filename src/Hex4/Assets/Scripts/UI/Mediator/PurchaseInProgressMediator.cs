@@ -32,7 +32,7 @@ namespace Alsanor.Hex4
 			var delay = 0.5f;
 			var target = "PurchaseOver";
 
-			Alsanor.Core.Haxe.Loom.QueueOnMainThread(() => {
+			Loom.QueueOnMainThread(() => {
 				managedViewEvent.Dispatch(_screenId + "!" + target);
 				if(buyCurrencyEnvironment.completeHandler != null){
 					buyCurrencyEnvironment.completeHandler(true);

@@ -151,7 +151,7 @@ namespace Alsanor.Hex4
 		
 		private void SyncFacebookFriendIds()
 		{
-			if(facebookService.state == global::Alsanor.Sila.Cloud.Facebook.FacebookState.LoggedIn)
+			if(facebookService.state == FacebookState.LoggedIn)
 			{
 				string string_friendsId = string.Empty;
 				var facbookUserList = facebookService.usersPlayingGame;

@@ -27,7 +27,7 @@ namespace Alsanor.Hex4
 		public IScoreRankArgs scoreRankArgs { get; set; }
 
 		[Inject]
-		public Alsanor.Sila.Cloud.Facebook.IFacebookService facebook { get; set; }
+		public IFacebookService facebook { get; set; }
 
 		[Inject]
 		public IPitayaService pitaya { get; set; }
@@ -71,7 +71,7 @@ namespace Alsanor.Hex4
 
 		private void UpdateFBLogin ()
 		{
-			view.ShowFBBt (facebook.state != Alsanor.Sila.Cloud.Facebook.FacebookState.LoggedIn);
+			view.ShowFBBt (facebook.state != FacebookState.LoggedIn);
 			scoreList.Clear ();
 			FetchScoreRank ();
 		}
@@ -84,7 +84,7 @@ namespace Alsanor.Hex4
 			}
 			view.userHead = user.head.ToString ();
 			view.userName = user.userName;
-			view.ShowFBBt (facebook.state != Alsanor.Sila.Cloud.Facebook.FacebookState.LoggedIn);
+			view.ShowFBBt (facebook.state != FacebookState.LoggedIn);
 			delayShow = scoreRankArgs.delayShow;
 			FetchScoreRank ();
 			scoreRankArgs.Reset ();
@@ -183,7 +183,7 @@ namespace Alsanor.Hex4
 		{
 			if(settings.IsInWhiteList())
 			{
-				if(facebook.state == global::Alsanor.Sila.Cloud.Facebook.FacebookState.LoggedOut)
+				if(facebook.state == FacebookState.LoggedOut)
 				{
 					commonConfirmContext.descLabel = localizationService.GetText("fb_login_notice");
 					commonConfirmContext.icon="common_icon_error";

@@ -4,6 +4,7 @@ namespace Alsanor.Hex4
 {
 	public interface IExtraMovesView : IWireableView
 	{
+		void Init(System.Collections.Generic.IList<ObjectiveProgress> progress);
 		event Action onBuyMoves;
 		event Action onContinue;
 		event Action onResumeGame;

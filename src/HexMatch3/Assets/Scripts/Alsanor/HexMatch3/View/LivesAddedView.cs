@@ -7,7 +7,7 @@ namespace Alsanor.Hex4
 	/// <summary>
 	/// Interface for ILivesAddedView
 	/// </summary>
-	public interface ILivesAddedView
+	public interface ILivesAddedView : IWireableView
 	{
 		string titleText { set; }
 		string purchaseSuccessfulText { set; }

@@ -12,7 +12,7 @@ namespace Pitaya.Utils
 		public void Send(RestfulRequest request, Action<RestfulResponse> onResponse)
 		{
 			UnityEngine.Debug.Log("PITAYA : " + request.method + " " + request.url + " : " + NO_CONNECTION);
-			Loom.QueueOnMainThread(() => onResponse(new RestfulResponse(new Dictionary<string, string>(), new byte[0], NO_CONNECTION)));
+			Alsanor.Hex4.Loom.QueueOnMainThread(() => onResponse(new RestfulResponse(new Dictionary<string, string>(), new byte[0], NO_CONNECTION)));
 		}
 	}
 }

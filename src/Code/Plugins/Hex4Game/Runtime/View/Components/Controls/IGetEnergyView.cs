@@ -4,6 +4,7 @@ namespace Alsanor.Hex4
 {
 	public interface IGetEnergyView : IWireableView
 	{
+		void Init(System.Collections.Generic.IList<EnergyPackage> list);
 		event Action onCancel;
 		event Action onAskFor;
 		event Action<int> onBuyEnergy;
