@@ -1,33 +1,15 @@
 namespace Alsanor.Hex4
 {
-	public class GameContext : Hex4Context
+	// the game as the player sees it: the headless game's init commands, then the boosts the player can use
+	public class GameContext : HeadlessGameContext
 	{
 		public GameContext (IContextView view) : base (view)
 		{}
 
-		protected override void BindAsyncInitCommands()
-		{
-			BindAsyncInitContextSignal ()
-				.To<BindGameModels>()
-				.To<BindGameCommands>()
-				.To<BindCrossContextToGame>()
-				.To<BindGameSignals>()
-				.To<BindGameMediators>()
-				.To<InitRound>()
-				.To<InitCompanion>()
-				.To<InitGamePhases>()
-				.To<InitBoard>()
-				.To<InitNeighborMap>()
-				.To<InitAllBoardItems>()
-				.To<InitRandomColors>()
-				.To<InitConnections>()
-				.To<InitBoostInfo>()
-				.To<InitGame>();
-		}
-
 		protected override void BindSyncInitCommands()
 		{
-			BindSyncInitContextSignal ();
+			BindSyncInitContextSignal ()
+				.To<InitBoostInfo>();
 		}
 	}
 }

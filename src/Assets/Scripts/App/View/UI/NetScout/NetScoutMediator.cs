@@ -36,10 +36,22 @@ namespace Alsanor.Hex4
         
         public override void OnRegister()
         {
+            saveUser.AddListener(OnSave);
+            serverCommunicationErrorSignal.AddListener(ServerCommunicationError);
+            serverCommunicationSignal.AddListener(ServerCommunication);
+            fbLoginOKSignal.AddListener(OnFBLoginOKSignal);
+            view.onRetry += OnRetry;
+            view.onRestart += OnRestart;
         }
 
         public override void OnRemove()
         {
+            saveUser.RemoveListener(OnSave);
+            serverCommunicationErrorSignal.RemoveListener(ServerCommunicationError);
+            serverCommunicationSignal.RemoveListener(ServerCommunication);
+            fbLoginOKSignal.RemoveListener(OnFBLoginOKSignal);
+            view.onRetry -= OnRetry;
+            view.onRestart -= OnRestart;
         }
 
         void OnSave(bool isLocal = false)
