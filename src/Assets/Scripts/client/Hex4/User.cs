@@ -1381,35 +1381,25 @@ namespace Alsanor.Hex4
 
 		private static int ReadInt(JSONNode data, string key, int fallback)
 		{
-			try
-			{
-				return data.GetInt(key, fallback);
-			}
-			catch (Exception e)
-			{
-				Log.Error("USER : could not read " + key, e.Message);
-				return fallback;
-			}
+			return Read(key, fallback, data.GetInt);
 		}
 
 		private static long ReadLong(JSONNode data, string key, long fallback)
 		{
-			try
-			{
-				return data.GetLong(key, fallback);
-			}
-			catch (Exception e)
-			{
-				Log.Error("USER : could not read " + key, e.Message);
-				return fallback;
-			}
+			return Read(key, fallback, data.GetLong);
 		}
 
 		private static bool ReadBool(JSONNode data, string key, bool fallback)
 		{
+			return Read(key, fallback, data.GetBoolean);
+		}
+
+		// a field that cannot be read keeps its value
+		private static T Read<T>(string key, T fallback, Func<string, T, T> get)
+		{
 			try
 			{
-				return data.GetBoolean(key, fallback);
+				return get(key, fallback);
 			}
 			catch (Exception e)
 			{
