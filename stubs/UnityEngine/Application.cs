@@ -31,8 +31,6 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
-		public static bool isEditor { get { return false; } }
-
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static void OpenURL(string url)

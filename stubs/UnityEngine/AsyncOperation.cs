@@ -4,8 +4,6 @@ namespace UnityEngine
 	// Nothing loads in the background here: an operation is done when it is returned.
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-
 		public float progress { get { return 1f; } }
 	}
 }

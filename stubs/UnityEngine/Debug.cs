@@ -15,11 +15,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write("[Exception] ", exception); }
 		public static void LogException(Exception exception, Object context) { Write("[Exception] ", exception); }
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write("[Log] ", string.Format(format, args));
-		}
-
 		static void Write(string prefix, object message)
 		{
 			Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));

@@ -75,9 +75,5 @@ namespace UnityEngine
 			return PlayerLoop.IsInvoking(this, methodName);
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

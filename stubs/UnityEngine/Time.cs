@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return Step * s_TimeScale; } }
 		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-		public static float unscaledDeltaTime { get { return Step; } }
 		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float fixedDeltaTime { get; set; } = Step;

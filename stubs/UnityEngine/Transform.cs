@@ -162,12 +162,6 @@ namespace UnityEngine
 				Divide(unrotated.z, m_LocalScale.z));
 		}
 
-		// Moves along the transform's own axes.
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
-		}
-
 		// Rotates by angle degrees about an axis of the transform's own space.
 		public void Rotate(Vector3 axis, float angle)
 		{
@@ -181,32 +175,12 @@ namespace UnityEngine
 			return false;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null) return;
 			var siblings = m_Parent.m_Children;
 			siblings.Remove(this);
 			siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (var child in m_Children.ToArray()) child.SetParent(null, true);
 		}
 
 		// foreach (Transform child in transform): the children as they were when the loop began.

@@ -41,12 +41,6 @@ namespace strange.extensions.signal.impl
 			_onceListeners.Remove(listener);
 		}
 
-		public void RemoveAllListeners()
-		{
-			_listeners.Clear();
-			_onceListeners.Clear();
-		}
-
 		protected void Invoke(params object[] args)
 		{
 			foreach (var listener in _listeners.ToArray())
