@@ -6,7 +6,9 @@
 //   screen           prints the active screens with their labels' texts and sprite names
 //   quit
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Alsanor.Hex4;
 using UnityEngine;
 
@@ -27,8 +29,8 @@ namespace Hex4.Host
 				{
 					case "quit": return;
 					case "frames": PlayerLoop.RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1); break;
-					case "tap": Tap(Find(words[1])); break;
-					case "drag": Drag(Find(words[1]), Find(words[2])); break;
+					case "tap": Tap(words[1]); break;
+					case "drag": Drag(words[1], words[2]); break;
 					case "screen": Screen(); break;
 					default: Console.WriteLine("unknown command: " + words[0]); break;
 				}
@@ -43,8 +45,9 @@ namespace Hex4.Host
 		}
 
 		// as NGUI's UICamera delivers a tap (press, release, click), and FingerGestures' tap recognizers see it
-		static void Tap(GameObject go)
+		public static void Tap(string path)
 		{
+			var go = Find(path);
 			if (go == null) return;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -54,8 +57,9 @@ namespace Hex4.Host
 		}
 
 		// a swipe from one object to another, as FingerGestures' drag recognizers see it
-		static void Drag(GameObject from, GameObject to)
+		public static void Drag(string fromPath, string toPath)
 		{
+			GameObject from = Find(fromPath), to = Find(toPath);
 			if (from == null || to == null) return;
 			FingerGestures.SimulateDrag(from, to);
 			PlayerLoop.RunFrame();
@@ -68,12 +72,21 @@ namespace Hex4.Host
 				Print(root.transform, 0);
 		}
 
+		// the animator's "state" integer, which picks what a node or a widget shows (locked, current, stars...)
+		static string AnimatorState(Animator animator)
+		{
+			var integers = typeof(Animator).GetField("m_Integers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(animator) as Dictionary<int, int>;
+			int state;
+			return integers != null && integers.TryGetValue(Animator.StringToHash("state"), out state) ? "state=" + state : null;
+		}
+
 		static void Print(Transform t, int depth)
 		{
 			if (!t.gameObject.activeInHierarchy) return;
 			var shown = t.GetComponents<Component>()
 				.SelectMany(c => new[] { "text", "spriteName" }.Select(p => c.GetType().GetProperty(p)).Where(p => p != null)
 				.Select(p => p.Name + "=" + p.GetValue(c, null)))
+				.Concat(t.GetComponents<Animator>().Select(AnimatorState).Where(s => s != null))
 				.ToArray();
 			Console.WriteLine(new string(' ', depth * 2) + t.name + (shown.Length > 0 ? "  " + string.Join("  ", shown) : ""));
 			for (int i = 0; i < t.childCount; i++)

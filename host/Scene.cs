@@ -37,6 +37,12 @@ namespace Hex4.Host
 
 			new GameObject("LocalFontContainer").AddComponent<LocalFontContainer>();
 
+			// the mask that takes the taps while the screens are locked (NGUIMask.LockUI)
+			var mask = new GameObject("NGUIMask");
+			mask.SetActive(false);
+			mask.AddComponent<NGUIMask>().mask = Child(mask, "Blocker");
+			mask.SetActive(true);
+
 			uiRoots.Clear();
 			var uiRoot = new GameObject("UI Root");
 			uiRoot.tag = "UI";
@@ -48,6 +54,8 @@ namespace Hex4.Host
 			app.SetActive(false);
 			var appView = app.AddComponent<AppContextView>();
 			appView.appBackgroundView = Child(app, "Background").AddComponent<BackgroundView>();
+			appView.appBackgroundView.background = Child(appView.appBackgroundView.gameObject, "Texture").AddComponent<UITexture>();
+			appView.appBackgroundView.lastHurrahAnimation = Child(appView.appBackgroundView.gameObject, "LastHurrah");
 			appView.uiAnimationView = Child(app, "UIAnimation").AddComponent<MediatableView>();
 			app.SetActive(true);
 			return app;

@@ -514,6 +514,8 @@ namespace UnityEngine
 		{
 			if (value == "null" && !type.IsValueType) return null;
 			if (typeof(Object).IsAssignableFrom(type)) return ParseObject(build, value, type);
+			// an object-typed value (an EventDelegate parameter's): an object of this prefab, a component with ":Type"
+			if (type == typeof(object)) return ParseObject(build, value, value.Contains(":") ? typeof(Component) : typeof(GameObject));
 			return ParsePlain(value, type);
 		}
 

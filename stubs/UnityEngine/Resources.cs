@@ -90,17 +90,25 @@ namespace UnityEngine
 			}
 		}
 
-		// The file for a Resources path ("Configuration/levels" -> Resources/Configuration/levels.json).
+		// The file for a Resources path ("Configuration/levels" -> Resources/Configuration/levels.json); as in
+		// Unity, the path's case does not matter (an exact match first).
 		static string FindFile(string path, Type type)
 		{
-			string full = Path.Combine(Folder, path.Replace('\\', '/'));
-			string directory = Path.GetDirectoryName(full), name = Path.GetFileName(full);
-			if (string.IsNullOrEmpty(name) || !Directory.Exists(directory)) return null;
-			var files = Directory.GetFiles(directory, name + ".*");
+			var parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return null;
+			string directory = Folder;
+			for (int i = 0; i < parts.Length - 1 && directory != null; i++)
+				directory = Match(Directory.Exists(directory) ? Directory.GetDirectories(directory) : new string[0], parts[i], Path.GetFileName);
+			if (directory == null || !Directory.Exists(directory)) return null;
+			string name = parts[parts.Length - 1];
+			var files = Directory.GetFiles(directory);
 			Array.Sort(files, StringComparer.Ordinal);
-			foreach (var file in files)
-				if (Path.GetFileNameWithoutExtension(file) == name && Makes(KindOf(file), type)) return file;
-			return null;
+			return Match(Array.FindAll(files, file => Makes(KindOf(file), type)), name, Path.GetFileNameWithoutExtension);
+		}
+
+		static string Match(string[] paths, string name, Func<string, string> nameOf)
+		{
+			return Array.Find(paths, p => nameOf(p) == name) ?? Array.Find(paths, p => string.Equals(nameOf(p), name, StringComparison.OrdinalIgnoreCase));
 		}
 
 		// GameObjects made while GameObject.s_AssetDepth > 0 are assets: outside the scene and given no

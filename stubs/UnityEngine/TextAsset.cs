@@ -25,5 +25,11 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes { get { return m_Bytes; } }
+
+		// as in Unity, the text
+		public override string ToString()
+		{
+			return text;
+		}
 	}
 }

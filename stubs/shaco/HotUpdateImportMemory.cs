@@ -8,17 +8,22 @@ namespace shaco
 {
 	// Reads an asset bundle that the hot update downloaded. There is no bundle format here: a bundle is
 	// the folder HotUpdateHelper.Folder/<bundle path in lower case>, each of its files an asset named
-	// after the file without extension. Nothing downloads bundles here, so a bundle no one put there
-	// is empty and Read finds nothing.
+	// after the file without extension. Nothing downloads bundles here: a bundle that was not downloaded
+	// is the one the app ships with, the Resources folder beside a bundle path under
+	// ResourcesEx.DEFAULT_PREFIX_PATH ("assets/resources/configuration/general": Resources/configuration).
 	public class HotUpdateImportMemory
 	{
 		Dictionary<string, byte[]> m_Files;
+		string m_Shipped;
 
 		// Reads the bundle's files into memory (the bundle built for the running platform).
 		public void CreateByMemoryAutoPlatform(string pathAssetBundle)
 		{
 			m_Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+			m_Shipped = null;
 			string folder = HotUpdateHelper.BundleFolder(pathAssetBundle);
+			string path = (pathAssetBundle ?? "").Replace('\\', '/').ToLowerInvariant();
+			if (!Directory.Exists(folder) && path.StartsWith(ResourcesEx.DEFAULT_PREFIX_PATH)) m_Shipped = Path.GetDirectoryName(path.Substring(ResourcesEx.DEFAULT_PREFIX_PATH.Length));
 			if (!Directory.Exists(folder)) return;
 			foreach (var file in Directory.GetFiles(folder))
 				m_Files[Path.GetFileNameWithoutExtension(file)] = File.ReadAllBytes(file);
@@ -28,6 +33,7 @@ namespace shaco
 		// data here, a blank T named after it (null for GameObjects and components: no prefabs in bundles).
 		public T Read<T>(string fileName) where T : UnityEngine.Object
 		{
+			if (m_Shipped != null && fileName != null) return Resources.Load<T>(m_Shipped + "/" + Path.GetFileNameWithoutExtension(fileName));
 			byte[] bytes;
 			if (m_Files == null || fileName == null || !m_Files.TryGetValue(Path.GetFileNameWithoutExtension(fileName), out bytes)) return null;
 			string name = Path.GetFileNameWithoutExtension(fileName);
@@ -42,6 +48,7 @@ namespace shaco
 		public void Close(bool unloadAllLoadedObjects)
 		{
 			m_Files = null;
+			m_Shipped = null;
 		}
 	}
 }

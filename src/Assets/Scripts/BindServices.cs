@@ -123,6 +123,7 @@ namespace Alsanor.Hex4
 			if(Log.AssertFatal(service != null, "Could not bind ConfigService"))
 			{
 				injectionBinder.Bind<IConfigService>().ToValue(service);
+				service.LoadBundleConfig();
 				Log.Info("INIT : BOUND CONFIG SERVICE");
 			}
 		}

@@ -22,6 +22,7 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<GetLuckyBonusSignal> ().To<GetLuckyBonus> ().Pooled ();
 			commandBinder.Bind<GoBackToEditorSignal> ().To<GoBackToEditor> ().Pooled ();
 			commandBinder.Bind<InitManagedViewsSignal> ().To<InitManagedViews> ().Pooled ();
+			commandBinder.Bind<ManagedViewEventSignal> ().To<HandleManagedViewEvent> ().Pooled ();
 			commandBinder.Bind<LevelToObjectivesSignal> ().To<LevelToObjectives> ().Pooled ();
 			commandBinder.Bind<MissionDoneSignal> ().To<MissionDone> ().Pooled ();
 			commandBinder.Bind<RedirectToUpdateSiteSignal> ().To<RedirectToUpdateSite> ().Pooled ();

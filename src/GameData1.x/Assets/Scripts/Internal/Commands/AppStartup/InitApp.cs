@@ -94,6 +94,8 @@ public class InitApp : strange.extensions.command.impl.Command
 
 		Log.Info ("INIT APP DONE.");
 
+		managedViewEvent.Dispatch("!ShowWorldMap");
+
 		if (configs.enforceUpdate)
 		{
 			managedViewEvent.Dispatch("!ShowUpdate");
