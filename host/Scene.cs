@@ -13,11 +13,13 @@ namespace Hex4.Host
 	{
 		public static readonly List<GameObject> uiRoots = new List<GameObject>();
 
-		public static GameObject Create()
+		// serverUrl: where the game server is, when not at PitayaService's own setting
+		public static GameObject Create(string serverUrl = null)
 		{
 			var services = new GameObject("Services");
 			services.tag = "Services";
-			services.AddComponent<PitayaService>();
+			var pitaya = services.AddComponent<PitayaService>();
+			if (serverUrl != null) pitaya.serverUrl = serverUrl;
 			services.AddComponent<TickService>();
 			services.AddComponent<LifeCycleService>();
 			services.AddComponent<TrackingService>();

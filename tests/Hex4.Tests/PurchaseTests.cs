@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Alsanor.Foundation.Json;
 using Alsanor.Hex4;
+using Pitaya.Server;
 using Pitaya.Services;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -11,7 +12,7 @@ namespace Hex4.Tests
 {
 	// The shop's purchase, started as AddCurrencyMediator starts one (IAPService.Instance.PurchaseProduct
 	// after InitProducts), through the game's IAPService, PitayaService and HandlePurchaseFinished, against
-	// the Unity IAP stand-in (no store: nothing is paid) and the game server's absence (no connection).
+	// the Unity IAP stand-in (no store: nothing is paid) and the game server's stand-in (it knows no receipt).
 	[Collection(PlayerLoopCollection.Name)]
 	public class PurchaseTests
 	{
@@ -42,7 +43,7 @@ namespace Hex4.Tests
 
 		// The Services object with the game's server client and IAP service, set up as BindServices does,
 		// and the purchase-finished signal carried out by HandlePurchaseFinished as the app binds it.
-		static Shop OpenShop()
+		static Shop OpenShop(string serverUrl)
 		{
 			PlayerLoop.Reset();
 			var shop = new Shop();
@@ -53,6 +54,7 @@ namespace Hex4.Tests
 
 			var services = new GameObject("Services");
 			shop.pitaya = services.AddComponent<PitayaService>();
+			shop.pitaya.serverUrl = serverUrl;
 			shop.iap = services.AddComponent<IAPService>();
 			Assert.Same(shop.iap, IAPService.Instance);
 
@@ -93,7 +95,7 @@ namespace Hex4.Tests
 		[Fact]
 		public void APurchaseFromTheShop_ComesBackUnpaid_AndTheUserOwnsWhatItOwnedBefore()
 		{
-			Shop shop = OpenShop();
+			Shop shop = OpenShop("http://localhost:1/pitaya");
 			string ownedBefore = Owned(shop.user);
 			int afPurchasesBefore = AppsFlyer.trackedEvents.FindAll(e => e.Key == "af_purchase").Count;
 
@@ -112,22 +114,26 @@ namespace Hex4.Tests
 		}
 
 		[Fact]
-		public void APurchaseTheStoreStandInIsToldToPay_IsNotGranted_WithoutTheServersValidation()
+		public void APurchaseTheStoreStandInIsToldToPay_IsNotGranted_WhenTheServerRefusesItsReceipt()
 		{
-			Shop shop = OpenShop();
-			string ownedBefore = Owned(shop.user);
-			int confirmedBefore = UnityPurchasing.purchasesConfirmed.Count;
+			GameServer server;
+			string url = StartTests.StartServer(out server);
+			try
+			{
+				Shop shop = OpenShop(url);
+				string ownedBefore = Owned(shop.user);
+				UnityPurchasing.StandInPayNextPurchase("GPA.0000-test", "{\"receipt\":\"test\"}");
+				shop.iap.PurchaseProduct(DIAMONDS);
+				PlayerLoop.RunFrames(5);
 
-			UnityPurchasing.StandInPayNextPurchase("GPA.0000-test", "{\"receipt\":\"test\"}");
-			shop.iap.PurchaseProduct(DIAMONDS);
-			PlayerLoop.RunFrames(5);
-
-			// the receipt went to the game server, which cannot be reached here: no answer, nothing granted
-			Assert.False(shop.pitaya.isServerConect);
-			Assert.Equal(0, shop.validatedOk);
-			Assert.Equal(0, shop.purchasesFinished);
-			Assert.Equal(confirmedBefore, UnityPurchasing.purchasesConfirmed.Count);
-			Assert.Equal(ownedBefore, Owned(shop.user));
+				Assert.Equal(0, shop.validatedOk);
+				Assert.Equal(0, shop.purchasesFinished);
+				Assert.Equal(ownedBefore, Owned(shop.user));
+			}
+			finally
+			{
+				server.Stop();
+			}
 		}
 	}
 }

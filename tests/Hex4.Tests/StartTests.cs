@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Pitaya.Server;
+using Pitaya.Services;
 using Alsanor.Hex4;
 using Hex4.Host;
 using strange.extensions.context.impl;
@@ -23,13 +27,34 @@ namespace Hex4.Tests
 			Environment.SetEnvironmentVariable("HEX4_DATA", null);
 		}
 
-		// the app started as the host starts it, for a new player (an empty data folder)
-		internal static void StartNewPlayer(int frames)
+		internal static string NewFolder()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "hex4-test-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("HEX4_DATA", data);
-			Scene.Create();
+			return Path.Combine(Path.GetTempPath(), "hex4-test-" + Guid.NewGuid().ToString("N"));
+		}
+
+		// the app started as the host starts it, for a new player (an empty data folder)
+		internal static void StartNewPlayer(int frames, string serverUrl = null)
+		{
+			Environment.SetEnvironmentVariable("HEX4_DATA", NewFolder());
+			Scene.Create(serverUrl);
 			PlayerLoop.RunFrames(frames);
+		}
+
+		// the game server's stand-in, in this process on a free port; its url for PitayaService
+		internal static string StartServer(out GameServer server)
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server = new GameServer(NewFolder());
+			server.Start("http://localhost:" + port + "/pitaya/");
+			return "http://localhost:" + port + "/pitaya";
+		}
+
+		static string UserId()
+		{
+			return GameObject.Find("Services").GetComponent<PitayaService>().GetPitayaUserIDData().user_id;
 		}
 
 		static string Text(string path)
@@ -69,6 +94,28 @@ namespace Hex4.Tests
 			Assert.Same(services.GetComponent<TickService>(), binder.GetInstance<ITickService>());
 			Assert.Same(services.GetComponent<ConfigService>(), binder.GetInstance<IConfigService>());
 			Assert.Same(services.GetComponent<UserDataService>(), binder.GetInstance<IUserDataService>());
+		}
+	
+		[Fact]
+		public void TheAppLogsInToTheGameServerAndLogsInAgainAsTheSameUserFromWhatItSaved()
+		{
+			GameServer server;
+			string url = StartServer(out server);
+			try
+			{
+				StartNewPlayer(10, url);
+				string id = UserId();
+				Assert.False(string.IsNullOrEmpty(id));
+
+				PlayerLoop.Reset();
+				Scene.Create(url);
+				PlayerLoop.RunFrames(10);
+				Assert.Equal(id, UserId());
+			}
+			finally
+			{
+				server.Stop();
+			}
 		}
 	}
 }

@@ -29,8 +29,8 @@ namespace Pitaya.Services
 		private const string USER_ID_DATA_FILENAME = "pitayaUserIDData";
 		private static readonly DateTime UNIX_EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-		// the game server; this machine here
-		public string serverUrl = "http://localhost/pitaya";
+		// the game server: the stand-in on this machine (stubs/GameServer)
+		public string serverUrl = "http://localhost:5080/pitaya";
 
 		private IRestfulTransport _transport;
 		private PitayaUserIDData _userIDData;
@@ -70,7 +70,7 @@ namespace Pitaya.Services
 
 		void Awake()
 		{
-			_transport = new NoConnectionTransport();
+			_transport = new HttpTransport();
 			_userIDData = LoadUserIDData();
 			activityArray = JSON.Factory.CreateArray();
 			invite_id = string.Empty;
@@ -128,6 +128,7 @@ namespace Pitaya.Services
 				_userIDData.password = content.GetString("password", _userIDData.password);
 				invite_id = content.GetString("invite_code", invite_id);
 				SaveUserIDData();
+				Log.Info("PITAYA : LOGGED IN AS " + _userIDData.user_id);
 			}
 			SyncActivityConfig();
 			Post("notice/config", new Dictionary<string, object>(), OnNoticeConfigAnswer, false);
