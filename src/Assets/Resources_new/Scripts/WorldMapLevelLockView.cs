@@ -36,6 +36,12 @@ namespace Alsanor.Hex4
 			}
 		}
 
+		// the lock node's button: the map's view hears of the tap (WorldMapMediator.ClickHandleLockLevel)
+		public void OnLevelLockClick()
+		{
+			GetComponentInParent<WorldMapView_New>().OnLevelLockClicked(levelNum);
+		}
+
 		public void PlayClickAnimation()
 		{
 			if (gameObject.activeInHierarchy)

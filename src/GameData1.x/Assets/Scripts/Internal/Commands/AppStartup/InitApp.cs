@@ -94,7 +94,8 @@ public class InitApp : strange.extensions.command.impl.Command
 
 		Log.Info ("INIT APP DONE.");
 
-		managedViewEvent.Dispatch("!ShowWorldMap");
+		// the first screen once the server's login round is over, as the loading scene waited for it
+		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch("!ShowWorldMap"));
 
 		if (configs.enforceUpdate)
 		{

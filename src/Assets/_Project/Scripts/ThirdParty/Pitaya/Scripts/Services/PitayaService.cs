@@ -110,6 +110,8 @@ namespace Pitaya.Services
 			_user = user;
 			_saveUser = saveUser;
 
+			// on communication until the login and its activity config are answered (InitApp waits for it)
+			isOnCommunication = true;
 			var parameters = new Dictionary<string, object>();
 			Post("user/login", parameters, OnLoginAnswer, false);
 		}
@@ -119,6 +121,7 @@ namespace Pitaya.Services
 			JSONNode answer = ParseAnswer(json);
 			if (answer == null || answer.GetInt("status", 0) != STATUS_OK)
 			{
+				isOnCommunication = false;
 				return;
 			}
 			JSONNode content = answer.GetNode("content", null);
@@ -152,6 +155,7 @@ namespace Pitaya.Services
 				{
 					activityArray = answer.GetCollection("content", JSON.Factory.CreateArray());
 				}
+				isOnCommunication = false;
 			}, false);
 		}
 

@@ -1,0 +1,86 @@
+using System;
+using Alsanor.Hex4;
+using Hex4.Host;
+using Pitaya.Server;
+using Program = Hex4.Host.Program;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+
+namespace Hex4.Tests
+{
+	// The world map from the start, for a player who has won levels, with the game server that turns the event map on.
+	[Collection(PlayerLoopCollection.Name)]
+	public class WorldMapTests : IDisposable
+	{
+		GameServer _server;
+
+		public WorldMapTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			if (_server != null) _server.Stop();
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		// the app started as the host starts it, with the save of a player who has won levels 1..won
+		internal static string StartSavedPlayer(int won, out GameServer server, int frames = 60)
+		{
+			string url = StartTests.StartServer(out server);
+			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
+			var user = new User();
+			for (int i = 0; i < won; i++)
+			{
+				user.SetScore(i, 1000);
+				user.SetStars(i, 3);
+			}
+			user.energy = 5;
+			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			PlayerLoop.Reset();
+			Scene.Create(url);
+			PlayerLoop.RunFrames(frames);
+			return url;
+		}
+
+		static T Get<T>()
+		{
+			return CrossContext.firstContext.injectionBinder.GetInstance<T>();
+		}
+
+		static GameObject LevelNode(int level)
+		{
+			int map = (level - 1) / 12 + 1, place = (level - 1) % 12 + 1;
+			return GameObject.Find("WorldMapScreen/WorldMap/Root/Maps/Map" + map + "/Path/" + place + "/" + level);
+		}
+
+		[Fact]
+		public void TheMapOpensTheLevelsWonAndTheNext_ALockedLevelDoesNotStart_AndTheEventButtonLeadsToTheEventMap()
+		{
+			StartSavedPlayer(10, out _server);
+			var levels = Get<ILevelList>();
+
+			Assert.Equal(3, LevelNode(10).GetComponent<Animator>().GetInteger("state"));
+			Assert.Equal(WorldMapLevelView_New.Current, LevelNode(11).GetComponent<Animator>().GetInteger("state"));
+			Assert.Equal(WorldMapLevelView_New.Locked, LevelNode(12).GetComponent<Animator>().GetInteger("state"));
+
+			levels.currentLevelIndex = 0;
+			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map1/Path/12/12");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(0, levels.currentLevelIndex);
+			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map1/Path/11/11");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(10, levels.currentLevelIndex);
+
+			Program.Tap("BottomAppHUDScreen/BottomAppHUD/EventIn");
+			PlayerLoop.RunFrames(300);
+			Assert.Equal("EventWorldMap|BottomAppHUD|AppHUD", Get<IUIFlow>().screenStack);
+			var firstEventLevel = GameObject.Find("EventWorldMapScreen/EventWorldMap/Root/PanelActivity/21/Map1/nodes/1/1_offset/1");
+			Assert.Equal("1", firstEventLevel.GetComponentInChildren<UILabel>().text);
+			Assert.Equal(WorldMapLevelView_New.Current, firstEventLevel.GetComponent<Animator>().GetInteger("state"));
+		}
+	}
+}
