@@ -70,8 +70,8 @@ namespace Alsanor.Hex4
 				var character = characterList.GetCharacterByID(item.best_char);
 				if (character != null)
 				{
-					view.subTitleText = string.Format(localizationService.GetText("special_title1_key"), localizationService.GetText(character.avatar_name));
-					view.descriptionText = string.Format(localizationService.GetText("special_unplay_key"), localizationService.GetText(character.avatar_name));
+					view.subTitleText = string.Format(localizationService.GetText("special_title1_key"), character.avatar_name);
+					view.descriptionText = string.Format(localizationService.GetText("special_unplay_key"), character.avatar_name);
 				}
 			}
 			view.Refresh();
