@@ -1,9 +1,10 @@
 // The main scene's root objects, as the Unity scene holds them: the Services object with the service
-// components BindServices looks up, the UI root, the font container, and last the app's ContextView,
-// whose Awake starts the app context and its init commands.
+// components BindServices looks up, the UI root, the font container, the board items' sprite registry and
+// spawn pool, and last the app's ContextView, whose Awake starts the app context and its init commands.
 using System.Collections.Generic;
 using Alsanor.Hex4;
 using Alsanor.Strange.Mediators;
+using PathologicalGames;
 using Pitaya.Services;
 using UnityEngine;
 
@@ -51,6 +52,16 @@ namespace Hex4.Host
 			uiRoot.AddComponent<UIRootView>();
 			uiRoots.Add(uiRoot);
 
+			// the board's scene objects: the items' sprites by name (SpriteRegistry, found by its tag) and the "Gems"
+			// pool that keeps the items' sprite layers (BoardItemLayer) across games
+			Object.Instantiate(Resources.Load<GameObject>("Prefabs/Game/SpriteRegistry")).name = "SpriteRegistry";
+			var gems = new GameObject("GemsPool");
+			gems.SetActive(false);
+			var pool = gems.AddComponent<SpawnPool>();
+			pool.poolName = "Gems";
+			pool._perPrefabPoolOptions.Add(new PrefabPool { prefab = Resources.Load<GameObject>("Prefabs/Game/BoardItemLayer").transform });
+			gems.SetActive(true);
+
 			// as the scene is loaded: the app's fields are set before its Awake, which activation calls
 			var app = new GameObject("App");
 			app.SetActive(false);
@@ -58,7 +69,7 @@ namespace Hex4.Host
 			appView.appBackgroundView = Child(app, "Background").AddComponent<BackgroundView>();
 			appView.appBackgroundView.background = Child(appView.appBackgroundView.gameObject, "Texture").AddComponent<UITexture>();
 			appView.appBackgroundView.lastHurrahAnimation = Child(appView.appBackgroundView.gameObject, "LastHurrah");
-			appView.uiAnimationView = Child(app, "UIAnimation").AddComponent<MediatableView>();
+			appView.uiAnimationView = Child(app, "UIAnimation").AddComponent<UIAnimationView_UGUI>();
 			app.SetActive(true);
 			return app;
 		}

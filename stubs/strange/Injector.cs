@@ -155,15 +155,11 @@ namespace strange.extensions.injector.impl
 
 		public void Unbind(Type type) { Unbind(type, null); }
 
+		// As StrangeIoC's cross-context binder: the context's own binding goes; a binding it shared with the
+		// other contexts stays shared (they still find it), while this context finds what it binds next.
 		public void Unbind(Type type, object name)
 		{
-			InjectionBinding binding;
-			if (_bindings.TryGetValue(Key(type, name), out binding))
-			{
-				_bindings.Remove(Key(type, name));
-				if (binding.crossContext && crossContextBinder != null)
-					crossContextBinder._bindings.Remove(Key(type, name));
-			}
+			_bindings.Remove(Key(type, name));
 		}
 
 		public IInjectionBinding GetBinding<T>() { return GetBinding(typeof(T), null); }

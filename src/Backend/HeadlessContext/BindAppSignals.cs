@@ -117,6 +117,7 @@ namespace Alsanor.Hex4
 			BindSignal<TrackPuzzleSignal> ();
 			BindSignal<TrackSignal> ();
 			BindSignal<TrackSocialSignal> ();
+			BindSignal<TurnEndSignal> ();
 			BindSignal<UITransitionSignal> ();
 			BindSignal<UnlockEntrySignal> ();
 			BindSignal<UnlockLevelSignal> ();

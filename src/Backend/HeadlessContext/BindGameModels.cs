@@ -5,9 +5,15 @@ namespace Alsanor.Hex4
 {
 	public class BindGameModels : Command
 	{
+		[Inject]
+		public ILevelList levelList { get; set; }
+
 		#region implemented abstract members of Command
 		public override void Execute ()
 		{
+			// the level the player chose
+			injectionBinder.Bind<ILevel> ().ToValue (levelList.level);
+
             BindModel<ICrossContextSignalCache,CrossContextSignalCache> ();
             BindModel<IMediatorMapping,MediatorMapping> ();
             BindModel<IMediatorCache,MediatorCache> ();

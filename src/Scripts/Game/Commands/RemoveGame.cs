@@ -40,6 +40,7 @@ namespace Alsanor.Hex4
         {
 
             game.loaded = false;
+            uiState.gameState.Reset();
 
             objClean.Dispatch();
             ClearGamePhases();

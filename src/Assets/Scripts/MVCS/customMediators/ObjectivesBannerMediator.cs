@@ -35,7 +35,6 @@ namespace Alsanor.Hex4
         protected override void TearDown()
         {
             view.onContinue -= Continue;
-            view.onHidden -= OnHidden;
             view.onClick -= Hide;
         }
 
@@ -85,6 +84,8 @@ namespace Alsanor.Hex4
 
         private void OnHidden()
         {
+            // the view tells it is hidden as it is removed, after TearDown: the handler goes once it has run
+            view.onHidden -= OnHidden;
             startGame.Dispatch();
         }
     }

@@ -75,6 +75,7 @@ public class BoardView : MediatableView, IBoardView
 	public void AddTouchCollider(float x, float y, int index)
     {
         GameObject go = ViewUtilitites.CreateChildObjectFromPrefab("Prefabs/Game/TouchCollider", gameObject);
+        go.name += "_" + index;
         Vector3 localPos = go.transform.localPosition;
         localPos.x = x;
         localPos.y = y;

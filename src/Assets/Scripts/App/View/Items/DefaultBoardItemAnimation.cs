@@ -35,6 +35,7 @@ namespace Alsanor.Hex4
         private static readonly Dictionary<ItemEventId, string> eventAnimationMapping = new Dictionary<ItemEventId, string>
         {
             { ItemEventId.Bounce, "onGem_bounce" },
+            { ItemEventId.Idle, "onGem_idle" },
             { ItemEventId.Hint, "onGem_hint" },
 			{ ItemEventId.Triggered, "onGem_hint" },
             { ItemEventId.Dissolve, "onGem_dissolve" },

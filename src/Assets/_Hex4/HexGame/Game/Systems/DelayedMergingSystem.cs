@@ -39,6 +39,7 @@ namespace Alsanor.Hex4
 
                     initItem.Dispatch(item, step.typeId, boardPosition.index, new InitItemOptionsVO{ initFromLevelData = false });
                     item.AddComponent(CId.MovePath, mp);
+                    item.AddComponent(CId.DelayedMerging, mergeComponent);
 
                     if(isCompanionSkillAdd)
                     {

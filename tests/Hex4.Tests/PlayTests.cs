@@ -1,0 +1,63 @@
+using System;
+using Alsanor.Hex4;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+using Program = Hex4.Host.Program;
+
+namespace Hex4.Tests
+{
+	// A level started from the map as a player starts it, and played with drags on the board.
+	[Collection(PlayerLoopCollection.Name)]
+	public class PlayTests : IDisposable
+	{
+		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
+		const string HUD = "GameHUDScreen/GameHUD/TopBar/";
+
+		public PlayTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		// a new player: the map opens level 1's pre-start, whose start leads through the loading screen to the board
+		internal static void StartLevelOne()
+		{
+			StartTests.StartNewPlayer(300);
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(400);
+		}
+
+		static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void ASwapThatMatchesClearsTheGemsScoresAndUsesAMove_OneThatDoesNotChangesNothing()
+		{
+			StartLevelOne();
+			Assert.Equal(4, CrossContext.firstContext.injectionBinder.GetInstance<IUser>().energy);
+			string moves = Text(HUD + "Moves/Amount");
+			Assert.Equal("12", Text(HUD + "Objectives/ObjectiveStage/Amount"));
+
+			// level 1's four red gems around place 45
+			Program.Drag(BOARD + 38, BOARD + 45);
+			PlayerLoop.RunFrames(200);
+			Assert.Equal((int.Parse(moves) - 1).ToString(), Text(HUD + "Moves/Amount"));
+			Assert.Equal("8", Text(HUD + "Objectives/ObjectiveStage/Amount"));
+			string score = Text(HUD + "Score/Amount");
+			Assert.NotEqual("#0", score);
+
+			Program.Drag(BOARD + 8, BOARD + 9);
+			PlayerLoop.RunFrames(100);
+			Assert.Equal((int.Parse(moves) - 1).ToString(), Text(HUD + "Moves/Amount"));
+			Assert.Equal(score, Text(HUD + "Score/Amount"));
+		}
+	}
+}
