@@ -2,6 +2,7 @@ using System;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
+using Hex4.Host;
 using Xunit;
 using Program = Hex4.Host.Program;
 
@@ -29,6 +30,29 @@ namespace Hex4.Tests
 		internal static void StartLevelOne()
 		{
 			StartTests.StartNewPlayer(300);
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(400);
+		}
+
+		// a player who has won the levels before this one taps it on the map and starts it from its pre-start
+		internal static void StartLevel(int level)
+		{
+			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
+			var user = new User();
+			for (int i = 0; i < level - 1; i++)
+			{
+				user.SetScore(i, 1000);
+				user.SetStars(i, 3);
+			}
+			user.max_lock_level = level;
+			user.energy = 5;
+			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			PlayerLoop.Reset();
+			Scene.Create();
+			PlayerLoop.RunFrames(60);
+			int map = (level - 1) / 12 + 1, place = (level - 1) % 12 + 1;
+			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map" + map + "/Path/" + place + "/" + level);
+			PlayerLoop.RunFrames(60);
 			Program.Tap("PreStartScreen/PreStart/EnergyStart");
 			PlayerLoop.RunFrames(400);
 		}
