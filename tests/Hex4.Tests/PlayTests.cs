@@ -68,20 +68,21 @@ namespace Hex4.Tests
 			StartLevelOne();
 			Assert.Equal(4, CrossContext.firstContext.injectionBinder.GetInstance<IUser>().energy);
 			string moves = Text(HUD + "Moves/Amount");
+			string score = Text(HUD + "Score/Amount");
 			Assert.Equal("12", Text(HUD + "Objectives/ObjectiveStage/Amount"));
 
-			// level 1's four red gems around place 45
+			// on level 1's fixed board places 8 and 9 make no match: swapped back, nothing changes
+			Program.Drag(BOARD + 8, BOARD + 9);
+			PlayerLoop.RunFrames(100);
+			Assert.Equal(moves, Text(HUD + "Moves/Amount"));
+			Assert.Equal(score, Text(HUD + "Score/Amount"));
+
+			// four red gems around place 45
 			Program.Drag(BOARD + 38, BOARD + 45);
 			PlayerLoop.RunFrames(200);
 			Assert.Equal((int.Parse(moves) - 1).ToString(), Text(HUD + "Moves/Amount"));
 			Assert.Equal("8", Text(HUD + "Objectives/ObjectiveStage/Amount"));
-			string score = Text(HUD + "Score/Amount");
-			Assert.NotEqual("#0", score);
-
-			Program.Drag(BOARD + 8, BOARD + 9);
-			PlayerLoop.RunFrames(100);
-			Assert.Equal((int.Parse(moves) - 1).ToString(), Text(HUD + "Moves/Amount"));
-			Assert.Equal(score, Text(HUD + "Score/Amount"));
+			Assert.NotEqual(score, Text(HUD + "Score/Amount"));
 		}
 	}
 }

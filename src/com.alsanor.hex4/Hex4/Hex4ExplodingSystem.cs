@@ -224,7 +224,7 @@ namespace Alsanor.Hex4
                     }
                     else
                     {
-                        item.AddComponent(CId.Dissolvable);
+                        item.EnsureComponent(CId.Dissolvable);
                     }
                 }
                 if (item.HasComponent(CId.Companion_Skill_Add))

@@ -66,7 +66,7 @@ namespace Alsanor.Hex4
                 }
                 else
                 {
-                    item.AddComponent(CId.Dissolvable);
+                    item.EnsureComponent(CId.Dissolvable);
                 }
             }
             int index = item.GetComponent<BoardPosition>(CId.BoardPosition).index;

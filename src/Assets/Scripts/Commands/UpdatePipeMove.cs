@@ -36,7 +36,7 @@ namespace Alsanor.Hex4 {
                 if (!item.HasComponent(CId.BoardPosition)) continue;
 
                 var boardPos = item.GetComponent<BoardPosition>(CId.BoardPosition);
-                if(boardPos.layerId == LayerId.None) continue;
+                if(boardPos.layerId == LayerId.None || boardPos.layerId == LayerId.Fields) continue;
                 RemoveItemFromBoard(item);
 
                 var oldIndex = boardPos.index;
@@ -119,6 +119,7 @@ namespace Alsanor.Hex4 {
 					var pipeType = pipeField.GetComponent<PipeType>(CId.Pipe);
 					if (j == (pipeIndices.Count - 1)) {
 						entities = board.GetItemsAt(pipeIndices[j]);
+						entities.Remove(board.GetItemAt(LayerId.Fields, pipeIndices[j]));
 						RemoveItemsFromeBoard(entities);
 						foreach(var entity in entities) {
 							var boardPos = entity.GetComponent<BoardPosition>(CId.BoardPosition);
@@ -131,7 +132,7 @@ namespace Alsanor.Hex4 {
                                     id = ItemEventId.Pipe_Out,
                                 };
                                 itemsEvents.events.Add(eventPipeOut);
-                                entity.AddComponent(CId.PreventItemEvents);
+                                entity.EnsureComponent(CId.PreventItemEvents);
 							}
 						}
 					} else {
@@ -154,12 +155,13 @@ namespace Alsanor.Hex4 {
 						if(newItem.HasComponent(CId.ViewComponent)) {
 							var viewId = newItem.GetComponent<ViewComponent>(CId.ViewComponent).prefabId;
 							// don't do DecorateLine, pipe cannot have decorateLine component
-							var viewComp = newItem.AddComponent<ViewComponent>(CId.ViewComponent);
+							var viewComp = new ViewComponent();
+							newItem.ReplaceComponent(CId.ViewComponent, viewComp);
 							viewComp.prefabId = viewId;
 							newItem.AddComponent(CId.AddItemView);
 							newItem.EnsureComponent(CId.UpdateLayer);
 						}
-						newItem.AddComponent<ScreenPosition>(CId.ScreenPosition);
+						newItem.ReplaceComponent(CId.ScreenPosition, new ScreenPosition());
 						newItem.PreventComponent(CId.ToBeRemoved);
 
 						// update board
@@ -298,6 +300,7 @@ namespace Alsanor.Hex4 {
 						// first element remove items first
 						// item that is added to this pipe
 						entities = board.GetItemsAt(pipeIndices[j]);
+						entities.Remove(board.GetItemAt(LayerId.Fields, pipeIndices[j]));
 						RemoveItemsFromeBoard(entities);
 					} else {
                         MoveAllItems(pipeIndices[j], pipeIndices[j + 1], pipeType.toDirection);

@@ -85,7 +85,7 @@ namespace Alsanor.Hex4
                 }
                 else
                 {
-                    item.AddComponent(CId.Dissolvable);
+                    item.EnsureComponent(CId.Dissolvable);
                 }
             }
 		}

@@ -14,8 +14,8 @@ namespace Alsanor.Hex4
 		protected override void Process(Entity item)
 		{
 			item.RemoveComponent(CId.Damage);
-			item.RemoveComponent(CId.Blocking);
-			item.RemoveComponent(CId.SwapBlocking);
+			item.PreventComponent(CId.Blocking);
+			item.PreventComponent(CId.SwapBlocking);
 			ItemEvents itemEvents = item.EnsureComponent<ItemEvents>( CId.ItemEvents );
 			ItemEvents.Event itemEvent = new ItemEvents.Event{ id = ItemEventId.Deactivated };
 			itemEvent.AddBaseDelay(item);

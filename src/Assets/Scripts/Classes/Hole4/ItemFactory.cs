@@ -1332,7 +1332,7 @@ namespace Alsanor.Hex4
 			item.AddComponent(CId.LayerScoring);
 			item.AddComponent(CId.SpawnItem);
 			item.AddComponent(CId.Climbable);
-			item.AddComponent(CId.SpawnItem);
+			item.EnsureComponent(CId.SpawnItem);
 			item.AddComponent(CId.PreventRainSpawning);
 			item.AddComponent(CId.UntargetableByCompanion);
 			item.AddComponent<Score_Scale>(CId.Score_Scale);

@@ -94,7 +94,19 @@ namespace Alsanor.Hex4
 					itemFactory.InitStone(item, index);
 					break;
 				case "U":
+					// options "a".."e": a count-down stone bomb, its count the hitpoints
+					if (fromLevel && char.IsLetter(GetFromLevel("options") ?? "0", 0))
+					{
+						itemFactory.InitCountDownStoneBomb(item, index, GetFromLevel("options"), GetCount(hitpoints));
+						break;
+					}
 					itemFactory.InitStoneBomb(item, index);
+					break;
+				case "k":
+					itemFactory.InitCountDownBomb(item, index, GetFromLevel("options"), GetCount(hitpoints));
+					break;
+				case "O":
+					itemFactory.InitPumpkinBox(item, index, GetFromLevel("options"));
 					break;
 
 				// obstacles with hitpoints
@@ -232,6 +244,13 @@ namespace Alsanor.Hex4
 				return direction;
 			}
 			return RANDOM_DIRECTION;
+		}
+
+		// a count-down bomb's count: the level's hitpoints, else the options'
+		private int GetCount(int hitpoints)
+		{
+			int count;
+			return options.initFromLevelData && int.TryParse(GetFromLevel("hitpoints"), out count) ? count : hitpoints;
 		}
 
 		// 0: the factory reads the box from the level's hitpoints

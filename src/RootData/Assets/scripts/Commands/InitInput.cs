@@ -13,6 +13,7 @@ namespace Alsanor.Hex4
         [Inject] public IDropping dropping { get; set; }
         [Inject] public IClimber climber { get; set; }
         [Inject] public IBoss boss { get; set; }
+        [Inject] public IViralSpread viralSpread { get; set; }
         [Inject] public IPassiveSkillDataPerRound passiveSkillDataPerRound { get; set; }
 
         public override void Execute()
@@ -37,6 +38,8 @@ namespace Alsanor.Hex4
             dropping.shouldSpawn = true;
             dropping.shouldSpawnTreasure = true;
             climber.shouldClimb = true;
+            viralSpread.isSpiderSpreading = true;
+            boss.executedAction = false;
         }
     }
 }

@@ -29,8 +29,8 @@ namespace Alsanor.Hex4
                 var item = board.GetItemAt(LayerId.Items, i);
                 if (item.HasComponent(CId.HittableBoss))
                 {
-                    var bossDamage = item.AddComponent<BossDamage>(CId.BossDamage);
-                    bossDamage.amount = damage;
+                    var bossDamage = item.EnsureComponent<BossDamage>(CId.BossDamage);
+                    bossDamage.amount += damage;
                     var bossHitSound = item.EnsureComponent<PlaySound>(CId.PlaySound);
                     bossHitSound.audioId = _bossHitAudio[Alsanor.Utils.SeededRandom.NextInt(_bossHitAudio.Length)]; 
                     if (item.HasComponent(CId.ItemEventsBaseDelay))

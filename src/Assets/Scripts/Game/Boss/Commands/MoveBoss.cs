@@ -51,6 +51,7 @@ namespace Alsanor.Hex4
                 BoardPosition currentPosition = boss.currentBoss.GetComponent<BoardPosition>(CId.BoardPosition);
 
                 var newHeadIndex = FindNextPosition(currentBoss, currentPosition.index);
+                var oldHeadIndex = currentPosition.index;
 
                 if (newHeadIndex != -1)
                 {
@@ -58,7 +59,7 @@ namespace Alsanor.Hex4
                     {
                         var offset = currentBoss.partOffsets[i];
 
-                        var oldPartIndex = offset == BoardNeighbors.NONE ? currentPosition.index : board.GetNeighborIndex(currentPosition.index, offset);
+                        var oldPartIndex = offset == BoardNeighbors.NONE ? oldHeadIndex : board.GetNeighborIndex(oldHeadIndex, offset);
                         var newPartIndex = offset == BoardNeighbors.NONE ? newHeadIndex : board.GetNeighborIndex(newHeadIndex, offset);
                         var partToDestroy = board.GetItemAt(LayerId.Items, newPartIndex);
                         partToDestroy.AddComponent(CId.Recycle);

@@ -22,7 +22,7 @@ namespace Alsanor.Hex4
             int boardPos = item.GetComponent<BoardPosition>(CId.BoardPosition).index;
 			factory.InitEmptyItem(item, boardPos, LayerId.Items);
 			board.SetItemAt(LayerId.Items, item, boardPos, false);
-			item.RemoveComponent(CId.DeadBoss);
+			item.PreventComponent(CId.DeadBoss);
 		}
 
 	}

@@ -40,7 +40,7 @@ namespace Alsanor.Hex4
                     AddItemEventExplosion(boss.currentBoss, item,
                         UnityEngine.Vector3.zero);
 
-                    ToBeScored  tbs = boss.currentBoss.AddComponent<ToBeScored>(CId.ToBeScored);
+                    ToBeScored  tbs = boss.currentBoss.EnsureComponent<ToBeScored>(CId.ToBeScored);
                     tbs.amount = damage;
 
                     int wincon = 0;
@@ -163,8 +163,8 @@ namespace Alsanor.Hex4
             foreach (Entity x in touched)
             {
                 x.RemoveComponent(CId.HittableBoss);
-                x.RemoveComponent(CId.Boss);
-                x.RemoveComponent(CId.BossPivot);
+                x.PreventComponent(CId.Boss);
+                x.PreventComponent(CId.BossPivot);
                 x.EnsureComponent(CId.DeadBoss);
             }
         }
