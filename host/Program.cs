@@ -3,13 +3,14 @@
 //   tap PATH         an NGUI click on the object at that hierarchy path
 //   drag PATH PATH   a swipe from one object to another
 //   frames N         runs N frames
-//   screen           prints the active screens with their labels' texts and sprite names
+//   screen           prints the active screens with their labels' texts, sprite names, animator states and skeletons' animations
 //   quit
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Alsanor.Hex4;
+using strange.extensions.context.impl;
 using UnityEngine;
 
 namespace Hex4.Host
@@ -44,7 +45,8 @@ namespace Hex4.Host
 			return go;
 		}
 
-		// as NGUI's UICamera delivers a tap (press, release, click), and FingerGestures' tap recognizers see it
+		// as NGUI's UICamera delivers a tap (press, release, click); a tap on what is no NGUI button (a board
+		// place) goes to FingerGestures' tap recognizers, whose raycast would not hit a button
 		public static void Tap(string path)
 		{
 			var go = Find(path);
@@ -52,7 +54,7 @@ namespace Hex4.Host
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			FingerGestures.SimulateTap(go);
+			if (go.GetComponent<UIButton>() == null) FingerGestures.SimulateTap(go);
 			PlayerLoop.RunFrame();
 		}
 
@@ -65,11 +67,22 @@ namespace Hex4.Host
 			PlayerLoop.RunFrame();
 		}
 
-		// the active objects under the UI roots, with the texts and sprite names their widgets show
+		// the active objects under the UI roots, with the texts and sprite names their widgets show; a screen of the
+		// UI flow that the flow hides is left out (a screen that hides by its animator's trigger stays active here)
 		static void Screen()
 		{
+			var flow = CrossContext.firstContext == null ? null : CrossContext.firstContext.injectionBinder.GetInstance<IUIFlow>();
 			foreach (var root in Scene.uiRoots)
-				Print(root.transform, 0);
+			{
+				Console.WriteLine(root.name);
+				for (int i = 0; i < root.transform.childCount; i++)
+				{
+					var screen = root.transform.GetChild(i);
+					var view = screen.GetComponent<ManagedView>();
+					if (view == null || flow == null || flow.GetViewState(flow.GetScreenId(view.viewId)) != UIFlow.ViewState.Hidden)
+						Print(screen, 1);
+				}
+			}
 		}
 
 		// the animator's "state" integer, which picks what a node or a widget shows (locked, current, stars...)
@@ -80,6 +93,15 @@ namespace Hex4.Host
 			return integers != null && integers.TryGetValue(Animator.StringToHash("state"), out state) ? "state=" + state : null;
 		}
 
+		// a Spine skeleton's animation on track 0 (the victory's "star3_loop"...), when one plays
+		static string SkeletonAnimation(Spine.Unity.SkeletonAnimation skeleton)
+		{
+			if (skeleton.state == null) return null;
+			var tracks = typeof(Spine.AnimationState).GetField("m_Tracks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(skeleton.state) as List<Spine.TrackEntry>;
+			var current = tracks != null && tracks.Count > 0 ? tracks[0] : null;
+			return current != null ? "animation=" + typeof(Spine.TrackEntry).GetField("m_Name", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(current) : null;
+		}
+
 		static void Print(Transform t, int depth)
 		{
 			if (!t.gameObject.activeInHierarchy) return;
@@ -87,6 +109,7 @@ namespace Hex4.Host
 				.SelectMany(c => new[] { "text", "spriteName" }.Select(p => c.GetType().GetProperty(p)).Where(p => p != null)
 				.Select(p => p.Name + "=" + p.GetValue(c, null)))
 				.Concat(t.GetComponents<Animator>().Select(AnimatorState).Where(s => s != null))
+				.Concat(t.GetComponents<Spine.Unity.SkeletonAnimation>().Select(SkeletonAnimation).Where(s => s != null))
 				.ToArray();
 			Console.WriteLine(new string(' ', depth * 2) + t.name + (shown.Length > 0 ? "  " + string.Join("  ", shown) : ""));
 			for (int i = 0; i < t.childCount; i++)

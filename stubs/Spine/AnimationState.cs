@@ -21,7 +21,7 @@ namespace Spine
 		// Plays the animation on the track at once, ending what played there.
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			var entry = new TrackEntry(loop);
+			var entry = new TrackEntry(animationName, loop);
 			SetCurrent(trackIndex, entry);
 			return entry;
 		}
@@ -30,7 +30,7 @@ namespace Spine
 		// started (delay <= 0: when that entry reaches its end, plus delay); on an empty track it starts at once.
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
 		{
-			var entry = new TrackEntry(loop);
+			var entry = new TrackEntry(animationName, loop);
 			var last = trackIndex < m_Tracks.Count ? m_Tracks[trackIndex] : null;
 			if (last == null)
 			{

@@ -7,13 +7,15 @@ namespace Spine
 		// The length of every animation: there is no skeleton data here.
 		internal const float Duration = 1f;
 
+		internal readonly string m_Name;
 		internal readonly bool m_Loop;
 		internal float m_Time;
 		internal float m_Delay;
 		internal TrackEntry m_Next;
 
-		internal TrackEntry(bool loop)
+		internal TrackEntry(string name, bool loop)
 		{
+			m_Name = name;
 			m_Loop = loop;
 		}
 

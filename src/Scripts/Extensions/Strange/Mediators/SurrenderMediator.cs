@@ -28,6 +28,7 @@ namespace Alsanor.Hex4
 			this.view.bubbleText = localizationService.GetText("ui_surrender_bubble");
 			this.view.mainText = localizationService.GetText("ui_surrender_text");
 			this.view.buttonText = localizationService.GetText("button_retry");
+			this.view.Refresh ();
 			base.OnShow ();
 		}
 

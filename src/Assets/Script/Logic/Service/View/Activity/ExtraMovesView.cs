@@ -33,6 +33,7 @@ namespace Alsanor.Hex4 {
 			OnContinue ();
 		}
 		public override void Refresh(){
+			titleLabel.text = titleText;
 			GameObject go = PrefabAssetPath.GetInstance ("Prefabs/UI/Spine_Prefab/continue",animContainer);
 			go.SetActive (true);
 			continueAni = go.GetComponent<Spine.Unity.SkeletonAnimation> ();
