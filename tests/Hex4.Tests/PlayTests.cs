@@ -34,8 +34,8 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(400);
 		}
 
-		// a player who has won the levels before this one (with diamonds of their own) taps it on the map and starts it from its pre-start
-		internal static void StartLevel(int level, int diamonds = 0)
+		// a player who has won the levels before this one (with diamonds of their own, and what prepare gives the save) taps it on the map and starts it from its pre-start
+		internal static void StartLevel(int level, int diamonds = 0, Action<User> prepare = null)
 		{
 			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
 			var user = new User();
@@ -47,6 +47,7 @@ namespace Hex4.Tests
 			user.max_lock_level = level;
 			user.energy = 5;
 			user.HandleCurrency(diamonds);
+			if (prepare != null) prepare(user);
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create();

@@ -9,6 +9,7 @@ namespace Alsanor.Hex4
 		{
 			commandBinder.Bind<MediateViewSignal> ().To<MediateView> ().Pooled ();
 			commandBinder.Bind<AddNewLevelSignal> ().To<AddNewLevel> ().Pooled ();
+			commandBinder.Bind<BuyBoostsSignal> ().To<BuyBoosts> ().Pooled ();
 			commandBinder.Bind<BuyClimberContinueSignal> ().To<BuyClimberContinue> ().Pooled ();
 			commandBinder.Bind<BuyCoinSignal> ().To<BuyCoin> ().Pooled ();
 			commandBinder.Bind<BuyEnergySignal> ().To<BuyEnergy> ().Pooled ();

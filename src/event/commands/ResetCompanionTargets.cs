@@ -23,7 +23,7 @@ namespace Alsanor.Hex4
 					opacity.tweenTime = 0.2f;
 					opacity.alpha = 0;
 					tutorial.EnsureComponent(CId.UpdateOpacity);
-					tutorial.RemoveComponent(CId.InputBlocking);
+					tutorial.PreventComponent(CId.InputBlocking);
 				}
 			}
 		}

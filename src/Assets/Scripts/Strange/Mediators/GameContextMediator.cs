@@ -11,6 +11,7 @@ namespace Alsanor.Hex4
         IMediatableView _tutorialView;
         IMediatableView _companionCharacterView;
         IMediatableView _board;
+        IMediatableView _boostsView;
 
         [Inject]
         public ILevel level { get; set; }
@@ -39,6 +40,7 @@ namespace Alsanor.Hex4
             _companionView=CreateNGUISubView("Prefabs/UI/NGUI/Companion");
             _tutorialView=CreateNGUISubView("Prefabs/UI/NGUI/TutorialUIScreen");
             _companionCharacterView=CreateNGUISubView("Prefabs/UI/NGUI/CharacterScreen");
+            _boostsView=CreateNGUISubView(PrefabAssetPath.BOOSTS + "BoostBar");
 
             gameStarted.AddListener(OnGameStarted);
             initGameVies.AddListener(OnInitGameViews);
@@ -73,6 +75,11 @@ namespace Alsanor.Hex4
                 _board.Remove();
                 _board=null;
             }
+            if(_boostsView!=null)
+            {
+                _boostsView.Remove();
+                _boostsView=null;
+            }
 
             gameStarted.RemoveListener(OnGameStarted);
             initGameVies.RemoveListener(OnInitGameViews);
@@ -88,6 +95,7 @@ namespace Alsanor.Hex4
             //maybe we are in the middle of a tutorial mediator, meaing: the hint is active and on the game screen
             view.tutorialView.HideHelpingHand();
             (_companionCharacterView as MediatableView).gameObject.SetActive(false);
+            (_boostsView as MediatableView).gameObject.SetActive(false);
         }
         private void OnInitGameViews()
         {

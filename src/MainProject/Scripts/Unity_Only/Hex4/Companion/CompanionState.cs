@@ -3,7 +3,8 @@ namespace Alsanor.Hex4
 	public enum CompanionState
 	{
 		None,
-		Idle,
+		// the same state: Companion starts and resets in None, InitInput starts the charging from Idle
+		Idle = None,
 		Charging,
 		Ready,
 		Activated,
