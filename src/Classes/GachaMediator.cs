@@ -760,7 +760,7 @@ namespace Alsanor.Hex4
         private void OnRefreshAvatar(string animtionType)
         {
             ICharacterInfo config = characterInfoList.GetCharacterByID(avatarID);
-            List<int> itemIdsList = this.user.avatarData.GetItemIDOfAvatar(avatarID);
+            List<int> itemIdsList = this.user.avatarData.GetItemIDOfAvatar(avatarID) ?? new List<int>();
             int miniID = user.miniLevelData.GetMiniIDByAvatar(config);
             IAvatarAnimation animationInfo = avatarAnimations.GetAnimationOfType(avatarID,itemIdsList,miniID,animtionType);
             view.RefreshAvatar(config,itemIdsList,miniID,animationInfo);

@@ -26,6 +26,7 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<ManagedViewEventSignal> ().To<HandleManagedViewEvent> ().Pooled ();
 			commandBinder.Bind<LevelToObjectivesSignal> ().To<LevelToObjectives> ().Pooled ();
 			commandBinder.Bind<MissionDoneSignal> ().To<MissionDone> ().Pooled ();
+			commandBinder.Bind<PurchaseFinishedSignal> ().To<HandlePurchaseFinished> ().Pooled ();
 			commandBinder.Bind<RedirectToUpdateSiteSignal> ().To<RedirectToUpdateSite> ().Pooled ();
 			commandBinder.Bind<RefreshFromConfigSignal> ().To<RefreshFromConfig> ().Pooled ();
 			commandBinder.Bind<RestartLevelSignal> ().To<RestartLevel> ().Pooled ();
@@ -39,6 +40,7 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<TrackPaymentSignal> ().To<TrackPayment> ().Pooled ();
 			commandBinder.Bind<TrackPuzzleSignal> ().To<TrackPuzzle> ().Pooled ();
 			commandBinder.Bind<TrackSocialSignal> ().To<TrackSocial> ().Pooled ();
+			commandBinder.Bind<UpdateGachaDataSignal> ().To<UpdateGachaDataCommand> ().Pooled ();
 			commandBinder.Bind<UpdateItemObjectiveSettingsSignal> ().To<UpdateItemObjectiveSettings> ().Pooled ();
 			commandBinder.Bind<WriteLevelsToDiskSignal> ().To<WriteLevelsToDisk> ().Pooled ();
 		}

@@ -4,7 +4,7 @@ using shaco.Base;
 namespace Alsanor.Hex4 {
     public interface IEventShopView : IWireableView {
         event Action onCancel;
-        // the reward id of the item bought
+        // the id of the item bought (IEventShopItem.id)
         event Action<int> onSelect;
         event Action<EventShopItemView> onClickTis;
         string currencyNum { set; }

@@ -103,6 +103,7 @@ namespace Alsanor.Hex4
 					commonConfirmContext.callback = delegate{
 						user.HandleCurrency(-energy.currentPackage.price);
 						user.AddInfiniteHeartEndDateTime ((energy.currentPackage.infiniteTime + energy.currentPackage.subGained));
+						saveUser.Dispatch(false);
 					};
 					commonConfirmContext.state = 0;
 					this.managedViewEvent.Dispatch("!ShowCommonView");

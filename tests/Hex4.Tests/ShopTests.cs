@@ -1,0 +1,75 @@
+using System;
+using Alsanor.Hex4;
+using Hex4.Host;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+using Program = Hex4.Host.Program;
+
+namespace Hex4.Tests
+{
+	// The shops opened from the map's HUD as the host taps them, and what is bought there with the game's currency.
+	[Collection(PlayerLoopCollection.Name)]
+	public class ShopTests : IDisposable
+	{
+		const string HUD = "AppHUDScreen/AppHUD/TopBar/";
+
+		public ShopTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		// the app started for a saved player with full energy and these diamonds
+		static void StartWithDiamonds(int diamonds)
+		{
+			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
+			var user = new User();
+			user.energy = 5;
+			user.HandleCurrency(diamonds);
+			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			PlayerLoop.Reset();
+			Scene.Create();
+			PlayerLoop.RunFrames(60);
+		}
+
+		static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void EnergyBoughtInTheEnergyShop_TakesItsPriceInDiamondsAndAddsTheEnergy_ShownAndSaved()
+		{
+			StartWithDiamonds(50);
+			var binder = CrossContext.firstContext.injectionBinder;
+			var user = binder.GetInstance<IUser>();
+			EnergyPackage package = binder.GetInstance<IPricing>().energyPackages[0];
+			int energy = user.energy;
+
+			Program.Tap(HUD + "Energy");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(package.price.ToString(), Text("AddEnergyScreen/AddEnergy/Grid/0/Buy/Price"));
+			Program.Tap("AddEnergyScreen/AddEnergy/Grid/0/Buy");
+			PlayerLoop.RunFrames(30);
+			Program.Tap("CommonViewScreen/Common/Message/TwoButtons/Ok");
+			PlayerLoop.RunFrames(60);
+
+			Assert.Equal(50 - package.price, user.currency);
+			Assert.Equal(energy + package.amountGained, user.energy);
+			Assert.Equal((50 - package.price).ToString(), Text(HUD + "Diamonds/Amount"));
+			Assert.Equal((energy + package.amountGained).ToString(), Text(HUD + "Energy/Amount"));
+			Assert.Null(GameObject.Find("AddEnergyScreen/AddEnergy"));
+
+			var saved = new User();
+			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
+			Assert.Equal(50 - package.price, saved.currency);
+			Assert.Equal(energy + package.amountGained, saved.energy);
+		}
+	}
+}
