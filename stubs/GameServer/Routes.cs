@@ -354,7 +354,7 @@ namespace Pitaya.Server
 			return Answer.Ok(DaysIn(caller.check_in_days, DayRange(body)));
 		}
 
-		// Today is added (in the period only); the answer is the days as checkin/get lists them.
+		// Today is added (in the period only) with its reward mail; the answer is the days as checkin/get lists them.
 		private Answer CheckIn(Player caller, JObject body)
 		{
 			string[] range = DayRange(body);
@@ -366,6 +366,10 @@ namespace Pitaya.Server
 			if (!caller.check_in_days.Contains(today))
 			{
 				caller.check_in_days.Add(today);
+				// the day's reward: a reward mail of the local mail "checkin_<n>", n the days checked in in the period
+				Mail reward = NewMail("reward", caller, 0);
+				reward.local_mid = "checkin_" + DaysIn(caller.check_in_days, range).Count.ToString(CultureInfo.InvariantCulture);
+				caller.mails.Add(reward);
 			}
 			return Answer.Ok(DaysIn(caller.check_in_days, range));
 		}
@@ -641,6 +645,7 @@ namespace Pitaya.Server
 				item["avatar"] = mail.avatar;
 				item["num"] = mail.num;
 				item["time"] = mail.time;
+				item["local_mid"] = mail.local_mid;
 				mails.Add(item);
 			}
 			return Answer.Ok(mails);

@@ -3,7 +3,7 @@ using Alsanor.Strange.Mediators;
 
 namespace Alsanor.Hex4
 {
-	public interface IMissionAwardView : IMediatableView
+	public interface IMissionAwardView : IWireableView
 	{
 		event Action onCancel;
 		event Action<IReward, bool, IMissionConfig> onGetAward;

@@ -11,7 +11,7 @@ namespace Alsanor.Hex4 {
     /// <summary>
     /// Mission 奖励界面
     /// </summary>
-    public class MissionAwardView : MediatableView, IMissionAwardView {
+    public class MissionAwardView : WireableView, IMissionAwardView {
 
 
         const float BUTTON_CLICK_ANIMATION_TIME = 1f;

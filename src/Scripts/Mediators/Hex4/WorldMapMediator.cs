@@ -306,6 +306,8 @@ namespace Alsanor.Hex4 {
 				RefreshViewMap();
 			}else{
 				activityConfig.Update(pitaya.activityArray);
+				if(pitaya.jsonNoticeConfig != null)
+					noticeList.UpdateByServerDate(pitaya.jsonNoticeConfig, pitaya.nowDate);
 
 				pitaya.SyncActivityConfig();
 

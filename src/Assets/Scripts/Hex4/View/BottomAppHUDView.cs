@@ -138,7 +138,7 @@ namespace Alsanor.Hex4
 		public void OnInbox ()
 		{
 			if (null != onShowInbox) {
-				
+				onShowInbox ();
 			}
 		}
 

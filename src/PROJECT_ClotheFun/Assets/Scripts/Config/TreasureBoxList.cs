@@ -31,7 +31,7 @@ namespace Alsanor.Hex4
                 gotCount = 0;
                 if (gotIdDic != null)
                 {
-                    gotIdDic.TryGetValue(itemBox.id, out gotCount);
+                    gotIdDic.TryGetValue(itemBox.rewardId, out gotCount);
                 }
                 if (itemBox.repeat_gain > 0)
                 {

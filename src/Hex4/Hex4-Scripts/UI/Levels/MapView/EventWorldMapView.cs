@@ -100,12 +100,13 @@ namespace Alsanor.Hex4
                 return;
 
             var path = "Assets/GAF_Source/Story/" + cornerAnim.cornerAni;
-            var go = GAFAssetbundleCreater.createFlashByAssetBundle(path, (clip) =>
+            var flash = GAFAssetbundleCreater.createFlashByAssetBundle(path, (clip) =>
             {
                 clip.settings.spriteLayerName = "HUD";
                 clip.settings.spriteLayerValue = 7;
                 clip.gameObject.layer = 5;
-            }).gameObject;
+            });
+            var go = flash != null ? flash.gameObject : null;
             if (go == null)
             {
                 if( callback != null )

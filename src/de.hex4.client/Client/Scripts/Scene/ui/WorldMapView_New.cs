@@ -587,7 +587,7 @@ namespace Alsanor.Hex4
                 miniflash.gameObject.layer = 5;
             }
             );
-            GameObject prefabAnim = clip.gameObject;
+            GameObject prefabAnim = clip != null ? clip.gameObject : null;
 
             if (prefabAnim == null)
             {

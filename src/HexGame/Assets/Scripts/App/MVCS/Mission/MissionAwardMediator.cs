@@ -3,7 +3,7 @@ using Alsanor.Strange.Mediators;
 using Pitaya.Services;
 
 namespace Alsanor.Hex4 {
-	public class MissionAwardMediator : Mediator<IMissionAwardView> {
+	public class MissionAwardMediator : ManagedMediator<IMissionAwardView> {
 		[Inject]
 		public ICommonArgs commonArgs { get; set; }
 		[Inject]
@@ -37,32 +37,32 @@ namespace Alsanor.Hex4 {
 		[Inject]
 		public UpdateEventShopCurrency updateEventCurrency { get; set; }
 
-		public override void OnRegister() {
+		protected override void WireUp() {
 			view.onCancel += Cancel;
 			view.onGetAward += OnGetAward;
 			view.onRefreshMissionNum += OnRefreshMissionNum;
 			view.onEnableMap += OnEnableMap;
-			base.OnRegister();
+			base.WireUp();
 		}
 
-		public override void OnRemove() {
+		protected override void TearDown() {
 			view.onCancel -= Cancel;
 			view.onGetAward -= OnGetAward;
 			view.onRefreshMissionNum -= OnRefreshMissionNum;
 			view.onEnableMap -= OnEnableMap;
-			base.OnRemove();
+			base.TearDown();
 		}
 
 		bool needSave=false;
 
 
-		protected void Show() {
+		protected override void OnShow() {
 			OnMission ();
     		object i = commonArgs.PopArg("AllAwardType");
     		if (i != null) {
     			view.isDailyMission = (int)i == 1;
     		}
-		   
+			base.OnShow();
 		}
 
 

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using Alsanor.Hex4;
+using Hex4.Host;
+using Pitaya.Server;
+using strange.extensions.context.impl;
+using UnityEngine;
+using Xunit;
+using Program = Hex4.Host.Program;
+
+namespace Hex4.Tests
+{
+	// The mail box of the map's bottom HUD, for a new player, with the game server that answers its mail list.
+	[Collection(PlayerLoopCollection.Name)]
+	public class MailTests : IDisposable
+	{
+		const string MAIL = "BottomAppHUDScreen/BottomAppHUD/Mail/";
+
+		GameServer _server;
+
+		public MailTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			if (_server != null) _server.Stop();
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		static MailItem[] Listed()
+		{
+			return GameObject.Find(MAIL + "Box/MailNode/List").GetComponentsInChildren<MailItem>();
+		}
+
+		static string Key(MailItem item)
+		{
+			return item.mid.Split('&')[0];
+		}
+
+		[Fact]
+		public void ANewPlayersMailBox_ListsTheNewUserLocalMails_AndAClaimedMailAddsItsRewardOnce()
+		{
+			StartTests.StartNewPlayer(300, StartTests.StartServer(out _server));
+			var binder = CrossContext.firstContext.injectionBinder;
+			var user = binder.GetInstance<IUser>();
+			var newUserMails = binder.GetInstance<ISettings>().newUserLocalMails;
+			Program.Tap("PreStartScreen/PreStart/Close");
+			PlayerLoop.RunFrames(60);
+
+			Program.Tap(MAIL + "Button");
+			PlayerLoop.RunFrames(120);
+			Assert.Equal(newUserMails.OrderBy(k => k), Listed().Select(Key).Where(newUserMails.Contains).OrderBy(k => k));
+
+			// the second new-user mail: 1000 coins (local_mail new_user_2 -> reward_config 122)
+			MailItem mail = Listed().First(m => Key(m) == newUserMails[1]);
+			IReward reward = binder.GetInstance<IRewardDic>().GetItemByID(binder.GetInstance<ILocalMailDic>().GetMailByID(newUserMails[1]).reward_id);
+			int coins = user.coin;
+			Program.Tap(MAIL + "Box/MailNode/List/" + mail.name + "/Reward/Receive");
+			PlayerLoop.RunFrames(60);
+			Assert.Equal(coins + reward.num, user.coin);
+			Assert.Equal((coins + reward.num).ToString("n0"), GameObject.Find("AppHUDScreen/AppHUD/TopBar/Coins/Amount").GetComponent<UILabel>().text);
+			Assert.DoesNotContain(newUserMails[1], Listed().Select(Key));
+
+			// closed and opened again, the box lists it no more, and the coins stay
+			Program.Tap(MAIL + "Box/Close");
+			PlayerLoop.RunFrames(60);
+			Program.Tap(MAIL + "Button");
+			PlayerLoop.RunFrames(120);
+			Assert.Equal(newUserMails.Count - 1, Listed().Select(Key).Count(newUserMails.Contains));
+			Assert.DoesNotContain(newUserMails[1], Listed().Select(Key));
+			Assert.Equal(coins + reward.num, user.coin);
+
+			var saved = new User();
+			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
+			Assert.Equal(coins + reward.num, saved.coin);
+			Assert.DoesNotContain(saved.localMail, m => m.StartsWith(newUserMails[1] + "&"));
+		}
+	}
+}
