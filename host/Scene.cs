@@ -19,6 +19,8 @@ namespace Hex4.Host
 		{
 			var services = new GameObject("Services");
 			services.tag = "Services";
+			// as the scene is loaded: every component is there before the first Awake
+			services.SetActive(false);
 			var pitaya = services.AddComponent<PitayaService>();
 			if (serverUrl != null) pitaya.serverUrl = serverUrl;
 			services.AddComponent<TickService>();
@@ -29,14 +31,15 @@ namespace Hex4.Host
 			services.AddComponent<UserDataService>();
 			services.AddComponent<CommandBucketService>();
 			services.AddComponent<LocalizationService>();
-			services.AddComponent<FacebookImageService>();
 			services.AddComponent<FriendScoresService>();
 			services.AddComponent<ImageCachingService>();
 			services.AddComponent<FacebookService>();
+			services.AddComponent<FacebookImageService>();
 			services.AddComponent<NotificationService>();
 			services.AddComponent<IAPService>();
 			services.AddComponent<AudioService>();
 			services.AddComponent<AchievementsService>();
+			services.SetActive(true);
 
 			new GameObject("LocalFontContainer").AddComponent<LocalFontContainer>();
 

@@ -9,7 +9,7 @@ public class SocialConnector
 
 	public static void Share(string text, string url, string textureUrl)
 	{
-		sent.Add(text + " " + url);
-		Debug.Log("SocialConnector.Share (SocialConnector stand-in): no share sheet here");
+		sent.Add(text + " " + url + " " + textureUrl);
+		Debug.Log("SocialConnector.Share (SocialConnector stand-in): \"" + text + "\" " + url + " " + textureUrl + ": no share sheet here");
 	}
 }

@@ -36,7 +36,7 @@ namespace SWorker
 		static void Post(string app, string message, string imagePath, Action<SocialWorkerResult> onResult)
 		{
 			sent.Add(app + " " + message + " " + imagePath);
-			Debug.Log("SocialWorker.Post" + app + " (SocialWorker stand-in): the app is not installed here");
+			Debug.Log("SocialWorker.Post" + app + " (SocialWorker stand-in): \"" + message + "\" " + imagePath + ": the app is not installed here");
 			if (onResult != null) onResult(SocialWorkerResult.NotAvailable);
 		}
 	}

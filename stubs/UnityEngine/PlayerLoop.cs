@@ -101,6 +101,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.InitState(Random.DefaultSeed);
 			Resources.Clear();
+			PlayerPrefs.Clear();
 		}
 
 		// ---- activation and messages

@@ -70,6 +70,12 @@ namespace UnityEngine
 			lock (s_Lock) Values.Remove(key);
 		}
 
+		// PlayerLoop.Reset: what is kept is read again from the (next) data folder, as a new start of the app does.
+		internal static void Clear()
+		{
+			lock (s_Lock) s_Values = null;
+		}
+
 		public static void Save()
 		{
 			lock (s_Lock)

@@ -12,11 +12,12 @@ namespace UnityEngine
 	// - <path>.prefab: a GameObject (the prefab asset, built by PrefabLoader; see PREFABS.md), or the
 	//   asked component on its root;
 	// - <path>.png/.jpg/.jpeg: a Texture2D of the image's size (blank), or a Sprite of the whole of it;
-	// - <path>.json/.txt/.bytes/.xml/.csv: a TextAsset with the file's text and bytes.
+	// - <path>.json/.txt/.bytes/.xml/.csv: a TextAsset with the file's text and bytes;
+	// - <path>.wav/.ogg/.mp3: an AudioClip of that name (nothing is decoded).
 	// Each asset is built once and then handed out again (until destroyed).
 	public static class Resources
 	{
-		enum Kind { None, Prefab, Image, Text }
+		enum Kind { None, Prefab, Image, Text, Audio }
 
 		// By file: the asset built from it; an image's Sprite apart.
 		static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
@@ -75,6 +76,7 @@ namespace UnityEngine
 				case ".prefab": return Kind.Prefab;
 				case ".png": case ".jpg": case ".jpeg": return Kind.Image;
 				case ".json": case ".txt": case ".bytes": case ".xml": case ".csv": return Kind.Text;
+				case ".wav": case ".ogg": case ".mp3": return Kind.Audio;
 				default: return Kind.None;
 			}
 		}
@@ -86,6 +88,7 @@ namespace UnityEngine
 				case Kind.Prefab: return type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type);
 				case Kind.Image: return type.IsAssignableFrom(typeof(Texture2D)) || type == typeof(Sprite);
 				case Kind.Text: return type.IsAssignableFrom(typeof(TextAsset));
+				case Kind.Audio: return type.IsAssignableFrom(typeof(AudioClip));
 				default: return false;
 			}
 		}
@@ -126,6 +129,8 @@ namespace UnityEngine
 					return texture;
 				case Kind.Text:
 					return new TextAsset(name, File.ReadAllBytes(file));
+				case Kind.Audio:
+					return new AudioClip { m_Name = name };
 				default:
 					return null;
 			}

@@ -81,7 +81,8 @@ namespace Hex4.Tests
 
 			// the red climber 57 with three red gems
 			Program.Drag(BOARD + 56, BOARD + 63);
-			PlayerLoop.RunFrames(300);
+			// the climbers climb at the turn's end, after the refill's cascades
+			PlayerLoop.RunFrames(900);
 
 			Assert.Equal(1, Game<IObjectives>().GetTypeCount(ItemTypeId.Climber));
 			Assert.Equal("7", Objective());

@@ -31,6 +31,9 @@ namespace Alsanor.Hex4
 		[Inject]
 		public SaveUserSignal saveUser { get; set; }
 
+		[Inject]
+		public IAudioService audioService { get; set; }
+
         public InitUser()
         {
         }
@@ -89,6 +92,8 @@ namespace Alsanor.Hex4
 			{
 				user.hasReceivedInitialExtraEnergy = true;
 			}
+
+			audioService.SetUserPreferences(user.hasMusic, user.hasSound);
 
 			pitaya.InitUserDataContext(user, saveUser);
         }

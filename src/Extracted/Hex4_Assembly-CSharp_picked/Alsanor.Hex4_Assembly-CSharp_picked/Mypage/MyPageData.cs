@@ -218,6 +218,11 @@ namespace Alsanor.Hex4
             }
         }
 
+        public void SetItemsOfBg(int bg_id, List<int> items)
+        {
+            bg_items_map[bg_id] = items;
+        }
+
         public void AddBg(int id)
         {
             bgList.Add(id);

@@ -101,11 +101,12 @@ namespace Alsanor.Hex4{
 		}
 
 		protected override void OnShow(){
-			if (_viewState == UIFlow.ViewState.Background ||_viewState == UIFlow.ViewState.Visible) {
+			if (((WireableView)view).gameObject.activeSelf) {
 				return;
 			}
 			audioService.Play(AudioId.MenuAppearance, true);
 
+			user.myPageData.SetItemsOfBg (user.myPageData.currentBGID, user.gachaData.GetAllItems ());
 			var items =  user.myPageData.GetItemsOfbg (user.myPageData.currentBGID);
 			view.allItemsOfBg =  avatarItemDic.GetAvatarGotItems(items);
 			view.currentBgID = user.myPageData.currentBGID;
@@ -553,6 +554,7 @@ namespace Alsanor.Hex4{
 			view.GiveUpAward ();
 		}
 		private void onChangeBg(int bg){
+			user.myPageData.SetItemsOfBg (bg, user.gachaData.GetAllItems ());
 			var items =  user.myPageData.GetItemsOfbg (bg);
 			view.allItemsOfBg =  avatarItemDic.GetAvatarGotItems(items);
 		}

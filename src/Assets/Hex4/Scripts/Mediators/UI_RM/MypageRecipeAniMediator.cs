@@ -33,7 +33,7 @@ namespace Alsanor.Hex4
 		}
 
 		protected override void OnShow(){
-			if (_viewState == UIFlow.ViewState.Background || _viewState == UIFlow.ViewState.Visible) {
+			if (((WireableView)view).gameObject.activeSelf) {
 				return;
 			}
 			audioService.Play (AudioId.MenuAppearance, true);

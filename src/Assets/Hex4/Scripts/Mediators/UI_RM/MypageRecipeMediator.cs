@@ -40,7 +40,7 @@ namespace Alsanor.Hex4{
 		}
 
 		protected override void OnShow(){
-			if (_viewState == UIFlow.ViewState.Background ||_viewState == UIFlow.ViewState.Visible) {
+			if (((WireableView)view).gameObject.activeSelf) {
 				return;
 			}
 			audioService.Play(AudioId.MenuAppearance, true);
@@ -59,7 +59,7 @@ namespace Alsanor.Hex4{
 				ICharacterInfo avatar = avatarDic.GetCharacterByID (reciep.avatar_id);
 				IAvatarAnimation avanimation = null;
 				int avatarType = user.avatarData.GetAvatarType(reciep.avatar_id);
-				avanimation = avatarAnimations.GetAnimationOfType (avatarType,null, 0, "idle");
+				avanimation = avatarAnimations.GetAnimationOfType (avatarType,new List<int>(), 0, "idle");
 				view.AddRecipe (reciep.recipe_id, result.Value, result.Key, avatarType ,new List<int>() , 0, avanimation, reciep.desc);
 			}
 			view.Reposition ();

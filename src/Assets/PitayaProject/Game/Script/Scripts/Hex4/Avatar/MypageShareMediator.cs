@@ -15,7 +15,7 @@ namespace Alsanor.Hex4
         private Pitaya.Services.SocialType shareType = Pitaya.Services.SocialType.None;
 
 
-        public override void OnRegister ()
+        protected override void WireUp ()
         {
             view.onCancel += OnCancel;
             view.onFacebook += OnFacebook;
@@ -23,7 +23,7 @@ namespace Alsanor.Hex4
             view.onTwitter += OnTwitter;
         }
 
-        public override void OnRemove ()
+        protected override void TearDown ()
         {
             view.onCancel -= OnCancel;
             view.onFacebook -= OnFacebook;
@@ -46,6 +46,7 @@ namespace Alsanor.Hex4
         private void OnFacebook ()
         {
             shareType = Pitaya.Services.SocialType.Facebook;
+            SWorker.SocialWorker.PostFacebook (localizationService.GetText ("mypage_share_text"), string.Empty, null);
             audioService.Play (AudioId.NeutralButton, true);
             managedViewEvent.Dispatch ("!Cancel");
         }
@@ -53,6 +54,7 @@ namespace Alsanor.Hex4
         private void OnTwitter ()
         {
             shareType = Pitaya.Services.SocialType.Twitter;
+            SocialConnector.Share (localizationService.GetText ("mypage_share_text"), string.Empty, string.Empty);
             audioService.Play (AudioId.NeutralButton, true);
             managedViewEvent.Dispatch ("!Cancel");
         }
@@ -60,6 +62,7 @@ namespace Alsanor.Hex4
         private void OnLine ()
         {
             shareType = Pitaya.Services.SocialType.Line;
+            SWorker.SocialWorker.PostLine (localizationService.GetText ("mypage_share_text"), string.Empty, null);
             audioService.Play (AudioId.NeutralButton, true);
             managedViewEvent.Dispatch ("!Cancel");
         }

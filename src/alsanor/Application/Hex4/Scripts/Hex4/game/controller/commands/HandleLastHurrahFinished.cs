@@ -71,6 +71,7 @@ namespace Alsanor.Hex4
             }
             roundStats.score = score.amount;
             roundStats.stars = stars;
+            roundStats.result = RoundStats.Result.Won;
             user.newLevelIndex = 0;
             user.newLevelStars = 0;
 
