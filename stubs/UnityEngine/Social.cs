@@ -4,13 +4,14 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-	// There is no social platform (Game Center, Google Play Games) here: nobody is signed in.
+	// There is no social platform (Game Center, Google Play Games) here: nobody is signed in, but for the player a
+	// test signs in to the Google Play Games stand-in (PlayGamesPlatform.StandInSignIn).
 	public static class Social
 	{
 		sealed class LocalUser : ILocalUser
 		{
-			// Empty: not signed in.
-			public string id { get { return ""; } }
+			// the Google Play player signed in; empty: not signed in
+			public string id { get { return GooglePlayGames.PlayGamesPlatform.signedInId; } }
 		}
 
 		static readonly ILocalUser s_LocalUser = new LocalUser();

@@ -40,6 +40,7 @@ namespace Alsanor.Hex4
 		}
 		
 		void OnClick () {
+			facebook.Login();
 		}
 	}
 }
