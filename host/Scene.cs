@@ -1,5 +1,5 @@
-// The main scene's root objects, as the Unity scene holds them: the Services object with the service
-// components BindServices looks up, the UI root, the font container, the board items' sprite registry and
+// The loading scene's and the main scene's root objects, as the Unity scenes hold them. The main scene: the
+// Services object with the service components BindServices looks up, the UI root, the font container, the board items' sprite registry and
 // spawn pool, and last the app's ContextView, whose Awake starts the app context and its init commands.
 using System.Collections.Generic;
 using Alsanor.Hex4;
@@ -14,8 +14,43 @@ namespace Hex4.Host
 	{
 		public static readonly List<GameObject> uiRoots = new List<GameObject>();
 
-		// serverUrl: where the game server is, when not at PitayaService's own setting
+		// The loading scene, the first that Unity starts: the loading handler with its intro animation, which
+		// pauses after a while; the handler then loads the main scene (Application.LoadLevelAdditiveAsync("Main"),
+		// built by CreateMain). serverUrl: where the game server is, when not at PitayaService's own setting.
 		public static GameObject Create(string serverUrl = null)
+		{
+			Application.sceneBuilders["Main"] = () => CreateMain(serverUrl);
+			var loading = new GameObject("Loading");
+			loading.SetActive(false);
+			var handler = loading.AddComponent<LoadingHandler>();
+			handler.loadingView = Child(loading, "LoadingView");
+			handler.loadingView.SetActive(false);
+			var intro = Child(loading, "IntroAnimation");
+			intro.tag = "IntroAnimation";
+			intro.AddComponent<Animation>().clip = new AnimationClip { name = "Intro" };
+			handler.introAnimationController = intro.AddComponent<IntroAnimationController>();
+			intro.AddComponent<IntroClipEvent>();
+			handler.introAnimationController_spine = Child(loading, "IntroSpine").AddComponent<IntroAnimationController_Spine>();
+			loading.SetActive(true);
+			return loading;
+		}
+
+		// The intro clip's animation event: Unity calls IntroAnimationController.Pause at the clip's pause point.
+		sealed class IntroClipEvent : MonoBehaviour
+		{
+			void Start()
+			{
+				Invoke("Pause", 1f);
+			}
+
+			void Pause()
+			{
+				GetComponent<IntroAnimationController>().Pause();
+			}
+		}
+
+		// The main scene's root objects.
+		static GameObject CreateMain(string serverUrl)
 		{
 			var services = new GameObject("Services");
 			services.tag = "Services";

@@ -6,6 +6,11 @@ namespace UnityEngine
 	{
 		readonly float m_Length;
 
+		// An empty clip, one second long.
+		public AnimationClip() : this(string.Empty, 1f)
+		{
+		}
+
 		internal AnimationClip(string name, float length)
 		{
 			m_Name = name;

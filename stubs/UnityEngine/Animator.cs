@@ -6,10 +6,12 @@ namespace UnityEngine
 {
 	// There are no animator controllers here: an Animator keeps its parameters (integers, bools,
 	// triggers) and its current state, which is the prefab's "state" (PREFABS.md) until Play names
-	// another; parameters change no state.
+	// another; parameters change no state. The clips' animation events: "events" in the prefab, each
+	// "trigger Method": setting that trigger calls Method on the object, as the clip it starts would.
 	public class Animator : Behaviour
 	{
 		internal string m_State = "";
+		internal string[] m_Events = new string[0];
 		// Made on first use (Instantiate copies no dictionary: a clone starts with none, as in Unity).
 		Dictionary<int, int> m_Integers;
 		Dictionary<int, bool> m_Bools;
@@ -51,6 +53,8 @@ namespace UnityEngine
 		public void SetTrigger(string name)
 		{
 			SetTrigger(StringToHash(name));
+			foreach (var e in m_Events)
+				if (e.StartsWith(name + " ")) gameObject.SendMessage(e.Substring(name.Length + 1), SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void SetTrigger(int id)

@@ -53,10 +53,16 @@ namespace UnityEngine
 			Debug.Log("Application.CaptureScreenshot " + path);
 		}
 
-		// There are no scene files: the host builds the scene's objects. The operation is done at once.
+		// There are no scene files: the host builds the scene's objects, with the builder it registered for
+		// that scene's name. The operation is done at once.
+		public static readonly System.Collections.Generic.Dictionary<string, Action> sceneBuilders =
+			new System.Collections.Generic.Dictionary<string, Action>();
+
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
 		{
 			Debug.Log("Application.LoadLevelAdditiveAsync " + levelName);
+			Action build;
+			if (sceneBuilders.TryGetValue(levelName, out build)) build();
 			return new AsyncOperation();
 		}
 	}

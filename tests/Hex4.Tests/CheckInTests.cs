@@ -82,6 +82,7 @@ namespace Hex4.Tests
 			// started again the same day: no check-in, no second reward
 			PlayerLoop.Reset();
 			Scene.Create(url);
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(400);
 			CloseNotice();
 			Assert.Equal("WorldMap|BottomAppHUD|AppHUD", Stack());

@@ -39,6 +39,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(saved.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create();
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(300);
 
 			Program.Tap("BottomAppHUDScreen/BottomAppHUD/Gacha");

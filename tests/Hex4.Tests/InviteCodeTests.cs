@@ -53,6 +53,7 @@ namespace Hex4.Tests
 			Environment.SetEnvironmentVariable("HEX4_DATA", folder);
 			PlayerLoop.Reset();
 			Scene.Create(serverUrl);
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(300);
 		}
 

@@ -38,6 +38,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(saved.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create();
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(300);
 			CrossContext.firstContext.injectionBinder.GetInstance<ManagedViewEventSignal>().Dispatch("!ShowHome");
 			PlayerLoop.RunFrames(60);

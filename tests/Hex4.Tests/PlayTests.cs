@@ -51,6 +51,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create();
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(60);
 			int map = (level - 1) / 12 + 1, place = (level - 1) % 12 + 1;
 			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map" + map + "/Path/" + place + "/" + level);

@@ -45,6 +45,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create(url);
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(300);
 		}
 

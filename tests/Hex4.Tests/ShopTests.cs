@@ -35,6 +35,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create();
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(60);
 		}
 

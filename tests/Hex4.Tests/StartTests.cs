@@ -10,6 +10,7 @@ using Hex4.Host;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
+using Program = Hex4.Host.Program;
 
 namespace Hex4.Tests
 {
@@ -37,7 +38,25 @@ namespace Hex4.Tests
 		{
 			Environment.SetEnvironmentVariable("HEX4_DATA", NewFolder());
 			Scene.Create(serverUrl);
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(frames);
+		}
+
+		// the loading scene's intro, as a player passes it: Start, and the opening story skipped when it plays
+		internal static void PassIntro()
+		{
+			FramesUntil("IntroScreen/Intro/Buttons/Start");
+			Program.Tap("IntroScreen/Intro/Buttons/Start");
+			PlayerLoop.RunFrames(30);
+			if (GameObject.Find("StoryManagerScreen/StoryManager") == null) return;
+			FramesUntil("StoryManagerScreen/StoryManager/Player/Skip");
+			Program.Tap("StoryManagerScreen/StoryManager/Player/Skip");
+			PlayerLoop.RunFrames(30);
+		}
+
+		static void FramesUntil(string path)
+		{
+			for (int i = 0; i < 600 && GameObject.Find(path) == null; i++) PlayerLoop.RunFrame();
 		}
 
 		// the game server's stand-in, in this process on a free port; its url for PitayaService
@@ -87,6 +106,7 @@ namespace Hex4.Tests
 		public void TheAppStartsAndBindServicesBindsTheComponentsOfTheServicesObject()
 		{
 			Scene.Create();
+			StartTests.PassIntro();
 			PlayerLoop.RunFrame();
 
 			var binder = CrossContext.firstContext.injectionBinder;
@@ -109,6 +129,7 @@ namespace Hex4.Tests
 
 				PlayerLoop.Reset();
 				Scene.Create(url);
+				StartTests.PassIntro();
 				PlayerLoop.RunFrames(10);
 				Assert.Equal(id, UserId());
 			}

@@ -42,6 +42,7 @@ namespace Hex4.Tests
 			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
 			PlayerLoop.Reset();
 			Scene.Create(url);
+			StartTests.PassIntro();
 			PlayerLoop.RunFrames(frames);
 			return url;
 		}

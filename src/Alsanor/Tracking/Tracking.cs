@@ -9,7 +9,7 @@ namespace Alsanor.Tracking
 	/// <summary>Tracks the game's events for the tracking endpoint given at Init. Each event gets the base
 	/// parameters (those of the providers, the Facebook user) and the time, and goes into the outbox
 	/// (tracking/outbox.jsonl in the persistent data folder, one JSON object a line) from which it is
-	/// sent; there is no tracking server here, so the events stay there. A session starts in the frame
+	/// sent; there is no tracking server here, so the events stay there (and each is logged). A session starts in the frame
 	/// after Init and when the app comes back; it ends when the app is paused or quits: onSessionStart
 	/// fills the start event's data (false: no event), onSessionEnd the end event's.</summary>
 	public static class Tracking
@@ -62,6 +62,7 @@ namespace Alsanor.Tracking
 				{ "name", name },
 				{ "data", data }
 			});
+			Debug.Log("TRACKING : " + line);
 			lock (_lock)
 			{
 				var folder = Path.Combine(Application.persistentDataPath, "tracking");

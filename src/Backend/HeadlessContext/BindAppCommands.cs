@@ -22,6 +22,7 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<GatherAppTrackingDataSignal> ().To<GatherAppTrackingData> ().Pooled ();
 			commandBinder.Bind<GetLuckyBonusSignal> ().To<GetLuckyBonus> ().Pooled ();
 			commandBinder.Bind<GoBackToEditorSignal> ().To<GoBackToEditor> ().Pooled ();
+			commandBinder.Bind<HandleMatchEndSignal> ().To<HandleMatchEnd> ().Pooled ();
 			commandBinder.Bind<InitManagedViewsSignal> ().To<InitManagedViews> ().Pooled ();
 			commandBinder.Bind<ManagedViewEventSignal> ().To<HandleManagedViewEvent> ().Pooled ();
 			commandBinder.Bind<LevelToObjectivesSignal> ().To<LevelToObjectives> ().Pooled ();
@@ -32,6 +33,8 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<RestartLevelSignal> ().To<RestartLevel> ().Pooled ();
 			commandBinder.Bind<SetNotificationsSignal> ().To<SetNotifications> ().Pooled ();
 			commandBinder.Bind<TrackSignal> ().To<Track> ().Pooled ();
+			commandBinder.Bind<TrackBoostSignal> ().To<TrackBoosts> ().Pooled ();
+			commandBinder.Bind<TrackLangSignal> ().To<TrackChangeLan> ().Pooled ();
 			commandBinder.Bind<TrackCurrencyTransactionSignal> ().To<TrackCurrencyTransaction> ().Pooled ();
 			commandBinder.Bind<TrackForceUpdateSignal> ().To<TrackForceUpdate> ().Pooled ();
 			commandBinder.Bind<TrackFunnelSignal> ().To<TrackFunnel> ().Pooled ();

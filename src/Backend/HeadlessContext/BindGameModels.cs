@@ -8,11 +8,16 @@ namespace Alsanor.Hex4
 		[Inject]
 		public ILevelList levelList { get; set; }
 
+		[Inject]
+		public ITutorialList tutorials { get; set; }
+
 		#region implemented abstract members of Command
 		public override void Execute ()
 		{
 			// the level the player chose
 			injectionBinder.Bind<ILevel> ().ToValue (levelList.level);
+			// its tutorial (TutorialList keys them by the level's name)
+			injectionBinder.Bind<ITutorial> ().ToValue (tutorials.GetTutorial (levelList.level.name));
 
             BindModel<ICrossContextSignalCache,CrossContextSignalCache> ();
             BindModel<IMediatorMapping,MediatorMapping> ();

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Alsanor.NumberUtils;
 
 namespace Alsanor.Hex4 {
 	public class MiniVictoryView : WireableView, IObjectivesView, IMiniVictoryView {
@@ -18,6 +19,8 @@ namespace Alsanor.Hex4 {
 		public GameObject              victorySumikkoContainer;
 		private int                    star_num;
 		public CurveLabel title;
+		public UILabel scoreLabel;
+		public UILabel coinLabel;
 		private bool _inTransition;
 		public float spine_delay_time;
 		public float paishou_delay_time;
@@ -188,6 +191,7 @@ namespace Alsanor.Hex4 {
         }
 
 		public void SetAward(int coin, int coinEx, int energy, int avatarID) {
+			coinLabel.text = "" + (coin + coinEx);
 		}
 
 		public void OnRetry() {
@@ -249,6 +253,7 @@ namespace Alsanor.Hex4 {
 		}
 
 		private void SetScore(int value, string prefixText, string thousandsSeparator) {
+			scoreLabel.text = value.FormatWithThousandsSeparator(thousandsSeparator).FormatToBetterNumber();
 		}
 
 		public void SetRefillBadge(bool visible) {

@@ -21,7 +21,7 @@ namespace Alsanor.Hex4
 
 				if (gem != null)
 				{
-					Opacity opacity = gem.AddComponent<Opacity>(CId.Opacity);
+					Opacity opacity = gem.EnsureComponent<Opacity>(CId.Opacity);
 					opacity.alpha = 0f;
 					opacity.tweenTime = 0.3f;
 					gem.EnsureComponent(CId.UpdateOpacity);

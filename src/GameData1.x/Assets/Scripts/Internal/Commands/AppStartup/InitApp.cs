@@ -94,8 +94,8 @@ public class InitApp : strange.extensions.command.impl.Command
 
 		Log.Info ("INIT APP DONE.");
 
-		// the first screen once the server's login round is over, as the loading scene waited for it
-		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch("!ShowWorldMap"));
+		// the first screen once the server's login round is over, as the loading scene waited for it: its intro
+		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(LoadingHandler.CurrentInstance != null ? "!ShowIntro" : "!ShowWorldMap"));
 
 		if (configs.enforceUpdate)
 		{

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Alsanor.Hex4;
+using Newtonsoft.Json.Linq;
+using strange.extensions.injector.api;
+using UnityEngine;
+using Xunit;
+using Program = Hex4.Host.Program;
+
+namespace Hex4.Tests
+{
+	// The tracking of a round as the host plays it: level 1 started, one move, quit from the pause; the start and the
+	// end of the round reach the tracking's outbox with the round's level, moves and score.
+	[Collection(PlayerLoopCollection.Name)]
+	public class TrackingTests : IDisposable
+	{
+		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
+
+		public TrackingTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		// the game context's models, as its commands are injected with them
+		static T Game<T>()
+		{
+			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
+			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
+			return (T)binder.GetInstance(typeof(T));
+		}
+
+		// the events the game has tracked, in their order
+		static JObject[] Tracked()
+		{
+			string outbox = Path.Combine(Application.persistentDataPath, "tracking", "outbox.jsonl");
+			return File.ReadAllLines(outbox).Select(JObject.Parse).ToArray();
+		}
+
+		[Fact]
+		public void ARoundQuitIsTrackedAtItsStartAndEnd_WithItsLevelMovesAndScore()
+		{
+			PlayTests.StartLevelOne();
+			Program.Drag(BOARD + 38, BOARD + 45);
+			PlayerLoop.RunFrames(300);
+			int score = Game<IScore>().amount;
+			Assert.True(score > 0);
+
+			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PauseScreen/Pause/Quit");
+			PlayerLoop.RunFrames(100);
+
+			var start = (JObject)Tracked().Single(e => (string)e["name"] == "sor")["data"];
+			var end = (JObject)Tracked().Single(e => (string)e["name"] == "eor")["data"];
+			Assert.Equal(1, (int)start["rlvl"]);
+			Assert.Equal("level_1", (string)start["rlvln"]);
+			Assert.Equal((string)start["round_id"], (string)end["round_id"]);
+			Assert.Equal(1, (int)end["rlvl"]);
+			Assert.Equal("level_1", (string)end["rlvln"]);
+			Assert.Equal(1, (int)end["move"]);
+			Assert.Equal(score, (int)end["score"]);
+			// quit
+			Assert.Equal(2, (int)end["outcome"]);
+		}
+	}
+}
