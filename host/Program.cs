@@ -5,6 +5,7 @@
 //   frames N         runs N frames
 //   screen           prints the active screens with their labels' texts, sprite names, animator states and skeletons' animations
 //   quit
+//   set PATH COMPONENT MEMBER VALUE   as Unity's inspector: sets a component's field or property (host/Editor.cs)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +20,8 @@ namespace Hex4.Host
 	{
 		public static void Main(string[] args)
 		{
-			Scene.Create();
+			if (args.Length > 0 && args[0] == "editor") Scene.CreateEditor();
+			else Scene.Create();
 			PlayerLoop.RunFrame();
 			string line;
 			while ((line = Console.ReadLine()) != null)
@@ -33,6 +35,8 @@ namespace Hex4.Host
 					case "tap": Tap(words[1]); break;
 					case "drag": Drag(words[1], words[2]); break;
 					case "screen": Screen(); break;
+					case "headless": Headless.Run(words); break;
+					case "set": Editor.Set(words); break;
 					default: Console.WriteLine("unknown command: " + words[0]); break;
 				}
 			}
@@ -40,7 +44,7 @@ namespace Hex4.Host
 
 		static GameObject Find(string path)
 		{
-			var go = GameObject.Find(path);
+			var go = Editor.FindChildAt(path) ?? GameObject.Find(path);
 			if (go == null) Console.WriteLine("no object at " + path);
 			return go;
 		}
@@ -54,7 +58,8 @@ namespace Hex4.Host
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			if (go.GetComponent<UIButton>() == null) FingerGestures.SimulateTap(go);
+			// (FingerGestures' raycast hits colliders only: a UI object without one, as the editor's brushes, is no board tap)
+			if (go.GetComponent<UIButton>() == null && go.GetComponent<Collider>() != null) FingerGestures.SimulateTap(go);
 			PlayerLoop.RunFrame();
 		}
 

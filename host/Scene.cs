@@ -35,6 +35,14 @@ namespace Hex4.Host
 			return loading;
 		}
 
+		// The level editor's scene (`editor`): the main scene's root objects with the EditorLoader object ahead of the
+		// app's ContextView, whose Awake marks the start as an editing one; no loading scene.
+		public static GameObject CreateEditor(string serverUrl = null)
+		{
+			new GameObject("EditorLoader").AddComponent<EditorLoader>();
+			return CreateMain(serverUrl);
+		}
+
 		// The intro clip's animation event: Unity calls IntroAnimationController.Pause at the clip's pause point.
 		sealed class IntroClipEvent : MonoBehaviour
 		{

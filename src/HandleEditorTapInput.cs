@@ -38,7 +38,7 @@ namespace Alsanor.Hex4 {
 
 
 		public override void Execute() {
-			if( phases.currentType == PhaseType.ReceivingInput 
+			if( phases.currentType == PhaseType.EditorInput 
 				&& !board.IsInvisible( index ) ) {
 
 				BrushData brush = editor.currentBrush;

@@ -1,4 +1,7 @@
 // Stand-in for UnityEngine's Application (Unity engine not available here).
+// dataPath is the Unity project's Assets folder, as in Unity's editor (the level editor writes the levels to its
+// Resources/Configuration/): here a folder of this machine's data, $HEX4_DATA/Assets, never the source tree; its
+// Resources/ is read by Resources.Load before the copy that ships beside the program.
 using System;
 using System.IO;
 
@@ -18,10 +21,20 @@ namespace UnityEngine
 			}
 		}
 
-		// The folder of the running assembly (it holds Resources/), without a trailing separator.
+		// persistentDataPath/Assets, without a trailing separator; made when missing, with the (empty) folders of the
+		// shipped Resources/ under its Resources/, as the project holds them.
 		public static string dataPath
 		{
-			get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar); }
+			get
+			{
+				string path = Path.Combine(persistentDataPath, "Assets");
+				string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
+				if (!Directory.Exists(path) && Directory.Exists(shipped))
+					foreach (var folder in Directory.GetDirectories(shipped, "*", SearchOption.AllDirectories))
+						Directory.CreateDirectory(Path.Combine(path, "Resources", Path.GetRelativePath(shipped, folder)));
+				Directory.CreateDirectory(path);
+				return path;
+			}
 		}
 
 		// The stand-in plays the Android build.

@@ -15,6 +15,8 @@ namespace UnityEngine
 	// - <path>.json/.txt/.bytes/.xml/.csv: a TextAsset with the file's text and bytes;
 	// - <path>.wav/.ogg/.mp3: an AudioClip of that name (nothing is decoded).
 	// Each asset is built once and then handed out again (until destroyed).
+	// As in Unity's editor, where the project's Assets/Resources/ is what Resources.Load reads, a file under
+	// Application.dataPath/Resources/ (what the level editor wrote there) is taken before the shipped one.
 	public static class Resources
 	{
 		enum Kind { None, Prefab, Image, Text, Audio }
@@ -39,7 +41,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null || systemTypeInstance == null) return null;
-			string file = FindFile(path, systemTypeInstance);
+			string file = FindFile(Path.Combine(Application.dataPath, "Resources"), path, systemTypeInstance) ?? FindFile(Folder, path, systemTypeInstance);
 			if (file == null) return null;
 			Object asset;
 			if (!s_Assets.TryGetValue(file, out asset) || Object.IsNull(asset))
@@ -95,11 +97,11 @@ namespace UnityEngine
 
 		// The file for a Resources path ("Configuration/levels" -> Resources/Configuration/levels.json); as in
 		// Unity, the path's case does not matter (an exact match first).
-		static string FindFile(string path, Type type)
+		static string FindFile(string folder, string path, Type type)
 		{
 			var parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			if (parts.Length == 0) return null;
-			string directory = Folder;
+			string directory = folder;
 			for (int i = 0; i < parts.Length - 1 && directory != null; i++)
 				directory = Match(Directory.Exists(directory) ? Directory.GetDirectories(directory) : new string[0], parts[i], Path.GetFileName);
 			if (directory == null || !Directory.Exists(directory)) return null;

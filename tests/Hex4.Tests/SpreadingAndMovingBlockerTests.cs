@@ -9,7 +9,7 @@ using Program = Hex4.Host.Program;
 
 namespace Hex4.Tests
 {
-	// The spreading and moving blockers in their levels (normal_level_4/5), each level started from the map as a player
+	// The spreading and moving blockers in their levels (levels 19 to 24 of normal_level_1), each level started from the map as a player
 	// starts it (PlayTests.StartLevel) and played with a drag whose gems' colours the level fixes.
 	[Collection(PlayerLoopCollection.Name)]
 	public class SpreadingAndMovingBlockerTests : IDisposable

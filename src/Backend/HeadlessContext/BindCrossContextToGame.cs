@@ -25,6 +25,7 @@ namespace Alsanor.Hex4
 			BindCommand<ClearFinishedClimbersSignal,ClearFinishedClimbers>();
 			BindCommand<StartLastHurrahSignal,LastHurrahHandleItemPlacing>();
 			BindCommand<CalculateObjectiveHitpointsSignal,CalculateObjectiveHitpoints>();
+			BindCommand<ActivateEditorInputSignal,ActivateEditorInput>();
 		}
 		#endregion
 

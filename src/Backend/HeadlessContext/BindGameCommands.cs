@@ -5,6 +5,10 @@ namespace Alsanor.Hex4
 {
 	public class BindGameCommands : Command
 	{
+		// the app's level editor: while it is active the board's taps and drags paint its brushes
+		[Inject]
+		public ILevelEditor levelEditor { get; set; }
+
 		#region implemented abstract members of Command
 		public override void Execute ()
 		{
@@ -59,8 +63,13 @@ namespace Alsanor.Hex4
 			Bind<RefillDropItemsSignal>().To<RefillDropItems>().To<RefillTreasureDropItems>().Pooled ();
 			Bind<AddNewItemStackSignal>().To<AddNewItemStack>().Pooled ();
 			Bind<InitBoardItemStackSignal>().To<InitBoardItemStack>().Pooled ();
-			Bind<HandleTapInputSignal>().To<HandleTapInput>().Pooled ();
-			Bind<HandleDragInputSignal>().To<HandleDragInput>().Pooled ();
+			if (levelEditor.isActive) {
+				Bind<HandleTapInputSignal>().To<HandleEditorTapInput>().Pooled ();
+				Bind<HandleDragInputSignal>().To<HandleEditorDragInput>().Pooled ();
+			} else {
+				Bind<HandleTapInputSignal>().To<HandleTapInput>().Pooled ();
+				Bind<HandleDragInputSignal>().To<HandleDragInput>().Pooled ();
+			}
 			Bind<SetSelectionSignal>().To<SetSelection>().Pooled ();
 			Bind<MoveItemToSignal>().To<MoveItemTo>().Pooled ();
 			Bind<DelayMoveItemToSignal>().To<DelayMoveItemTo>().Pooled ();

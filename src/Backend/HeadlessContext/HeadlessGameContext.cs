@@ -31,7 +31,8 @@ namespace Alsanor.Hex4
 
 		protected override void BindSyncInitCommands()
 		{
-			BindSyncInitContextSignal ();
+			BindSyncInitContextSignal ()
+				.To<InitHeadlessViews>();
 		}
 
 		strange.extensions.command.api.ICommandBinder IHeadlessHex4Context.commandBinder {

@@ -20,6 +20,7 @@ namespace Alsanor.Hex4 {
 			view.onSelected += OnSelected;
 			view.onDelete += OnDelete; 
 			view.onNew += OnNew;
+			view.onClone += OnClone;
 			view.onUp += OnUp;
 			view.onDown += OnDown;
 			view.onTriggerLevelAction += OnCustomTrigger;
@@ -30,6 +31,7 @@ namespace Alsanor.Hex4 {
 			view.onSelected -= OnSelected;
 			view.onDelete -= OnDelete;
 			view.onNew -= OnNew;
+			view.onClone -= OnClone;
 			view.onUp -= OnUp;
 			view.onDown -= OnDown;
 			view.onTriggerLevelAction -= OnCustomTrigger;
@@ -99,6 +101,11 @@ namespace Alsanor.Hex4 {
 			int newIndex	= levels.levels.IndexOf(level);
 			editor.selectedIndex = newIndex;
 			
+			ShowList();
+		}
+
+		private void OnClone () {
+			cloneLevel.Dispatch(editor.selectedIndex);
 			ShowList();
 		}
 

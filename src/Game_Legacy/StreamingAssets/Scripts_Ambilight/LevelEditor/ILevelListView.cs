@@ -7,6 +7,7 @@ namespace Alsanor.Hex4
 		event Action<int> onSelected;
 		event Action onDelete;
 		event Action onNew;
+		event Action onClone;
 		event Action onUp;
 		event Action onDown;
 		event Action<int> onGoTo;

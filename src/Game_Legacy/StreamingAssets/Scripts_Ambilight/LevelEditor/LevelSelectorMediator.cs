@@ -15,6 +15,12 @@ namespace Alsanor.Hex4 {
 		[Inject]
 		public ManagedViewEventSignal managedViewEvent { get; set; }
 
+		// mediated with the level list's screen, whose ManagedView holds the LevelListView: that view
+		public override void SetView(Alsanor.Strange.Mediators.IMediatableView v) {
+			OrientatedView screen = v as OrientatedView;
+			base.SetView(screen != null ? screen.portraitView : v);
+		}
+
 		public override void OnRegister() {
 			view.levelKeys = new HashSet<KeyCode> { KeyCode.Alpha0, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7, KeyCode.Alpha8, KeyCode.Alpha9, KeyCode.Escape, KeyCode.Return, KeyCode.KeypadEnter };
 			view.onLevelKey += OnLevelKey;

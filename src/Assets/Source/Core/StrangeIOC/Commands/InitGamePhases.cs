@@ -63,6 +63,7 @@ namespace Alsanor.Hex4 {
 			InitSystems();
 			AddPhase(PhaseType.RenderInitialBoard, InitRenderBoardPhase);
 			AddPhase(PhaseType.ReceivingInput, InitRenderBoardPhase);
+			AddPhase(PhaseType.EditorInput, InitRenderBoardPhase);
 			AddPhase(PhaseType.ActivatingBoost, InitRenderBoardPhase);
 			AddPhase(PhaseType.ActivatingCompanion, InitRenderBoardPhase);
 			AddPhase<HandleMagnetoAnimationDoneSignal>(PhaseType.RenderMagneto, InitRenderBoardPhase);

@@ -12,5 +12,11 @@ namespace Alsanor.Hex4
 		{
 			isActive = true;
 		}
+
+		// the editor's scene unloaded: a later start is a playing one
+		void OnDestroy()
+		{
+			isActive = false;
+		}
 	}
 }

@@ -57,6 +57,9 @@ public class InitApp : strange.extensions.command.impl.Command
 	[Inject]
 	public Pitaya.Services.IPitayaService pitayaService { get; set; }
 
+	[Inject]
+	public ILevelEditor levelEditor { get; set; }
+
 	public override void Execute()
 	{
 
@@ -95,7 +98,7 @@ public class InitApp : strange.extensions.command.impl.Command
 		Log.Info ("INIT APP DONE.");
 
 		// the first screen once the server's login round is over, as the loading scene waited for it: its intro
-		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(LoadingHandler.CurrentInstance != null ? "!ShowIntro" : "!ShowWorldMap"));
+		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(EditorLoader.isActive ? "!StartEditor" : LoadingHandler.CurrentInstance != null ? "!ShowIntro" : "!ShowWorldMap"));
 
 		if (configs.enforceUpdate)
 		{
@@ -140,6 +143,8 @@ public class InitApp : strange.extensions.command.impl.Command
 	}
 	void OnEdit()
 	{
+		// the game contexts started from here are the editor's (its board takes brushes), until the editor plays a level
+		levelEditor.isActive = true;
 	}
 }
 }

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Alsanor.Hex4;
+using Hex4.Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using Program = Hex4.Host.Program;
+
+namespace Hex4.Tests
+{
+	// The level editor, started as the host starts it (`editor`: Scene.CreateEditor).
+	[Collection(PlayerLoopCollection.Name)]
+	public class EditorTests : IDisposable
+	{
+		const string HUD = "EditorHUDScreen/EditorHUD/";
+
+		public EditorTests()
+		{
+			PlayerLoop.Reset();
+		}
+
+		public void Dispose()
+		{
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+		}
+
+		[Fact]
+		public void AStoneTappedOntoLevelOnesBoard_IsInTheLevelThatSaveWritesToDisk()
+		{
+			// a designer who has played: the first avatar fights
+			string data = StartTests.NewFolder();
+			Environment.SetEnvironmentVariable("HEX4_DATA", data);
+			var user = new User();
+			user.avatarData.AddAvatarByID(new List<int> { 1000 });
+			user.avatarData.currentFightAvatarID = 1000;
+			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			PlayerLoop.Reset();
+			Scene.CreateEditor();
+			PlayerLoop.RunFrames(200);
+
+			// level 1 from the list (a tap selects it, the second edits it), the stone category's stone onto place 38
+			Program.Tap("LevelListScreen/LevelList/Levels/0");
+			Program.Tap("LevelListScreen/LevelList/Levels/0");
+			PlayerLoop.RunFrames(300);
+			Program.Tap(HUD + "SelectBrush");
+			PlayerLoop.RunFrames(10);
+			Program.Tap("SelectBrushScreen/SelectBrush/Brushes/#31");
+			PlayerLoop.RunFrames(10);
+			Program.Tap(HUD + "Add");
+			Program.Tap("GameScreen/Context/Board/TouchCollider_38");
+			PlayerLoop.RunFrames(10);
+			Program.Tap(HUD + "Save");
+			PlayerLoop.RunFrames(30);
+
+			// place 38 is row 5, column 3 of level 1 (n 0) in the written normal levels
+			var level = JObject.Parse(File.ReadAllText(Path.Combine(data, "Assets", "Resources", "Configuration", "normal_level_1.json")))["content"]["0000"];
+			Assert.Equal('T', ((string)level["items"]["types"][5])[3]);
+		}
+	}
+}
