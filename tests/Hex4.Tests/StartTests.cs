@@ -45,6 +45,8 @@ namespace Hex4.Tests
 		// the loading scene's intro, as a player passes it: Start, and the opening story skipped when it plays
 		internal static void PassIntro()
 		{
+			// the game's refills draw from SeededRandom, which the app never seeds: seeded here, a test's run repeats
+			Alsanor.Utils.SeededRandom.SetSeed(4);
 			FramesUntil("IntroScreen/Intro/Buttons/Start");
 			Program.Tap("IntroScreen/Intro/Buttons/Start");
 			PlayerLoop.RunFrames(30);
