@@ -17,8 +17,9 @@ namespace Hex4.Host
 
 		public static void Set(string[] words)
 		{
-			var go = FindChildAt(words[1]) ?? GameObject.Find(words[1]);
-			var component = go == null ? null : go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == words[2]);
+			var go = Program.Find(words[1]);
+			if (go == null) return;
+			var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == words[2]);
 			if (component == null) { Console.WriteLine("no " + words[2] + " at " + words[1]); return; }
 			object target = component;
 			var parts = words[3].Split('.');

@@ -42,7 +42,7 @@ namespace Hex4.Host
 			}
 		}
 
-		static GameObject Find(string path)
+		internal static GameObject Find(string path)
 		{
 			var go = Editor.FindChildAt(path) ?? GameObject.Find(path);
 			if (go == null) Console.WriteLine("no object at " + path);

@@ -1,8 +1,5 @@
-using System;
-using System.Reflection;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -11,35 +8,9 @@ namespace Hex4.Tests
 {
 	// The boosts during a level: the bar under the board offers the level's boosts (levels_custom's stage_item) from the user's stock.
 	[Collection(PlayerLoopCollection.Name)]
-	public class BoostTests : IDisposable
+	public class BoostTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string BOOST1 = "BoostBar/Boost1";
-
-		public BoostTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models, as its commands are injected with them
-		static T Game<T>()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
-			return (T)binder.GetInstance(typeof(T));
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
 
 		[Fact]
 		public void ATileClearFromTheBoostBar_ClearsTheTappedTile_AndTakesOneFromTheUsersStock()

@@ -1,8 +1,4 @@
-using System;
-using System.Reflection;
 using Alsanor.Hex4;
-using strange.extensions.context.impl;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -11,36 +7,15 @@ namespace Hex4.Tests
 {
 	// The boss: level 10's slime, hit by a combo beside it.
 	[Collection(PlayerLoopCollection.Name)]
-	public class BossTests : IDisposable
+	public class BossTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
-
-		public BossTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models
-		static IInjectionBinder Game()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			return ((CrossContext)context).injectionBinder;
-		}
-
 		[Fact]
 		public void AComboBesideTheBossTakesItsSizeOffTheBossHitpointsAndCountsAHit()
 		{
 			PlayTests.StartLevel(10);
-			var board = Game().GetInstance<IBoard>();
-			var level = Game().GetInstance<ILevel>();
-			var objectives = Game().GetInstance<IObjectives>();
+			var board = Game<IBoard>();
+			var level = Game<ILevel>();
+			var objectives = Game<IObjectives>();
 			Assert.True(board.GetItemAt(LayerId.Items, 24).HasComponent(CId.BossPivot));
 			Assert.Equal(20, level.typeWinningConditions[ItemTypeId.Boss]);
 			Assert.Equal(0, objectives.GetTypeCount(ItemTypeId.Boss));

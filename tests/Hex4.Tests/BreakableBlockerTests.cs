@@ -1,7 +1,4 @@
-using System;
-using System.Reflection;
 using Alsanor.Hex4;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -10,30 +7,8 @@ namespace Hex4.Tests
 {
 	// The breakable blockers: a combo beside them takes their hitpoints, and the level's type objectives count them.
 	[Collection(PlayerLoopCollection.Name)]
-	public class BreakableBlockerTests : IDisposable
+	public class BreakableBlockerTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
-
-		public BreakableBlockerTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models, as its commands are injected with them
-		static T Game<T>()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
-			return (T)binder.GetInstance(typeof(T));
-		}
-
 		static Entitas.Entity Item(int index)
 		{
 			return Game<IBoard>().GetItemAt(LayerId.Items, index);

@@ -1,7 +1,5 @@
-using System;
 using System.Linq;
 using Alsanor.Hex4;
-using Hex4.Host;
 using Pitaya.Server;
 using Program = Hex4.Host.Program;
 using strange.extensions.context.impl;
@@ -12,21 +10,15 @@ namespace Hex4.Tests
 {
 	// The daily check-in from the start: the day the game server counts gives its reward once (a mail taken in the mail box).
 	[Collection(PlayerLoopCollection.Name)]
-	public class CheckInTests : IDisposable
+	public class CheckInTests : PlayerLoopTest
 	{
 		const string MAILS = "BottomAppHUDScreen/BottomAppHUD/Mail/Box/MailNode/List";
 		GameServer _server;
 
-		public CheckInTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_server != null) _server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+			base.Dispose();
 		}
 
 		static string Stack()
@@ -36,7 +28,7 @@ namespace Hex4.Tests
 
 		static string Coins()
 		{
-			return GameObject.Find("AppHUDScreen/AppHUD/TopBar/Coins/Amount").GetComponent<UILabel>().text;
+			return Text("AppHUDScreen/AppHUD/TopBar/Coins/Amount");
 		}
 
 		// the server's notice comes first when it pops up; its close leads on to the check-in
@@ -80,10 +72,7 @@ namespace Hex4.Tests
 			Assert.Equal("500", Coins());
 
 			// started again the same day: no check-in, no second reward
-			PlayerLoop.Reset();
-			Scene.Create(url);
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(400);
+			StartTests.StartApp(400, url);
 			CloseNotice();
 			Assert.Equal("WorldMap|BottomAppHUD|AppHUD", Stack());
 			Assert.Empty(CheckInMails());

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Alsanor.Hex4;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -12,30 +10,9 @@ namespace Hex4.Tests
 	// The companion: its skill, charged by the player's matches, fires when tapped, changes the board as its config says,
 	// and its charge starts again.
 	[Collection(PlayerLoopCollection.Name)]
-	public class CompanionTests : IDisposable
+	public class CompanionTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string COMPANION = "Companion/Companion/";
-
-		public CompanionTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models, as its commands are injected with them
-		static T Game<T>()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
-			return (T)binder.GetInstance(typeof(T));
-		}
 
 		static bool Cleared(IBoard board, int index)
 		{
@@ -49,11 +26,6 @@ namespace Hex4.Tests
 			{
 				PlayerLoop.RunFrames(10);
 			}
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
 		[Fact]

@@ -1,4 +1,3 @@
-using System;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -9,26 +8,9 @@ namespace Hex4.Tests
 {
 	// A level lost as the host plays it: its moves spent without its goal, the extra moves offered, bought and added.
 	[Collection(PlayerLoopCollection.Name)]
-	public class DefeatTests : IDisposable
+	public class DefeatTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string HUD = "GameHUDScreen/GameHUD/TopBar/";
-
-		public DefeatTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
 
 		[Fact]
 		public void ALevelLostOffersExtraMoves_BoughtTheyAreAddedAndTheirPriceTaken()

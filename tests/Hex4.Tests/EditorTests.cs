@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using Alsanor.Hex4;
 using Hex4.Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -12,31 +10,19 @@ namespace Hex4.Tests
 {
 	// The level editor, started as the host starts it (`editor`: Scene.CreateEditor).
 	[Collection(PlayerLoopCollection.Name)]
-	public class EditorTests : IDisposable
+	public class EditorTests : PlayerLoopTest
 	{
 		const string HUD = "EditorHUDScreen/EditorHUD/";
-
-		public EditorTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
 
 		[Fact]
 		public void AStoneTappedOntoLevelOnesBoard_IsInTheLevelThatSaveWritesToDisk()
 		{
 			// a designer who has played: the first avatar fights
-			string data = StartTests.NewFolder();
-			Environment.SetEnvironmentVariable("HEX4_DATA", data);
-			var user = new User();
-			user.avatarData.AddAvatarByID(new List<int> { 1000 });
-			user.avatarData.currentFightAvatarID = 1000;
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			string data = StartTests.SaveUser(0, user =>
+			{
+				user.avatarData.AddAvatarByID(new List<int> { 1000 });
+				user.avatarData.currentFightAvatarID = 1000;
+			});
 			PlayerLoop.Reset();
 			Scene.CreateEditor();
 			PlayerLoop.RunFrames(200);

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using Alsanor.Hex4;
-using Hex4.Host;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
@@ -11,36 +9,14 @@ namespace Hex4.Tests
 {
 	// The gacha opened from the bottom HUD and drawn for coins as a player taps it: the coin draw, then the machine.
 	[Collection(PlayerLoopCollection.Name)]
-	public class GachaTests : IDisposable
+	public class GachaTests : PlayerLoopTest
 	{
-		public GachaTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
 		[Fact]
 		public void ACoinDrawTakesItsPriceAndGivesTheUserAnItemOfTheGachasPool()
 		{
 			// a player past the gacha's unlock level, with coins
-			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
-			var saved = new User();
-			for (int i = 0; i < 5; i++)
-			{
-				saved.SetScore(i, 1000);
-				saved.SetStars(i, 3);
-			}
-			saved.HandleCoin(0, 7000, 0);
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(saved.ExportLocal());
-			PlayerLoop.Reset();
-			Scene.Create();
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(300);
+			StartTests.SaveUser(5, saved => saved.HandleCoin(0, 7000, 0));
+			StartTests.StartApp(300);
 
 			Program.Tap("BottomAppHUDScreen/BottomAppHUD/Gacha");
 			PlayerLoop.RunFrames(60);

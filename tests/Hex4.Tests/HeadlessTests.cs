@@ -1,26 +1,13 @@
-using System;
 using Alsanor.Hex4;
 using Hex4.Host;
-using UnityEngine;
 using Xunit;
 
 namespace Hex4.Tests
 {
 	// The headless game: level 1 played by its moves with no views, inside the app as the host runs it.
 	[Collection(PlayerLoopCollection.Name)]
-	public class HeadlessTests : IDisposable
+	public class HeadlessTests : PlayerLoopTest
 	{
-		public HeadlessTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
 		[Fact]
 		public void AMatchingSwapScoresAndTakesAMove()
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Alsanor.Hex4;
 using GooglePlayGames;
-using Hex4.Host;
 using Pitaya.Server;
 using Pitaya.Services;
 using strange.extensions.context.impl;
@@ -15,34 +14,25 @@ namespace Hex4.Tests
 	// Two players of the same game server, each on its own device (data folder): the invite code one enters from the
 	// other, and a Google Play sign-in bound to the other's account.
 	[Collection(PlayerLoopCollection.Name)]
-	public class InviteCodeTests : IDisposable
+	public class InviteCodeTests : PlayerLoopTest
 	{
 		GameServer _server;
 
-		public InviteCodeTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			PlayGamesPlatform.Instance.SignOut();
 			if (_server != null) _server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+			base.Dispose();
 		}
 
 		// a player named so who has won level 1, started on its own device (data folder, returned)
 		static string StartPlayer(string name, string serverUrl)
 		{
-			string folder = StartTests.NewFolder();
-			Environment.SetEnvironmentVariable("HEX4_DATA", folder);
-			var user = new User();
-			user.SetScore(0, 1000);
-			user.SetStars(0, 3);
-			user.max_lock_level = 2;
-			user.userName = name;
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			string folder = StartTests.SaveUser(1, user =>
+			{
+				user.max_lock_level = 2;
+				user.userName = name;
+			});
 			Restart(folder, serverUrl);
 			return folder;
 		}
@@ -51,10 +41,7 @@ namespace Hex4.Tests
 		static void Restart(string folder, string serverUrl)
 		{
 			Environment.SetEnvironmentVariable("HEX4_DATA", folder);
-			PlayerLoop.Reset();
-			Scene.Create(serverUrl);
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(300);
+			StartTests.StartApp(300, serverUrl);
 		}
 
 		static PitayaService Pitaya()
@@ -67,11 +54,6 @@ namespace Hex4.Tests
 			var saved = new User();
 			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
 			return saved;
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
 		static int Mails(IUser user, string key)

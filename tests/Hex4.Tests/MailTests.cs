@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Alsanor.Hex4;
-using Hex4.Host;
 using Pitaya.Server;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -12,22 +11,16 @@ namespace Hex4.Tests
 {
 	// The mail box of the map's bottom HUD, for a new player, with the game server that answers its mail list.
 	[Collection(PlayerLoopCollection.Name)]
-	public class MailTests : IDisposable
+	public class MailTests : PlayerLoopTest
 	{
 		const string MAIL = "BottomAppHUDScreen/BottomAppHUD/Mail/";
 
 		GameServer _server;
 
-		public MailTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_server != null) _server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+			base.Dispose();
 		}
 
 		static MailItem[] Listed()

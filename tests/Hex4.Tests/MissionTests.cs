@@ -1,4 +1,3 @@
-using System;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -9,22 +8,10 @@ namespace Hex4.Tests
 {
 	// A mission done by a won level, claimed from the missions' panel of the bar under the map.
 	[Collection(PlayerLoopCollection.Name)]
-	public class MissionTests : IDisposable
+	public class MissionTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string MISSIONS = "BottomAppHUDScreen/BottomAppHUD/Missions/Bg/Node/";
 		const string COINS = "AppHUDScreen/AppHUD/TopBar/Coins/Amount";
-
-		public MissionTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
 
 		static void OpenNormalMissions()
 		{

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using Alsanor.Hex4;
-using Hex4.Host;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
@@ -12,34 +10,15 @@ namespace Hex4.Tests
 	// My page, opened by !ShowHome (WorldMapMediator's event when the loading scene ends; the host has no loading
 	// scene, so the test sends it), for a player with an avatar item from the gacha: the item chosen and saved.
 	[Collection(PlayerLoopCollection.Name)]
-	public class MypageTests : IDisposable
+	public class MypageTests : PlayerLoopTest
 	{
 		const string MYPAGE = "MypageScreen/Mypage/";
-
-		public MypageTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
 
 		[Fact]
 		public void AnItemChosenOnMyPage_IsKeptInTheSavedUser()
 		{
-			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
-			var saved = new User();
-			saved.SetScore(0, 1000);
-			saved.SetStars(0, 3);
-			saved.gachaData.AddGachaItemOfPool(1, 100001);
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(saved.ExportLocal());
-			PlayerLoop.Reset();
-			Scene.Create();
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(300);
+			StartTests.SaveUser(1, saved => saved.gachaData.AddGachaItemOfPool(1, 100001));
+			StartTests.StartApp(300);
 			CrossContext.firstContext.injectionBinder.GetInstance<ManagedViewEventSignal>().Dispatch("!ShowHome");
 			PlayerLoop.RunFrames(60);
 

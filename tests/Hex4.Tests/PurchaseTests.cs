@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Alsanor.Foundation.Json;
 using Alsanor.Hex4;

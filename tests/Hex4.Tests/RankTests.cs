@@ -1,6 +1,3 @@
-using System;
-using Alsanor.Hex4;
-using Hex4.Host;
 using Pitaya.Server;
 using UnityEngine;
 using Xunit;
@@ -11,47 +8,25 @@ namespace Hex4.Tests
 	// The friends' ranking of the bottom HUD's Friends button: two players started against the same game server,
 	// the second adding the first by its invite code (Search), listed by their stars.
 	[Collection(PlayerLoopCollection.Name)]
-	public class RankTests : IDisposable
+	public class RankTests : PlayerLoopTest
 	{
 		const string RANK = "RankScreen/Rank/";
 		const string SEARCH = "SearchScreen/Search/";
 
 		GameServer _server;
 
-		public RankTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_server != null) _server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+			base.Dispose();
 		}
 
 		// a player named name who has won levels 1..won with 3 stars, started against the server at url
 		static void StartPlayer(string url, string name, int won)
 		{
 			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
-			var user = new User();
-			for (int i = 0; i < won; i++)
-			{
-				user.SetScore(i, 1000);
-				user.SetStars(i, 3);
-			}
-			user.userName = name;
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
-			PlayerLoop.Reset();
-			Scene.Create(url);
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(300);
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
+			StartTests.SaveUser(won, user => user.userName = name);
+			StartTests.StartApp(300, url);
 		}
 
 		[Fact]

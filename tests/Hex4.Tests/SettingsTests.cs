@@ -1,5 +1,3 @@
-using System;
-using Hex4.Host;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -8,24 +6,8 @@ namespace Hex4.Tests
 {
 	// The settings of the map's HUD: the language page.
 	[Collection(PlayerLoopCollection.Name)]
-	public class SettingsTests : IDisposable
+	public class SettingsTests : PlayerLoopTest
 	{
-		public SettingsTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
-
 		static void OpenSettings()
 		{
 			Program.Tap("PreStartScreen/PreStart/Close");

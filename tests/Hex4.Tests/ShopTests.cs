@@ -1,6 +1,4 @@
-using System;
 using Alsanor.Hex4;
-using Hex4.Host;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
@@ -10,38 +8,19 @@ namespace Hex4.Tests
 {
 	// The shops opened from the map's HUD as the host taps them, and what is bought there with the game's currency.
 	[Collection(PlayerLoopCollection.Name)]
-	public class ShopTests : IDisposable
+	public class ShopTests : PlayerLoopTest
 	{
 		const string HUD = "AppHUDScreen/AppHUD/TopBar/";
-
-		public ShopTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
 
 		// the app started for a saved player with full energy and these diamonds
 		static void StartWithDiamonds(int diamonds)
 		{
-			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
-			var user = new User();
-			user.energy = 5;
-			user.HandleCurrency(diamonds);
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
-			PlayerLoop.Reset();
-			Scene.Create();
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(60);
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
+			StartTests.SaveUser(0, user =>
+			{
+				user.energy = 5;
+				user.HandleCurrency(diamonds);
+			});
+			StartTests.StartApp(60);
 		}
 
 		[Fact]

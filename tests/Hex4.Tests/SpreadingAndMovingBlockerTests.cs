@@ -1,8 +1,5 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Alsanor.Hex4;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -12,30 +9,9 @@ namespace Hex4.Tests
 	// The spreading and moving blockers in their levels (levels 19 to 24 of normal_level_1), each level started from the map as a player
 	// starts it (PlayTests.StartLevel) and played with a drag whose gems' colours the level fixes.
 	[Collection(PlayerLoopCollection.Name)]
-	public class SpreadingAndMovingBlockerTests : IDisposable
+	public class SpreadingAndMovingBlockerTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string OBJECTIVE = "GameHUDScreen/GameHUD/TopBar/Objectives/ObjectiveStage/Amount";
-
-		public SpreadingAndMovingBlockerTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models
-		static T Game<T>()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
-			return (T)binder.GetInstance(typeof(T));
-		}
 
 		static int[] PlacesOf(ItemTypeId type)
 		{
@@ -49,7 +25,7 @@ namespace Hex4.Tests
 
 		static string Objective()
 		{
-			return GameObject.Find(OBJECTIVE).GetComponent<UILabel>().text;
+			return Text(OBJECTIVE);
 		}
 
 		[Fact]

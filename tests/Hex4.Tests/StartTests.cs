@@ -15,19 +15,8 @@ using Program = Hex4.Host.Program;
 namespace Hex4.Tests
 {
 	[Collection(PlayerLoopCollection.Name)]
-	public class StartTests : IDisposable
+	public class StartTests : PlayerLoopTest
 	{
-		public StartTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
 		internal static string NewFolder()
 		{
 			return Path.Combine(Path.GetTempPath(), "hex4-test-" + Guid.NewGuid().ToString("N"));
@@ -37,6 +26,32 @@ namespace Hex4.Tests
 		internal static void StartNewPlayer(int frames, string serverUrl = null)
 		{
 			Environment.SetEnvironmentVariable("HEX4_DATA", NewFolder());
+			Scene.Create(serverUrl);
+			StartTests.PassIntro();
+			PlayerLoop.RunFrames(frames);
+		}
+
+		// a saved player: a new data folder (returned) with the save of a user who has won levels 1..won with 3 stars (a score
+		// of 1000 each), and what prepare gives the save
+		internal static string SaveUser(int won, Action<User> prepare = null)
+		{
+			string folder = NewFolder();
+			Environment.SetEnvironmentVariable("HEX4_DATA", folder);
+			var user = new User();
+			for (int i = 0; i < won; i++)
+			{
+				user.SetScore(i, 1000);
+				user.SetStars(i, 3);
+			}
+			if (prepare != null) prepare(user);
+			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
+			return folder;
+		}
+
+		// the app started (again) as the host starts it, on the data folder set, and its intro passed
+		internal static void StartApp(int frames, string serverUrl = null)
+		{
+			PlayerLoop.Reset();
 			Scene.Create(serverUrl);
 			StartTests.PassIntro();
 			PlayerLoop.RunFrames(frames);
@@ -76,11 +91,6 @@ namespace Hex4.Tests
 		static string UserId()
 		{
 			return GameObject.Find("Services").GetComponent<PitayaService>().GetPitayaUserIDData().user_id;
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
 		}
 
 		static int NodeState(int level)
@@ -129,10 +139,7 @@ namespace Hex4.Tests
 				string id = UserId();
 				Assert.False(string.IsNullOrEmpty(id));
 
-				PlayerLoop.Reset();
-				Scene.Create(url);
-				StartTests.PassIntro();
-				PlayerLoop.RunFrames(10);
+				StartApp(10, url);
 				Assert.Equal(id, UserId());
 			}
 			finally

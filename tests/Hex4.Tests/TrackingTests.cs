@@ -1,10 +1,7 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Alsanor.Hex4;
 using Newtonsoft.Json.Linq;
-using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -14,30 +11,8 @@ namespace Hex4.Tests
 	// The tracking of a round as the host plays it: level 1 started, one move, quit from the pause; the start and the
 	// end of the round reach the tracking's outbox with the round's level, moves and score.
 	[Collection(PlayerLoopCollection.Name)]
-	public class TrackingTests : IDisposable
+	public class TrackingTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
-
-		public TrackingTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		// the game context's models, as its commands are injected with them
-		static T Game<T>()
-		{
-			var view = UnityEngine.Object.FindObjectOfType<GameContextView>();
-			var context = typeof(Alsanor.Hex4.ContextView).GetField("_context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-			var binder = (IInjectionBinder)context.GetType().GetProperty("injectionBinder").GetValue(context);
-			return (T)binder.GetInstance(typeof(T));
-		}
-
 		// the events the game has tracked, in their order
 		static JObject[] Tracked()
 		{

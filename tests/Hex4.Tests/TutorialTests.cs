@@ -1,4 +1,3 @@
-using System;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -9,27 +8,10 @@ namespace Hex4.Tests
 {
 	// Level 1's tutorial, as a new player meets it: its speech bubble over the board and the one move it lets through.
 	[Collection(PlayerLoopCollection.Name)]
-	public class TutorialTests : IDisposable
+	public class TutorialTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
 		const string BUBBLE = "TutorialUIScreen/TutorialUI/SpeechBubble/Label";
 		const string MOVES = "GameHUDScreen/GameHUD/TopBar/Moves/Amount";
-
-		public TutorialTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
-		static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
-		}
 
 		[Fact]
 		public void LevelOneShowsItsTutorialAndTheMoveItAsksForAdvancesIt()

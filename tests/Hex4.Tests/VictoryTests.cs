@@ -1,4 +1,3 @@
-using System;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -9,21 +8,8 @@ namespace Hex4.Tests
 {
 	// A level won from the start as the host plays it: the won banner, the last hurrah, the victory, back to the map.
 	[Collection(PlayerLoopCollection.Name)]
-	public class VictoryTests : IDisposable
+	public class VictoryTests : PlayerLoopTest
 	{
-		const string BOARD = "GameScreen/Context/Board/TouchCollider_";
-
-		public VictoryTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
-		{
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
-		}
-
 		[Fact]
 		public void ALevelWonSavesItsScoreAndStarsAndOpensTheNextLevelOnTheMap()
 		{

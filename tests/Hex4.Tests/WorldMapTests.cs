@@ -1,6 +1,4 @@
-using System;
 using Alsanor.Hex4;
-using Hex4.Host;
 using Pitaya.Server;
 using Program = Hex4.Host.Program;
 using strange.extensions.context.impl;
@@ -11,39 +9,22 @@ namespace Hex4.Tests
 {
 	// The world map from the start, for a player who has won levels, with the game server that turns the event map on.
 	[Collection(PlayerLoopCollection.Name)]
-	public class WorldMapTests : IDisposable
+	public class WorldMapTests : PlayerLoopTest
 	{
 		GameServer _server;
 
-		public WorldMapTests()
-		{
-			PlayerLoop.Reset();
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (_server != null) _server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("HEX4_DATA", null);
+			base.Dispose();
 		}
 
 		// the app started as the host starts it, with the save of a player who has won levels 1..won
 		internal static string StartSavedPlayer(int won, out GameServer server, int frames = 60)
 		{
 			string url = StartTests.StartServer(out server);
-			Environment.SetEnvironmentVariable("HEX4_DATA", StartTests.NewFolder());
-			var user = new User();
-			for (int i = 0; i < won; i++)
-			{
-				user.SetScore(i, 1000);
-				user.SetStars(i, 3);
-			}
-			user.energy = 5;
-			new GameObject("Save").AddComponent<UserDataService>().WriteToDisk(user.ExportLocal());
-			PlayerLoop.Reset();
-			Scene.Create(url);
-			StartTests.PassIntro();
-			PlayerLoop.RunFrames(frames);
+			StartTests.SaveUser(won, user => user.energy = 5);
+			StartTests.StartApp(frames, url);
 			return url;
 		}
 
