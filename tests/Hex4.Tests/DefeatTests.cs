@@ -15,18 +15,13 @@ namespace Hex4.Tests
 		[Fact]
 		public void ALevelLostOffersExtraMoves_BoughtTheyAreAddedAndTheirPriceTaken()
 		{
-			PlayTests.StartLevel(3, 100);
+			PlayTests.StartLevel(22, 100);
 			var user = CrossContext.firstContext.injectionBinder.GetInstance<IUser>();
 			// a player who has revived before (the first extra moves ever are free)
 			user.reviveTimes = 1;
 
-			// level 3: one move (and the pre-start's bonus moves), a fixed board that nothing refills, 12 red gems to
-			// collect of the 5 it holds; each drag makes a cluster of 4, the last one spends the last move
-			foreach (var drag in new[] { new[] { 7, 15 }, new[] { 16, 17 }, new[] { 31, 25 } })
-			{
-				Program.Drag(BOARD + drag[0], BOARD + drag[1]);
-				PlayerLoop.RunFrames(300);
-			}
+			// level 22: two wheels at the bottom to complete, which matches high on the board don't reach
+			PlayTests.SpendMoves();
 			Assert.Equal("0", Text(HUD + "Moves/Amount"));
 			Assert.Equal("10", Text("ExtraMovesScreen/ExtraMoves/Buy/Price"));
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -37,6 +39,22 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(60);
 			Program.Tap("PreStartScreen/PreStart/EnergyStart");
 			PlayerLoop.RunFrames(400);
+		}
+
+		// every move spent on the smallest match highest on the board (the fewest cascades), until the moves run out
+		internal static void SpendMoves()
+		{
+			for (int i = 0; i < 40; i++)
+			{
+				for (int f = 0; f < 2000 && Game<IGamePhases>().currentType != PhaseType.ReceivingInput && GameObject.Find("ExtraMovesScreen/ExtraMoves") == null; f++)
+					PlayerLoop.RunFrame();
+				if (GameObject.Find("ExtraMovesScreen/ExtraMoves") != null) return;
+				var moves = new List<PossibleMove>();
+				Game<FindPossibleMovesSignal>().Dispatch(moves, Game<IBoard>().allIndices, false);
+				var move = moves.OrderBy(m => m.resultingCombos.Sum(c => c.items.Count)).ThenBy(m => m.move.origin).First().move;
+				Program.Drag(BOARD + move.origin, BOARD + move.target);
+				PlayerLoop.RunFrames(20);
+			}
 		}
 
 		[Fact]
