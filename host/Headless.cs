@@ -20,6 +20,8 @@ namespace Hex4.Host
 			Console.WriteLine("headless level " + words[1] + ": score " + game.GetInstance<IScore>().amount
 				+ ", moves left " + (round.maxMoves - round.moves)
 				+ ", " + (phase == PhaseType.Winning ? "won" : phase == PhaseType.Losing ? "lost" : "playing"));
+			// the game ends, as its caller drops it: its context goes, and with it its commands on the app's signals
+			game.GetInstance<strange.extensions.context.api.IContext>().OnRemove();
 		}
 
 		static int[] Swaps(string[] words)

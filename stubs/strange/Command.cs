@@ -135,6 +135,11 @@ namespace strange.extensions.command.impl
 			if (signal != null) signal.RemoveListener(ReactTo);
 		}
 
+		public void OnRemove()
+		{
+			foreach (var key in new List<Type>(_bindings.Keys)) Unbind(key);
+		}
+
 		public void ReactTo(object trigger, object data)
 		{
 			CommandBinding binding;

@@ -55,8 +55,10 @@ namespace strange.extensions.context.impl
 
 		public virtual void Launch() { }
 
+		// as StrangeIoC's contexts: the command binder takes its commands off the signals (the cross-context ones among them)
 		public virtual void OnRemove()
 		{
+			_commandBinder.OnRemove();
 			if (firstContext == this) firstContext = null;
 		}
 	}

@@ -33,5 +33,28 @@ namespace Hex4.Tests
 			Assert.Equal(1, user.boosts[BoostType.TileClear].amount);
 			Assert.Equal("1", Text(BOOST1 + "/AmountOrAdd/Amount/Label"));
 		}
+
+		[Fact]
+		public void ABoostBoughtInTheSecondGameOfARun_ActsOnThatGamesBoard()
+		{
+			// a first game, left by Pause, Quit
+			PlayTests.StartLevel(5, 0, u => u.HandleCoin(0, 100, 0));
+			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PauseScreen/Pause/Quit");
+			PlayerLoop.RunFrames(300);
+
+			// level 5 again: its first boost, the tile clear, of which the player has none, bought and used on the dirt at 43
+			PlayTests.StartFromMap(5);
+			Program.Tap(BOOST1);
+			PlayerLoop.RunFrames(60);
+			Program.Tap("BoostPurchaseScreen/BoostPurchase/Content/Buy1");
+			PlayerLoop.RunFrames(100);
+			Program.Tap(BOARD + 43);
+			PlayerLoop.RunFrames(200);
+
+			Assert.Equal(1, Game<IObjectives>().GetTypeCount(ItemTypeId.Dirt));
+			Assert.Equal(90, CrossContext.firstContext.injectionBinder.GetInstance<IUser>().coin);
+		}
 	}
 }

@@ -34,6 +34,12 @@ namespace Hex4.Tests
 				if (prepare != null) prepare(user);
 			});
 			StartTests.StartApp(60);
+			StartFromMap(level);
+		}
+
+		// the level tapped on the map and started from its pre-start
+		internal static void StartFromMap(int level)
+		{
 			int map = (level - 1) / 12 + 1, place = (level - 1) % 12 + 1;
 			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map" + map + "/Path/" + place + "/" + level);
 			PlayerLoop.RunFrames(60);

@@ -46,6 +46,7 @@ namespace Alsanor.Hex4
 			{
 				(view as MediatableView).gameObject.SetActive(false);
 				removeGame.Dispatch();
+				view.Remove();
 			}
 			else
 			{
