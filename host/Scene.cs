@@ -14,8 +14,8 @@ namespace Hex4.Host
 	{
 		public static readonly List<GameObject> uiRoots = new List<GameObject>();
 
-		// The loading scene, the first that Unity starts: the loading handler with its intro animation, which
-		// pauses after a while; the handler then loads the main scene (Application.LoadLevelAdditiveAsync("Main"),
+		// The loading scene, the first that Unity starts: the loading handler with its loading view (its progress bar) and
+		// its intro animation, which pauses after a while; the handler then shows the loading view and loads the main scene (Application.LoadLevelAdditiveAsync("Main"),
 		// built by CreateMain). serverUrl: where the game server is, when not at PitayaService's own setting.
 		public static GameObject Create(string serverUrl = null)
 		{
@@ -25,6 +25,7 @@ namespace Hex4.Host
 			var handler = loading.AddComponent<LoadingHandler>();
 			handler.loadingView = Child(loading, "LoadingView");
 			handler.loadingView.SetActive(false);
+			handler.loadingView.AddComponent<LoadingProgress>().progressBar = Child(handler.loadingView, "ProgressBar").AddComponent<UISprite>();
 			var intro = Child(loading, "IntroAnimation");
 			intro.tag = "IntroAnimation";
 			intro.AddComponent<Animation>().clip = new AnimationClip { name = "Intro" };

@@ -2,13 +2,14 @@ using System.Collections.Generic;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
+using Hex4.Host;
 using Xunit;
 using Program = Hex4.Host.Program;
 
 namespace Hex4.Tests
 {
-	// My page, opened by !ShowHome (WorldMapMediator's event when the loading scene ends; the host has no loading
-	// scene, so the test sends it), for a player with an avatar item from the gacha: the item chosen and saved.
+	// My page, Home under the intro when the loading scene ends (WorldMapMediator's !ShowHome), as the host starts the app,
+	// for a player with an avatar item from the gacha: past the intro's Start, the item chosen and saved; Back leads to the map.
 	[Collection(PlayerLoopCollection.Name)]
 	public class MypageTests : PlayerLoopTest
 	{
@@ -18,9 +19,8 @@ namespace Hex4.Tests
 		public void AnItemChosenOnMyPage_IsKeptInTheSavedUser()
 		{
 			StartTests.SaveUser(1, saved => saved.gachaData.AddGachaItemOfPool(1, 100001));
-			StartTests.StartApp(300);
-			CrossContext.firstContext.injectionBinder.GetInstance<ManagedViewEventSignal>().Dispatch("!ShowHome");
-			PlayerLoop.RunFrames(60);
+			Scene.Create();
+			StartTests.StartAtHome();
 
 			Program.Tap(MYPAGE + "Main/EditItem");
 			PlayerLoop.RunFrames(30);
@@ -33,6 +33,11 @@ namespace Hex4.Tests
 			var loaded = new User();
 			loaded.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
 			Assert.Equal(new List<int> { 100001 }, loaded.myPageData.selectItems);
+
+			Program.Tap(MYPAGE + "Main/Back");
+			PlayerLoop.RunFrames(60);
+			Assert.StartsWith("WorldMap|BottomAppHUD|AppHUD", CrossContext.firstContext.injectionBinder.GetInstance<IUIFlow>().screenStack);
+			Assert.Null(GameObject.Find("MypageScreen/Mypage"));
 		}
 	}
 }

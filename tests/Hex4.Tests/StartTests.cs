@@ -57,17 +57,29 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(frames);
 		}
 
-		// the loading scene's intro, as a player passes it: Start, and the opening story skipped when it plays
+		// Home, the intro over my page once the loading scene ends, as a player passes it to the map: Start, then the opening
+		// story skipped when it plays, or my page's Back
 		internal static void PassIntro()
+		{
+			StartAtHome();
+			if (GameObject.Find("MypageScreen/Mypage") != null)
+			{
+				Program.Tap("MypageScreen/Mypage/Main/Back");
+				PlayerLoop.RunFrames(30);
+			}
+			if (GameObject.Find("StoryManagerScreen/StoryManager") == null) return;
+			FramesUntil("StoryManagerScreen/StoryManager/Player/Skip");
+			Program.Tap("StoryManagerScreen/StoryManager/Player/Skip");
+			PlayerLoop.RunFrames(30);
+		}
+
+		// the intro's Start
+		internal static void StartAtHome()
 		{
 			// the game's refills draw from SeededRandom, which the app never seeds: seeded here, a test's run repeats
 			Alsanor.Utils.SeededRandom.SetSeed(4);
 			FramesUntil("IntroScreen/Intro/Buttons/Start");
 			Program.Tap("IntroScreen/Intro/Buttons/Start");
-			PlayerLoop.RunFrames(30);
-			if (GameObject.Find("StoryManagerScreen/StoryManager") == null) return;
-			FramesUntil("StoryManagerScreen/StoryManager/Player/Skip");
-			Program.Tap("StoryManagerScreen/StoryManager/Player/Skip");
 			PlayerLoop.RunFrames(30);
 		}
 

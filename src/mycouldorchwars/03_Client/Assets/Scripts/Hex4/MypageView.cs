@@ -98,7 +98,8 @@ namespace Alsanor.Hex4
 		{
 			CancelInvoke();
 
-			if (isModified) {
+			// the screen is removed after its mediator left (OrientatedMediator.OnRemove: TearDown, then Remove)
+			if (isModified && onResetData != null) {
 				onResetData();
 			}
 		}

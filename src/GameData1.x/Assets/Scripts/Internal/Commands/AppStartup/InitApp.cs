@@ -97,8 +97,9 @@ public class InitApp : strange.extensions.command.impl.Command
 
 		Log.Info ("INIT APP DONE.");
 
-		// the first screen once the server's login round is over, as the loading scene waited for it: its intro
-		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(EditorLoader.isActive ? "!StartEditor" : LoadingHandler.CurrentInstance != null ? "!ShowIntro" : "!ShowWorldMap"));
+		// the first screen once the server's login round is over: the world map (the flow's first state), which, while the
+		// loading scene is still up, hides the loading and shows Home, the intro over my page
+		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(EditorLoader.isActive ? "!StartEditor" : "!ShowWorldMap"));
 
 		if (configs.enforceUpdate)
 		{
