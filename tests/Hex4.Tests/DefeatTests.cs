@@ -1,4 +1,6 @@
+using System.Linq;
 using Alsanor.Hex4;
+using Newtonsoft.Json.Linq;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
@@ -30,6 +32,34 @@ namespace Hex4.Tests
 			Assert.Equal("5", Text(HUD + "Moves/Amount"));
 			Assert.Equal(90, user.currency);
 			Assert.Null(GameObject.Find("ExtraMovesScreen/ExtraMoves"));
+		}
+
+		[Fact]
+		public void ALevelGivenUpEndsALostRoundThatIsTracked_AQuitWithMovesLeftShowsTheSurrender()
+		{
+			PlayTests.StartLevel(22);
+			PlayTests.SpendMoves();
+
+			// the extra moves refused: the defeat, and the round's end tracked once, lost
+			Program.Tap("ExtraMovesScreen/ExtraMoves/Continue");
+			PlayerLoop.RunFrames(100);
+			Assert.NotNull(GameObject.Find("DefeatScreen/Defeat"));
+			var end = (JObject)TrackingTests.Tracked().Single(e => (string)e["name"] == "eor")["data"];
+			Assert.Equal(0, (int)end["outcome"]);
+			Assert.Equal(1, (int)end["tl_rounds"]);
+
+			// the level again from the defeat; quit from the pause after a move: the surrender, not the map
+			Program.Tap("DefeatScreen/Defeat/Retry");
+			PlayerLoop.RunFrames(200);
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(400);
+			PlayTests.SpendMoves(1);
+			PlayerLoop.RunFrames(300);
+			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PauseScreen/Pause/Quit");
+			PlayerLoop.RunFrames(100);
+			Assert.Equal("Game|GameHUD|Surrender", CrossContext.firstContext.injectionBinder.GetInstance<IUIFlow>().screenStack);
 		}
 	}
 }

@@ -47,10 +47,10 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(400);
 		}
 
-		// every move spent on the smallest match highest on the board (the fewest cascades), until the moves run out
-		internal static void SpendMoves()
+		// every move (or count of them) spent on the smallest match highest on the board (the fewest cascades), until the moves run out
+		internal static void SpendMoves(int count = 40)
 		{
-			for (int i = 0; i < 40; i++)
+			for (int i = 0; i < count; i++)
 			{
 				for (int f = 0; f < 2000 && Game<IGamePhases>().currentType != PhaseType.ReceivingInput && GameObject.Find("ExtraMovesScreen/ExtraMoves") == null; f++)
 					PlayerLoop.RunFrame();

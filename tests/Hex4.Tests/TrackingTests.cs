@@ -14,7 +14,7 @@ namespace Hex4.Tests
 	public class TrackingTests : PlayerLoopTest
 	{
 		// the events the game has tracked, in their order
-		static JObject[] Tracked()
+		internal static JObject[] Tracked()
 		{
 			string outbox = Path.Combine(Application.persistentDataPath, "tracking", "outbox.jsonl");
 			return File.ReadAllLines(outbox).Select(JObject.Parse).ToArray();

@@ -22,6 +22,7 @@ namespace Alsanor.Hex4
 			commandBinder.Bind<GatherAppTrackingDataSignal> ().To<GatherAppTrackingData> ().Pooled ();
 			commandBinder.Bind<GetLuckyBonusSignal> ().To<GetLuckyBonus> ().Pooled ();
 			commandBinder.Bind<GoBackToEditorSignal> ().To<GoBackToEditor> ().Pooled ();
+			commandBinder.Bind<HandleGiveUpSignal> ().To<HandleGiveUp> ().Pooled ();
 			commandBinder.Bind<HandleMatchEndSignal> ().To<HandleMatchEnd> ().Pooled ();
 			commandBinder.Bind<InitManagedViewsSignal> ().To<InitManagedViews> ().Pooled ();
 			commandBinder.Bind<ManagedViewEventSignal> ().To<HandleManagedViewEvent> ().Pooled ();
