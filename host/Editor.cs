@@ -1,8 +1,8 @@
 // The host's part in the level editor's runs (`editor`): what Unity's editor offers its user besides clicks.
 //   set PATH COMPONENT MEMBER VALUE   sets a field or property of the component (by its class name) on the object
 //                                     at PATH, as the inspector does; MEMBER may go on through a list's element and
-//                                     its field: __objectivesColors[0]._amount
-//   PARENT/#N in a path               the parent's child N (the instances of a list, which bear one name)
+//                                     its field: __objectivesColors[0]._amount; "" sets the empty text
+//   PARENT/#N in a path               the parent's child N (the instances of a list, which bear one name), anywhere in the path
 using System;
 using System.Collections;
 using System.Linq;
@@ -22,6 +22,8 @@ namespace Hex4.Host
 			var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == words[2]);
 			if (component == null) { Console.WriteLine("no " + words[2] + " at " + words[1]); return; }
 			object target = component;
+			// "" is the empty text
+			if (words[4] == "\"\"") words[4] = string.Empty;
 			var parts = words[3].Split('.');
 			for (int i = 0; i < parts.Length; i++)
 			{
@@ -51,15 +53,21 @@ namespace Hex4.Host
 			}
 		}
 
-		// "PARENT/#N": the child N of the object at PARENT; null for other paths
+		// "PARENT/#N/...": the child N of the object at PARENT, and on from there by names and #Ns; null for other paths
 		public static GameObject FindChildAt(string path)
 		{
-			int hash = path.LastIndexOf("/#", StringComparison.Ordinal);
+			int hash = path.IndexOf("/#", StringComparison.Ordinal);
 			if (hash < 0) return null;
-			var parent = GameObject.Find(path.Substring(0, hash));
-			int index;
-			if (parent == null || !int.TryParse(path.Substring(hash + 2), out index) || index >= parent.transform.childCount) return null;
-			return parent.transform.GetChild(index).gameObject;
+			var go = GameObject.Find(path.Substring(0, hash));
+			foreach (var part in path.Substring(hash + 1).Split('/'))
+			{
+				if (go == null) return null;
+				int index;
+				Transform next = !part.StartsWith("#") ? go.transform.Find(part)
+					: int.TryParse(part.Substring(1), out index) && index < go.transform.childCount ? go.transform.GetChild(index) : null;
+				go = next == null ? null : next.gameObject;
+			}
+			return go;
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // The loading scene's and the main scene's root objects, as the Unity scenes hold them. The main scene: the
-// Services object with the service components BindServices looks up, the UI root, the font container, the board items' sprite registry and
+// Services object with the service components BindServices looks up, the UI root, the font container, the global singleton, Helpshift's object, the board items' sprite registry and
 // spawn pool, and last the app's ContextView, whose Awake starts the app context and its init commands.
 using System.Collections.Generic;
 using Alsanor.Hex4;
@@ -86,6 +86,14 @@ namespace Hex4.Host
 			services.SetActive(true);
 
 			new GameObject("LocalFontContainer").AddComponent<LocalFontContainer>();
+
+			// the object that keeps the scene's lasting components (GlobalSinglton.Instance: the unlimited energy's clock)
+			new GameObject("GlobalSinglton").AddComponent<GlobalSinglton>();
+
+			// Helpshift's object, which the settings' help finds by its tag
+			var helpshift = new GameObject("Helpshift");
+			helpshift.tag = "Helpshift";
+			helpshift.AddComponent<HelpshiftExampleScript>();
 
 			// the mask that takes the taps while the screens are locked (NGUIMask.LockUI)
 			var mask = new GameObject("NGUIMask");

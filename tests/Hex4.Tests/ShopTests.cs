@@ -54,7 +54,7 @@ namespace Hex4.Tests
 			Assert.Equal(50 - package.price, user.currency);
 			Assert.Equal(energy + package.amountGained, user.energy);
 			Assert.Equal((50 - package.price).ToString(), Text(HUD + "Diamonds/Amount"));
-			Assert.Equal((energy + package.amountGained).ToString(), Text(HUD + "Energy/Amount"));
+			Assert.Equal((energy + package.amountGained).ToString(), Text(HUD + "Energy/Normal/Amount"));
 			Assert.Null(GameObject.Find("AddEnergyScreen/AddEnergy"));
 
 			var saved = new User();

@@ -123,7 +123,7 @@ namespace Hex4.Tests
 			Assert.Equal(WorldMapLevelView_New.Current, NodeState(1));
 			Assert.Equal(WorldMapLevelView_New.Locked, NodeState(2));
 			Assert.Equal("0", Text("AppHUDScreen/AppHUD/TopBar/Coins/Amount"));
-			Assert.Equal("5", Text("AppHUDScreen/AppHUD/TopBar/Energy/Amount"));
+			Assert.Equal("5", Text("AppHUDScreen/AppHUD/TopBar/Energy/Normal/Amount"));
 		}
 
 		[Fact]
