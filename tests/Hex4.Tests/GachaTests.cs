@@ -37,8 +37,7 @@ namespace Hex4.Tests
 			Assert.Equal(new List<int> { items[0] }, user.avatarData.GetItemIDOfAvatar(avatarID));
 
 			// and saved so
-			var loaded = new User();
-			loaded.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			var loaded = Saved();
 			Assert.Equal(7000 - price, loaded.coin);
 			Assert.Equal(items, loaded.gachaData.GetAllItems());
 		}

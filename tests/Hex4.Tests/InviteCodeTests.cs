@@ -49,13 +49,6 @@ namespace Hex4.Tests
 			return GameObject.Find("Services").GetComponent<PitayaService>();
 		}
 
-		static User Saved()
-		{
-			var saved = new User();
-			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
-			return saved;
-		}
-
 		static int Mails(IUser user, string key)
 		{
 			return user.localMail.Count(m => m.StartsWith(key + "&"));

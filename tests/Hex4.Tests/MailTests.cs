@@ -66,8 +66,7 @@ namespace Hex4.Tests
 			Assert.DoesNotContain(newUserMails[1], Listed().Select(Key));
 			Assert.Equal(coins + reward.num, user.coin);
 
-			var saved = new User();
-			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(coins + reward.num, saved.coin);
 			Assert.DoesNotContain(saved.localMail, m => m.StartsWith(newUserMails[1] + "&"));
 		}

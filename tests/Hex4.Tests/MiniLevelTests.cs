@@ -50,8 +50,7 @@ namespace Hex4.Tests
 			Assert.NotNull(GameObject.Find("MiniLevelScreen/MiniLevel"));
 
 			// the save holds the mini's score and the coins won
-			var saved = new User();
-			saved.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(new[] { score }, saved.miniLevelData.GetLevelScoresByID(901));
 			Assert.Equal(coins + reward, saved.coin);
 		}

@@ -44,8 +44,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(60);
 			Assert.Equal(coins + 500, user.coin);
 			Assert.Equal((coins + 500).ToString(), GameObject.Find(COINS).GetComponent<UILabel>().text);
-			var saved = new User();
-			saved.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(coins + 500, saved.coin);
 
 			// closed and opened again, the claimed mission is no longer offered

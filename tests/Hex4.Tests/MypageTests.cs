@@ -30,8 +30,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(60);
 
 			Assert.Equal("avatar_item_100001", GameObject.Find(MYPAGE + "Bg/BG_1(Clone)/Items/0/Item(Clone)").GetComponent<UISprite>().spriteName);
-			var loaded = new User();
-			loaded.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			var loaded = Saved();
 			Assert.Equal(new List<int> { 100001 }, loaded.myPageData.selectItems);
 
 			Program.Tap(MYPAGE + "Main/Back");

@@ -40,6 +40,14 @@ namespace Hex4.Tests
 			return (T)binder.GetInstance(typeof(T));
 		}
 
+		// the user as the app saved it
+		protected static User Saved()
+		{
+			var saved = new User();
+			saved.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			return saved;
+		}
+
 		protected static string Text(string path)
 		{
 			return GameObject.Find(path).GetComponent<UILabel>().text;

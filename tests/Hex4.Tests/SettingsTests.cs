@@ -60,8 +60,7 @@ namespace Hex4.Tests
 			Assert.Equal("Alice", Text(SETTINGS + "Base/Name"));
 			Program.Tap(SETTINGS + "Base/Close");
 			PlayerLoop.RunFrames(60);
-			var saved = new Alsanor.Hex4.User();
-			saved.UpdateLocal(GameObject.Find("Services").GetComponent<Alsanor.Hex4.UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal("Alice", saved.userName);
 		}
 	}

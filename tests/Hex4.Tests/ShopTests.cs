@@ -57,8 +57,7 @@ namespace Hex4.Tests
 			Assert.Equal((energy + package.amountGained).ToString(), Text(HUD + "Energy/Normal/Amount"));
 			Assert.Null(GameObject.Find("AddEnergyScreen/AddEnergy"));
 
-			var saved = new User();
-			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(50 - package.price, saved.currency);
 			Assert.Equal(energy + package.amountGained, saved.energy);
 		}
@@ -89,8 +88,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("This package is sold out.", Text("CommonViewScreen/Common/Message/Text"));
 			Assert.Equal(450 - package.priceDiamond, user.currency);
-			var saved = new User();
-			saved.UpdateLocal(GameObject.Find("Services").GetComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(new List<int> { package.bagID }, saved.diamondPackagesBuyIDs);
 		}
 	}

@@ -25,8 +25,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(300);
 
 			// the save holds the level's score and stars
-			var saved = new User();
-			saved.UpdateLocal(new GameObject("Load").AddComponent<UserDataService>().LoadFromDisk());
+			var saved = Saved();
 			Assert.Equal(score, saved.GetScore(1));
 			Assert.Equal(stars, saved.GetStars(1));
 			// the map shows them, and level 3 is open
