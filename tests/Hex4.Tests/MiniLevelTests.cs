@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -53,6 +55,26 @@ namespace Hex4.Tests
 			var saved = Saved();
 			Assert.Equal(new[] { score }, saved.miniLevelData.GetLevelScoresByID(901));
 			Assert.Equal(coins + reward, saved.coin);
+
+			// the mini's second level, won by the largest match at each move: its Close saves it too
+			Program.Tap("MiniLevelScreen/MiniLevel/Start");
+			PlayerLoop.RunFrames(100);
+			Program.Tap("MiniPreStartScreen/MiniPreStart/Start");
+			PlayerLoop.RunFrames(500);
+			for (int i = 0; i < 30 && GameObject.Find("MiniVictoryScreen/MiniVictory") == null; i++)
+			{
+				if (Game<IGamePhases>().currentType != PhaseType.ReceivingInput) { PlayerLoop.RunFrames(100); continue; }
+				var moves = new List<PossibleMove>();
+				Game<FindPossibleMovesSignal>().Dispatch(moves, Game<IBoard>().allIndices, false);
+				var move = moves.OrderByDescending(m => m.resultingCombos.Sum(c => c.items.Count)).First().move;
+				Program.Drag(BOARD + move.origin, BOARD + move.target);
+				PlayerLoop.RunFrames(300);
+			}
+			int second = app.GetInstance<IUIState>().victoryView.totalScore;
+			Program.Tap(VICTORY + "Close");
+			PlayerLoop.RunFrames(200);
+			Assert.Equal(new[] { score, second }, Saved().miniLevelData.GetLevelScoresByID(901));
+			Assert.Equal(app.GetInstance<IUser>().coin, Saved().coin);
 		}
 	}
 }

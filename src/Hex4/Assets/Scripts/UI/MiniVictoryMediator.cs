@@ -350,6 +350,7 @@ namespace Alsanor.Hex4
 		private void OnMiniQuit()
 		{
 			audioService.Play(AudioId.NeutralButton, true);
+			saveUser.Dispatch(false);
 
 			LevelType.TypeID type = LevelType.GetLevelType(levelList.currentLevelIndex);
 			if (type == LevelType.TypeID.Mini)
