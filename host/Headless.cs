@@ -20,7 +20,9 @@ namespace Hex4.Host
 			Console.WriteLine("headless level " + words[1] + ": score " + game.GetInstance<IScore>().amount
 				+ ", moves left " + (round.maxMoves - round.moves)
 				+ ", " + (phase == PhaseType.Winning ? "won" : phase == PhaseType.Losing ? "lost" : "playing"));
-			// the game ends, as its caller drops it: its context goes, and with it its commands on the app's signals
+			// the game ends, as its caller drops it (GameContainerMediator): RemoveGame resets the app's game state, then its
+			// context goes, and with it its commands on the app's signals
+			game.GetInstance<RemoveGameSignal>().Dispatch();
 			game.GetInstance<strange.extensions.context.api.IContext>().OnRemove();
 		}
 

@@ -1,6 +1,8 @@
 using Alsanor.Hex4;
 using Hex4.Host;
+using UnityEngine;
 using Xunit;
+using Program = Hex4.Host.Program;
 
 namespace Hex4.Tests
 {
@@ -18,6 +20,19 @@ namespace Hex4.Tests
 			// the round began with no score and level 1's 20 moves
 			Assert.True(game.GetInstance<IScore>().amount > 0);
 			Assert.Equal(19, round.maxMoves - round.moves);
+		}
+
+		[Fact]
+		public void AfterAHeadlessGameTheGameFromTheMapHasItsBoard()
+		{
+			// a new player's map opens level 1's pre-start; a headless game is played and ended before its Start
+			StartTests.StartNewPlayer(300);
+			Headless.Run(new[] { "headless", "1", "38", "45" });
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(400);
+			Program.Drag(BOARD + 38, BOARD + 45);
+			PlayerLoop.RunFrames(200);
+			Assert.Equal("8", Text("GameHUDScreen/GameHUD/TopBar/Objectives/ObjectiveStage/Amount"));
 		}
 	}
 }
