@@ -56,5 +56,27 @@ namespace Hex4.Tests
 			Assert.Equal(1, Game<IObjectives>().GetTypeCount(ItemTypeId.Dirt));
 			Assert.Equal(90, CrossContext.firstContext.injectionBinder.GetInstance<IUser>().coin);
 		}
+
+		[Fact]
+		public void TheStartBombBoughtOnThePreStart_IsABombOnTheBoardSoonAfterTheStart()
+		{
+			// level 4's pre-start offers the start bomb (Item2, 400 coins), bought before its Start
+			StartTests.SaveUser(3, user =>
+			{
+				user.max_lock_level = 4;
+				user.energy = 5;
+				user.HandleCoin(0, 650, 0);
+			});
+			StartTests.StartApp(60);
+			Program.Tap("WorldMapScreen/WorldMap/Root/Maps/Map1/Path/4/4");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PreStartScreen/PreStart/Items/Item2");
+			PlayerLoop.RunFrames(30);
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(500);
+
+			var board = Game<IBoard>();
+			Assert.Single(board.allIndices, i => board.GetItemAt(LayerId.Items, i).GetComponent<ItemType>(CId.ItemType).id == ItemTypeId.Bomb);
+		}
 	}
 }

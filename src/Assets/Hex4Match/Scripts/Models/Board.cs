@@ -578,7 +578,7 @@ namespace Alsanor.Hex4
 						var index = UnityEngine.Random.Range(0, allIndices.Count);
                         var tempCover = this.GetItemAt(LayerId.Covers, allIndices[index]);
                         var tempType = tempCover.GetComponent<ItemType>(CId.ItemType);
-						if(tempType == null || tempType.id == ItemTypeId.Normal)
+						if(tempType == null || tempType.id == ItemTypeId.None)
 						{
 							var tempItem = this.GetItemAt(layerId, allIndices[index]);
 							if(!tempItem.HasComponent(CId.Boss))
