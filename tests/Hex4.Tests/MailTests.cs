@@ -70,5 +70,27 @@ namespace Hex4.Tests
 			Assert.Equal(coins + reward.num, saved.coin);
 			Assert.DoesNotContain(saved.localMail, m => m.StartsWith(newUserMails[1] + "&"));
 		}
+
+		[Fact]
+		public void TheNoticeTab_ListsTheServersNotices_AfterTheMapHasShownAgain()
+		{
+			// a player who has won level 1 (the notices unlock there) starts level 2 and leaves it by Pause, Quit: the map shows again
+			StartTests.SaveUser(1, user => user.energy = 5);
+			StartTests.StartApp(60, StartTests.StartServer(out _server));
+			PlayTests.StartFromMap(2);
+			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PauseScreen/Pause/Quit");
+			PlayerLoop.RunFrames(300);
+
+			Program.Tap(MAIL + "Button");
+			PlayerLoop.RunFrames(100);
+			Program.Tap(MAIL + "Box/NoticeTab");
+			PlayerLoop.RunFrames(30);
+			// the check-in notice (order 2, id 1001), opened from the tab
+			Program.Tap(MAIL + "Box/NoticeNode/List/0021001");
+			PlayerLoop.RunFrames(100);
+			Assert.NotNull(GameObject.Find("PopupCheckInScreen/PopupCheckIn"));
+		}
 	}
 }

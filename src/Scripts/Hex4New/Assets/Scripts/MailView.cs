@@ -206,7 +206,7 @@ namespace Alsanor.Hex4
 			{
 				return;
 			}
-			foreach (INotice notice in noticeList.noticeDic.Values.OrderBy(n => n.order))
+			foreach (INotice notice in noticeList.GetNoticeList(user.maxLevelIndex))
 			{
 				GameObject noticeObject = NGUITools.AddChild(noticeGrid.gameObject, noticePrefab);
 				noticeObject.SetActive(true);

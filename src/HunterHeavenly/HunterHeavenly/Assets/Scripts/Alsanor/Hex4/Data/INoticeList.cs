@@ -11,6 +11,7 @@ namespace Alsanor.Hex4
 		int unlock_level { get; set; }
 		Dictionary<int, INotice> noticeDic { get; }
 		List<int> skipList { get; }
+		List<INotice> GetNoticeList(int maxLevel);
 		void CheckByLevel(int maxLevel);
 		void UpdateByServerDate(Alsanor.Foundation.Json.JSONNode data, DateTime serverDateNow);
 	}
