@@ -126,6 +126,7 @@ namespace Alsanor.Hex4{
 			// new tip
 			view.newBg = user.myPageData.newBg;
 			view.newItem = user.myPageData.newItem;
+			user.myPageData.InitMypageTipData ();
 			if (user.myPageData.IsTiggerTip ()) { 
 				user.myPageData.SetLastShowAvatars(null);
 				view.last_avatar_pos_map.Clear ();
@@ -565,7 +566,7 @@ namespace Alsanor.Hex4{
 			IReward reward = rewardDic.GetItemByID (recipe.prize_id);
 
 			if (reward.type == RewardType.Coin) {
-				pitaya.syncEcnomicLaw ( user.HandleCurrency (reward.num), "MypageR"+reward.id);
+				pitaya.syncEcnomicLaw ( user.HandleCoin (0, 0, reward.num), "MypageR"+reward.id);
 			} else if (reward.type == RewardType.Energy) {
 				user.energy += reward.num;
 			}

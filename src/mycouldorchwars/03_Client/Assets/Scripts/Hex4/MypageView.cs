@@ -227,6 +227,19 @@ namespace Alsanor.Hex4
 
 		private void AddAvatar(int avatarID, List<int> items, IAvatarAnimation animation, AStartIndex parent, int receipID = 0, int reward = 0)
 		{			
+			// the avatar (0: the background's stack animation) at its place, in the animation's layers, as AvatarView.AddAvatarTo draws it
+			UnityEngine.GameObject avatar = GetPrefab ("Prefabs/Avatar/", avatarID.ToString ());
+			avatar.GetComponent<FrameAnimation> ().SetAnimationLayer (animation.GetFrameAnimation (items ?? new List<int> (), 0), 70, true);
+			avatar.transform.SetParent (parent.transform);
+			avatar.transform.localPosition = UnityEngine.Vector3.zero;
+			avatar.transform.localScale = new UnityEngine.Vector3 (parent.scale, parent.scale, 1);
+			avatar.SetActive (true);
+			avatar.name = avatarID.ToString ();
+			// a tap on it: the recipe's animation, or the avatar's reward
+			if (receipID > 0 || reward > 0) {
+				AddRecipeColliderBox (receipID, parent, avatarID);
+			}
+			AddAvatarEffect (parent).name = avatarID.ToString ();
 		}
 
 		private UnityEngine.GameObject AddRecipeColliderBox(int recipeID, AStartIndex parent, int avatar_id = 0)
