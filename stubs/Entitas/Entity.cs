@@ -77,11 +77,13 @@ namespace Entitas
 			return this;
 		}
 
+		// (as the game's callers take it: removing what an entity no longer has is no error; ReplaceSkillLineCompanion_S
+		// removes a fixed set, MoveSystem the Converted that the item factory's reset already took)
 		public Entity RemoveComponent(int index)
 		{
 			if (!HasComponent(index))
 			{
-				throw new InvalidOperationException("Cannot remove component " + index + " from entity " + creationIndex + ": it has none.");
+				return this;
 			}
 			_components[index] = null;
 			Changed(index);
