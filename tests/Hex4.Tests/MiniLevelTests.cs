@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Alsanor.Hex4;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -61,15 +59,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(100);
 			Program.Tap("MiniPreStartScreen/MiniPreStart/Start");
 			PlayerLoop.RunFrames(500);
-			for (int i = 0; i < 30 && GameObject.Find("MiniVictoryScreen/MiniVictory") == null; i++)
-			{
-				if (Game<IGamePhases>().currentType != PhaseType.ReceivingInput) { PlayerLoop.RunFrames(100); continue; }
-				var moves = new List<PossibleMove>();
-				Game<FindPossibleMovesSignal>().Dispatch(moves, Game<IBoard>().allIndices, false);
-				var move = moves.OrderByDescending(m => m.resultingCombos.Sum(c => c.items.Count)).First().move;
-				Program.Drag(BOARD + move.origin, BOARD + move.target);
-				PlayerLoop.RunFrames(300);
-			}
+			PlayTests.PlayUntil("MiniVictoryScreen/MiniVictory");
 			int second = app.GetInstance<IUIState>().victoryView.totalScore;
 			Program.Tap(VICTORY + "Close");
 			PlayerLoop.RunFrames(200);

@@ -63,6 +63,20 @@ namespace Hex4.Tests
 			}
 		}
 
+		// the largest match the board offers, move after move, until the result at resultPath shows (at most 30 moves)
+		internal static void PlayUntil(string resultPath)
+		{
+			for (int i = 0; i < 30 && GameObject.Find(resultPath) == null; i++)
+			{
+				if (Game<IGamePhases>().currentType != PhaseType.ReceivingInput) { PlayerLoop.RunFrames(100); continue; }
+				var moves = new List<PossibleMove>();
+				Game<FindPossibleMovesSignal>().Dispatch(moves, Game<IBoard>().allIndices, false);
+				var move = moves.OrderByDescending(m => m.resultingCombos.Sum(c => c.items.Count)).First().move;
+				Program.Drag(BOARD + move.origin, BOARD + move.target);
+				PlayerLoop.RunFrames(300);
+			}
+		}
+
 		[Fact]
 		public void ASwapThatMatchesClearsTheGemsScoresAndUsesAMove_OneThatDoesNotChangesNothing()
 		{

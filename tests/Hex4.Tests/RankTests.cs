@@ -1,4 +1,8 @@
+using System;
+using System.IO;
+using Alsanor.Hex4;
 using Pitaya.Server;
+using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
 using Program = Hex4.Host.Program;
@@ -12,6 +16,7 @@ namespace Hex4.Tests
 	{
 		const string RANK = "RankScreen/Rank/";
 		const string SEARCH = "SearchScreen/Search/";
+		const string OFFICIAL = "OfficialRankScreen/OfficialRank/";
 
 		GameServer _server;
 
@@ -64,6 +69,50 @@ namespace Hex4.Tests
 			Assert.Equal("6", Text(RANK + "Friends/1/Stars"));
 			Assert.Equal("Alice", Text(RANK + "Friends/2/Name"));
 			Assert.Equal("3", Text(RANK + "Friends/2/Stars"));
+		}
+
+		[Fact]
+		public void TheOfficialRank_ListsTheEventLevelsThePlayerWon_AndAStartWithItsRewardWaitingLogsNoError()
+		{
+			// a player who has won levels 1-8 (the event map is open) enters the event map: its first entry of the session
+			// opens the official rank (the server's activity 2, "21,1": levels cleared on event map 21), the player 4th
+			string url = StartTests.StartServer(out _server);
+			StartTests.SaveUser(8, user => user.energy = 5);
+			StartTests.StartApp(300, url);
+			Program.Tap("BottomAppHUDScreen/BottomAppHUD/EventIn");
+			PlayerLoop.RunFrames(300);
+			Assert.Equal("0", Text(OFFICIAL + "List/4/Score"));
+			Program.Tap(OFFICIAL + "Close");
+			PlayerLoop.RunFrames(60);
+
+			// event level 1 won: one level cleared, from the Ranking button
+			Program.Tap("EventWorldMapScreen/EventWorldMap/Root/PanelActivity/21/Map1/nodes/1/1_offset/1");
+			PlayerLoop.RunFrames(100);
+			Program.Tap("PreStartScreen/PreStart/EnergyStart");
+			PlayerLoop.RunFrames(400);
+			PlayTests.PlayUntil("VictoryScreen/Victory");
+			PlayerLoop.RunFrames(300);
+			Program.Tap("VictoryScreen/Victory/Panel/Close");
+			PlayerLoop.RunFrames(300);
+			Program.Tap("BottomAppHUDScreen/BottomAppHUD/Ranking");
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("1", Text(OFFICIAL + "List/4/Score"));
+
+			// its reward waits in the saved user for the rank's last day; the next start shows the map with no error
+			Assert.StartsWith("rank_reward_4&", Saved().officialRankReward);
+			var log = new StringWriter();
+			var output = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				StartTests.StartApp(300, url);
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
+			Assert.DoesNotContain("[Exception]", log.ToString());
+			Assert.StartsWith("WorldMap|", CrossContext.firstContext.injectionBinder.GetInstance<IUIFlow>().screenStack);
 		}
 	}
 }

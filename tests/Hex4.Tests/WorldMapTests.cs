@@ -59,7 +59,8 @@ namespace Hex4.Tests
 
 			Program.Tap("BottomAppHUDScreen/BottomAppHUD/EventIn");
 			PlayerLoop.RunFrames(300);
-			Assert.Equal("EventWorldMap|BottomAppHUD|AppHUD", Get<IUIFlow>().screenStack);
+			// (with the official rank over it, which the event map's first entry opens)
+			Assert.Equal("EventWorldMap|BottomAppHUD|AppHUD|OfficialRank", Get<IUIFlow>().screenStack);
 			var firstEventLevel = GameObject.Find("EventWorldMapScreen/EventWorldMap/Root/PanelActivity/21/Map1/nodes/1/1_offset/1");
 			Assert.Equal("1", firstEventLevel.GetComponentInChildren<UILabel>().text);
 			Assert.Equal(WorldMapLevelView_New.Current, firstEventLevel.GetComponent<Animator>().GetInteger("state"));

@@ -98,8 +98,13 @@ public class InitApp : strange.extensions.command.impl.Command
 		Log.Info ("INIT APP DONE.");
 
 		// the first screen once the server's login round is over: the world map (the flow's first state), which, while the
-		// loading scene is still up, hides the loading and shows Home, the intro over my page
-		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () => managedViewEvent.Dispatch(EditorLoader.isActive ? "!StartEditor" : "!ShowWorldMap"));
+		// loading scene is still up, hides the loading and shows Home, the intro over my page; the activities the login
+		// fetched are known by then (RefreshFromConfig ran before they were answered)
+		shaco.WaitFor.Run(() => !pitayaService.isOnCommunication, () =>
+		{
+			activity.Update(pitayaService.activityArray);
+			managedViewEvent.Dispatch(EditorLoader.isActive ? "!StartEditor" : "!ShowWorldMap");
+		});
 
 		if (configs.enforceUpdate)
 		{
