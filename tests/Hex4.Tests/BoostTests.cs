@@ -39,10 +39,7 @@ namespace Hex4.Tests
 		{
 			// a first game, left by Pause, Quit
 			PlayTests.StartLevel(5, 0, u => u.HandleCoin(0, 100, 0));
-			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
-			PlayerLoop.RunFrames(60);
-			Program.Tap("PauseScreen/Pause/Quit");
-			PlayerLoop.RunFrames(300);
+			PlayTests.QuitFromPause(300);
 
 			// level 5 again: its first boost, the tile clear, of which the player has none, bought and used on the dirt at 43
 			PlayTests.StartFromMap(5);

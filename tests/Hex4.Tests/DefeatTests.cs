@@ -55,10 +55,7 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(400);
 			PlayTests.SpendMoves(1);
 			PlayerLoop.RunFrames(300);
-			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
-			PlayerLoop.RunFrames(60);
-			Program.Tap("PauseScreen/Pause/Quit");
-			PlayerLoop.RunFrames(100);
+			PlayTests.QuitFromPause(100);
 			Assert.Equal("Game|GameHUD|Surrender", CrossContext.firstContext.injectionBinder.GetInstance<IUIFlow>().screenStack);
 		}
 	}

@@ -17,20 +17,10 @@ namespace Hex4.Tests
 		[Fact]
 		public void AStoneTappedOntoLevelOnesBoard_IsInTheLevelThatSaveWritesToDisk()
 		{
-			// a designer who has played: the first avatar fights
-			string data = StartTests.SaveUser(0, user =>
-			{
-				user.avatarData.AddAvatarByID(new List<int> { 1000 });
-				user.avatarData.currentFightAvatarID = 1000;
-			});
-			PlayerLoop.Reset();
-			Scene.CreateEditor();
-			PlayerLoop.RunFrames(200);
+			string data = StartEditor();
 
-			// level 1 from the list (a tap selects it, the second edits it), the stone category's stone onto place 38
-			Program.Tap("LevelListScreen/LevelList/Levels/0");
-			Program.Tap("LevelListScreen/LevelList/Levels/0");
-			PlayerLoop.RunFrames(300);
+			// level 1 from the list, the stone category's stone onto place 38
+			EditLevelOne();
 			Program.Tap(HUD + "SelectBrush");
 			PlayerLoop.RunFrames(10);
 			Program.Tap("SelectBrushScreen/SelectBrush/Brushes/#31");
@@ -49,14 +39,7 @@ namespace Hex4.Tests
 		[Fact]
 		public void ABackgroundFieldAndAConverterCoverPainted_AreSavedAndStandOnTheBoardWhenReadBack()
 		{
-			string data = StartTests.SaveUser(0, user =>
-			{
-				user.avatarData.AddAvatarByID(new List<int> { 1000 });
-				user.avatarData.currentFightAvatarID = 1000;
-			});
-			PlayerLoop.Reset();
-			Scene.CreateEditor();
-			PlayerLoop.RunFrames(200);
+			string data = StartEditor();
 			EditLevelOne();
 
 			// the background category's first brush (one hitpoint) on place 29, the converters' first (to bullets) on 31
@@ -79,6 +62,21 @@ namespace Hex4.Tests
 			Assert.NotNull(GameObject.Find("GameScreen/Context/Board/ConverterCover_Bullet_31"));
 		}
 
+		// the editor started as the host starts it, for a designer who has played (the first avatar fights); the data folder
+		static string StartEditor()
+		{
+			string data = StartTests.SaveUser(0, user =>
+			{
+				user.avatarData.AddAvatarByID(new List<int> { 1000 });
+				user.avatarData.currentFightAvatarID = 1000;
+			});
+			PlayerLoop.Reset();
+			Scene.CreateEditor();
+			PlayerLoop.RunFrames(200);
+			return data;
+		}
+
+		// level 1 from the list: a tap selects it, the second edits it
 		static void EditLevelOne()
 		{
 			Program.Tap("LevelListScreen/LevelList/Levels/0");

@@ -78,10 +78,7 @@ namespace Hex4.Tests
 			StartTests.SaveUser(1, user => user.energy = 5);
 			StartTests.StartApp(60, StartTests.StartServer(out _server));
 			PlayTests.StartFromMap(2);
-			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
-			PlayerLoop.RunFrames(60);
-			Program.Tap("PauseScreen/Pause/Quit");
-			PlayerLoop.RunFrames(300);
+			PlayTests.QuitFromPause(300);
 
 			Program.Tap(MAIL + "Button");
 			PlayerLoop.RunFrames(100);

@@ -79,10 +79,7 @@ namespace Hex4.Tests
 			for (int i = 0; i < 5; i++)
 			{
 				PlayTests.StartFromMap(5);
-				Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
-				PlayerLoop.RunFrames(60);
-				Program.Tap("PauseScreen/Pause/Quit");
-				PlayerLoop.RunFrames(200);
+				PlayTests.QuitFromPause(200);
 			}
 			// my page again, as the map shows Home (no screen of the map leads there); the visitors drawn by chance: avatar
 			// 2000 always comes to background 2, avatar 3000 half the time, and not with this seed

@@ -47,6 +47,15 @@ namespace Hex4.Tests
 			PlayerLoop.RunFrames(400);
 		}
 
+		// the game left by its Pause and the pause's Quit, and frames run after it
+		internal static void QuitFromPause(int frames)
+		{
+			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
+			PlayerLoop.RunFrames(60);
+			Program.Tap("PauseScreen/Pause/Quit");
+			PlayerLoop.RunFrames(frames);
+		}
+
 		// every move (or count of them) spent on the smallest match highest on the board (the fewest cascades), until the moves run out
 		internal static void SpendMoves(int count = 40)
 		{

@@ -29,10 +29,7 @@ namespace Hex4.Tests
 			int score = Game<IScore>().amount;
 			Assert.True(score > 0);
 
-			Program.Tap("GameHUDScreen/GameHUD/TopBar/Pause");
-			PlayerLoop.RunFrames(60);
-			Program.Tap("PauseScreen/Pause/Quit");
-			PlayerLoop.RunFrames(100);
+			PlayTests.QuitFromPause(100);
 
 			var start = (JObject)Tracked().Single(e => (string)e["name"] == "sor")["data"];
 			var end = (JObject)Tracked().Single(e => (string)e["name"] == "eor")["data"];
