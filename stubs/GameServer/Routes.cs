@@ -41,6 +41,8 @@ namespace Pitaya.Server
 		// a game day starts at 3 o'clock, as the check-in callers count it (DateTime.Now.AddHours(-3))
 		private const int DAY_START_HOUR = 3;
 		private const string DAY_FORMAT = "yyyyMMdd";
+		private const string CONFIG_DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
+		private static readonly string[] DATE_FIELDS = { "date", "start_time", "over_time" };
 		private const string INVITE_LINK = "hex4://invite?icode=";
 
 		private static readonly DateTime UNIX_EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -176,7 +178,23 @@ namespace Pitaya.Server
 			{
 				return Answer.Fail(500, "no " + fileName + " beside the server");
 			}
-			return Answer.Ok(ParseJson(File.ReadAllText(path)));
+			JToken config = ParseJson(File.ReadAllText(path));
+			foreach (JProperty date in config.SelectTokens("..*").OfType<JObject>().SelectMany(o => o.Properties())
+				.Where(p => DATE_FIELDS.Contains(p.Name)).ToList())
+			{
+				date.Value = RelativeDate((string)date.Value);
+			}
+			return Answer.Ok(config);
+		}
+
+		// A config's date, written as whole days from today with the time of day ("-10 00:00:00"), in the
+		// form the client reads.
+		private static string RelativeDate(string days)
+		{
+			string[] parts = days.Split(' ');
+			DateTime date = DateTime.Today.AddDays(int.Parse(parts[0], CultureInfo.InvariantCulture))
+				.Add(TimeSpan.Parse(parts[1], CultureInfo.InvariantCulture));
+			return date.ToString(CONFIG_DATE_FORMAT, CultureInfo.InvariantCulture);
 		}
 
 		// The Google Play id goes to the player, unless another account holds it: then the player is told
