@@ -14,7 +14,15 @@ namespace Hex4.Host
 	{
 		public static void Run(string[] words)
 		{
-			var game = Play(int.Parse(words[1]), Swaps(words));
+			// a check beside the running app: the app's level (the open pre-start's, the map's) is again its own after it
+			var levels = CrossContext.firstContext.injectionBinder.GetInstance<ILevelList>();
+			int appLevelIndex = levels.currentLevelIndex, levelNum = int.Parse(words[1]);
+			if (levelNum < 1 || levelNum > levels.levels.Count)
+			{
+				Console.WriteLine("no level " + words[1] + ": the levels are 1 to " + levels.levels.Count);
+				return;
+			}
+			var game = Play(levelNum, Swaps(words));
 			var round = game.GetInstance<IRound>();
 			var phase = game.GetInstance<IGamePhases>().currentType;
 			Console.WriteLine("headless level " + words[1] + ": score " + game.GetInstance<IScore>().amount
@@ -24,6 +32,7 @@ namespace Hex4.Host
 			// context goes, and with it its commands on the app's signals
 			game.GetInstance<RemoveGameSignal>().Dispatch();
 			game.GetInstance<strange.extensions.context.api.IContext>().OnRemove();
+			levels.currentLevelIndex = appLevelIndex;
 		}
 
 		static int[] Swaps(string[] words)

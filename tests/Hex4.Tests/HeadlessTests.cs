@@ -25,13 +25,16 @@ namespace Hex4.Tests
 		[Fact]
 		public void AfterAHeadlessGameTheGameFromTheMapHasItsBoard()
 		{
-			// a new player's map opens level 1's pre-start; a headless game is played and ended before its Start
+			// a new player's map opens level 1's pre-start; a headless game of level 2 is played and ended before its Start,
+			// and one of a level the list lacks is refused
 			StartTests.StartNewPlayer(300);
-			Headless.Run(new[] { "headless", "1", "38", "45" });
+			Headless.Run(new[] { "headless", "2", "38", "45" });
+			Headless.Run(new[] { "headless", "99", "38", "45" });
 			Program.Tap("PreStartScreen/PreStart/EnergyStart");
 			PlayerLoop.RunFrames(400);
 			Program.Drag(BOARD + 38, BOARD + 45);
 			PlayerLoop.RunFrames(200);
+			// level 1's red 12, less the 4 of that swap
 			Assert.Equal("8", Text("GameHUDScreen/GameHUD/TopBar/Objectives/ObjectiveStage/Amount"));
 		}
 	}
