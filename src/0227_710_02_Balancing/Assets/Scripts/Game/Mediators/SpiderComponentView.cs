@@ -11,6 +11,7 @@ namespace Alsanor.Hex4
 	public class SpiderComponentView : RegistryView, IComponentView
 	{
 		private IDictionary<int, GameObject> _layers = new Dictionary<int, GameObject>();
+		private IDictionary<int, Coroutine> _layerRoutines = new Dictionary<int, Coroutine>();
 
         private ComponentEventReceiverBase[] _evenReceivers = new ComponentEventReceiverBase[0];
 	
@@ -71,8 +72,12 @@ namespace Alsanor.Hex4
 
 		public void UpdateLayer(int index, string spriteName, string layerName, int cullingLayer, Vector4<float> color = null)
 		{
-			StopAllCoroutines();	
-			StartCoroutine(DelayedUpdateLayerRoutine(index, spriteName, layerName, cullingLayer, color));
+			Coroutine running;
+			if (_layerRoutines.TryGetValue(index, out running) && running != null)
+			{
+				StopCoroutine(running);
+			}
+			_layerRoutines[index] = StartCoroutine(DelayedUpdateLayerRoutine(index, spriteName, layerName, cullingLayer, color));
 		}
 
         public void Remove(float delay=0)
