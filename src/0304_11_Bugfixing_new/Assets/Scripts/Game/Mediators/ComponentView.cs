@@ -12,6 +12,8 @@ namespace Alsanor.Hex4
 	public class ComponentView : RegistryView, IComponentView
 	{
 		private IDictionary<int, GameObject> _layers = new Dictionary<int, GameObject>();
+
+		private IDictionary<int, Coroutine> _layerRoutines = new Dictionary<int, Coroutine>();
 	    
 		private ComponentEventReceiverBase[] _evenReceivers = new ComponentEventReceiverBase[0];
 
@@ -85,9 +87,12 @@ namespace Alsanor.Hex4
 
 		public void UpdateLayer(int index, string spriteName, string layerName, int cullingLayer, Vector4<float> color = null)
 		{
-			StopAllCoroutines();
+			Coroutine pending;
+			if (_layerRoutines.TryGetValue(index, out pending) && pending != null) {
+				StopCoroutine(pending);
+			}
 			if (gameObject.activeInHierarchy) {
-				StartCoroutine (DelayedUpdateLayerRoutine (index, spriteName, layerName, cullingLayer, color));
+				_layerRoutines[index] = StartCoroutine (DelayedUpdateLayerRoutine (index, spriteName, layerName, cullingLayer, color));
 			}else {
 				Debug.LogError("xxxxxxxxxx");
 			}
