@@ -30,4 +30,15 @@ namespace UnityEngine
 			m_Type = requiredComponent;
 		}
 	}
+
+	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+
+	// The player loop calls a static method with this attribute before the first frame of a fresh start.
+	[AttributeUsage(AttributeTargets.Method)]
+	public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
+	{
+		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
+		{
+		}
+	}
 }

@@ -50,11 +50,13 @@ namespace UnityEngine
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly List<DelayedDestroy> s_DelayedDestroys = new List<DelayedDestroy>();
 		static Phase s_Phase = Phase.Idle;
+		static bool s_Initialized;
 
 		// Runs one frame.
 		public static void RunFrame()
 		{
 			if (s_Phase != Phase.Idle) throw new InvalidOperationException("PlayerLoop.RunFrame called inside a frame");
+			if (!s_Initialized) RunInitializeOnLoadMethods();
 			try
 			{
 				Time.Advance();
@@ -102,6 +104,19 @@ namespace UnityEngine
 			Random.InitState(Random.DefaultSeed);
 			Resources.Clear();
 			PlayerPrefs.Clear();
+			s_Initialized = false;
+		}
+
+		// the static methods marked [RuntimeInitializeOnLoadMethod], as Unity calls them at start
+		static void RunInitializeOnLoadMethods()
+		{
+			s_Initialized = true;
+			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			string engine = typeof(PlayerLoop).Assembly.GetName().Name;
+			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == engine)))
+				foreach (var type in assembly.GetTypes())
+					foreach (var method in type.GetMethods(flags))
+						if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false)) method.Invoke(null, null);
 		}
 
 		// ---- activation and messages

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 namespace Alsanor.Hex4
 {
 	/// <summary>Runs actions on the main thread in a later frame: queued from anywhere (an SDK or network
-	/// callback), each runs in the Update of the Loom object (made by the first call) once a frame has passed
+	/// callback), each runs in the Update of the Loom object (made at start-up, or by a call on the main thread) once a frame has passed
 	/// and its delay in game seconds is over, in the order they fall due.</summary>
 	public class Loom : MonoBehaviour
 	{
@@ -15,10 +16,28 @@ namespace Alsanor.Hex4
 			public Action action;
 			public int frame;
 			public float time;
+			public float delay;
 		}
 
 		static readonly object _lock = new object();
 		static Loom _current;
+		static readonly List<QueuedAction> _pending = new List<QueuedAction>();
+		static int _mainThreadId = -1;
+
+		[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+		static void Initialize()
+		{
+			lock (_lock)
+			{
+				_mainThreadId = Thread.CurrentThread.ManagedThreadId;
+				if (_current == null)
+				{
+					var go = new GameObject("Loom");
+					DontDestroyOnLoad(go);
+					_current = go.AddComponent<Loom>();
+				}
+			}
+		}
 
 		readonly List<QueuedAction> _queued = new List<QueuedAction>();
 		readonly List<QueuedAction> _due = new List<QueuedAction>();
@@ -34,6 +53,11 @@ namespace Alsanor.Hex4
 				return;
 			lock (_lock)
 			{
+				if (Thread.CurrentThread.ManagedThreadId != _mainThreadId)
+				{
+					_pending.Add(new QueuedAction { action = action, delay = delaySeconds });
+					return;
+				}
 				if (_current == null)
 				{
 					var go = new GameObject("Loom");
@@ -54,6 +78,13 @@ namespace Alsanor.Hex4
 			{
 				int frame = Time.frameCount;
 				float now = Time.time;
+				foreach (var pending in _pending)
+				{
+					pending.frame = frame;
+					pending.time = now + pending.delay;
+				}
+				_queued.AddRange(_pending);
+				_pending.Clear();
 				for (int i = 0; i < _queued.Count; i++)
 				{
 					var queued = _queued[i];
