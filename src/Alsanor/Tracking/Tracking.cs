@@ -18,6 +18,7 @@ namespace Alsanor.Tracking
 		private static readonly List<ITrackingParameterProvider> _providers = new List<ITrackingParameterProvider>();
 		private static readonly BaseParameters _baseParameters = new BaseParameters();
 		private static string _url;
+		private static string _folder;
 
 		public static Func<Dictionary<string, object>, bool> onSessionStart { get; set; }
 
@@ -33,6 +34,7 @@ namespace Alsanor.Tracking
 		public static void Init(string url)
 		{
 			_url = url;
+			_folder = Path.Combine(Application.persistentDataPath, "tracking");
 			var session = new GameObject("Tracking");
 			UnityEngine.Object.DontDestroyOnLoad(session);
 			session.AddComponent<TrackingSession>();
@@ -65,7 +67,7 @@ namespace Alsanor.Tracking
 			Debug.Log("TRACKING : " + line);
 			lock (_lock)
 			{
-				var folder = Path.Combine(Application.persistentDataPath, "tracking");
+				var folder = _folder ?? Path.Combine(Application.persistentDataPath, "tracking");
 				Directory.CreateDirectory(folder);
 				File.AppendAllText(Path.Combine(folder, "outbox.jsonl"), line + "\n");
 			}
