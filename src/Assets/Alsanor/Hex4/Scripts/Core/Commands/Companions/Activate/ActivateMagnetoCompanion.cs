@@ -96,7 +96,8 @@ namespace Alsanor.Hex4
 
         private void FindUsableIndices(int maxCount, int startIndex, IList<int> usableIndices)
         {
-            usableIndices.Add(startIndex);
+            if (!usableIndices.Contains(startIndex))
+                usableIndices.Add(startIndex);
 
             var scanList = new Queue<int>();
             scanList.Enqueue(startIndex);
