@@ -97,10 +97,10 @@ namespace Alsanor.Hex4
           itemFactory.InitColorBombWithSprite(newItem, GetMoveStartIndex(), ColorId.Color5, "bomb_color_green_new");
         } break;
         case yellowTri: {
-          itemFactory.InitColorTribulletWithSprite(newItem, GetMoveStartIndex(), ColorId.Color3, "star_color_red_new");
+          itemFactory.InitColorTribulletWithSprite(newItem, GetMoveStartIndex(), ColorId.Color3, "tribullet_color_yellow_new");
         } break;
         case brownStar: {
-          itemFactory.InitColorStarWithSprite(newItem, GetMoveStartIndex(), ColorId.Color2, "tribullet_color_yellow_new");
+          itemFactory.InitColorStarWithSprite(newItem, GetMoveStartIndex(), ColorId.Color2, "star_color_red_new");
         } break;
         case blueRain: {
           itemFactory.InitColorRainbowWithSprite(newItem, GetMoveStartIndex(), ColorId.Color0, "rainbow_color_lightblue_new");
