@@ -599,6 +599,11 @@ namespace Alsanor.Hex4{
 				if (item_id <= 0)
 					return;
 				IReward reward = rewardDic.GetItemByID (item_id);
+				if (reward.type == RewardType.Coin) {
+					pitaya.syncEcnomicLaw ( user.HandleCoin (0, 0, reward.num), "MypageR"+reward.id);
+				} else if (reward.type == RewardType.Energy) {
+					user.energy += reward.num;
+				}
 				this.saveUser.Dispatch (true);		
 				updateUI.Dispatch ();
 
