@@ -115,13 +115,13 @@ namespace Alsanor.Hex4
 			while(s >= 0)
 			{
 				this.allIndicesByScreenPositionBottomLeftToTop.Add(s);
-                if (s % this.width == this.width - reverseWidthRight)
+                if (s % this.width == this.width - 1 - reverseWidth)
 				{
 					s -= (this.width - reverseWidth);
 				}
                 else if (s % this.width == this.width - 1 - reverseWidthRight)
 				{
-					s -= this.width * 2;
+					s -= this.width * 2 + reverseWidth;
 				}
 				s += 2;
 			}
@@ -531,7 +531,7 @@ namespace Alsanor.Hex4
 		{
 			if(this._fixedItemList.ContainsKey(cid))
 			{
-				this._fixedItemList[cid] = null;
+				this._fixedItemList.Remove(cid);
 			}
 		}
 
