@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Alsanor.NumberUtils
 {
@@ -6,7 +7,9 @@ namespace Alsanor.NumberUtils
     {
         public static string FormatWithThousandsSeparator(this int value, string separator)
         {
-            return value.ToString("#" + separator + "##0");
+            NumberFormatInfo format = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
+            format.NumberGroupSeparator = separator;
+            return value.ToString("#,##0", format);
         }
 
         public static string FormatToBetterNumber(this string value)
