@@ -30,8 +30,8 @@ namespace Alsanor.Hex4
 			// If _currentHolder equals this, you are probably changing stuff in the inspector.
 			if (_currentHolder == null || _currentHolder == this)
 			{
-				// Only change output if different
-				if (activePrefab != _currentActivePrefab)
+				// Only change output if different or the subview is gone
+				if (activePrefab != _currentActivePrefab || _subView == null)
 				{
 					if ( _subView != null )
 					{
