@@ -263,7 +263,7 @@ public class WorldMapActivitySpecialLevel : WorldMapActivity
                 }
             case DayOfWeek.Sunday:
                 {
-                    return 7;
+                    return 0;
                 }
             default:
                 return 1;
