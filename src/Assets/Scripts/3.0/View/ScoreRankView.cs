@@ -148,7 +148,11 @@ namespace Alsanor.Hex4 {
 				return;
 			}
 
-			NGUITools.DestroyChildren(grid.transform);
+			var oldPlayers = grid.GetComponentsInChildren<ScoreRankPlayer>();
+			for (var i = 0; oldPlayers != null && i < oldPlayers.Length; i++) {
+				oldPlayers[i].transform.parent = null;
+				PathologicalGames.PoolManager.Pools["UIPrefab"].Despawn(oldPlayers[i].transform);
+			}
 			
 			if (playerDic == null) {
 				return;
