@@ -402,7 +402,7 @@ namespace Alsanor.Hex4 {
 			} else if (reward.type == RewardType.Reward_Type_Common_Ticket) {
 				user.gachaData.gachaTicket += amount;
 			} else if (Reward.IsSpecialTicket(reward.type)) {
-				user.gachaData.AddSpeiciTicket(reward.type, reward.num);
+				user.gachaData.AddSpeiciTicket(reward.type, amount);
 			}else if (reward.type == 21 || reward.type == 81 || reward.type == 78) {
 				user.eventShopData.AddEventCurrency (reward.type, amount);
                 updateEventCurrency.Dispatch();
