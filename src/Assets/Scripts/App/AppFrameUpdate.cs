@@ -54,7 +54,7 @@ namespace Alsanor.Hex4
             {
                 int timesWeNeedToAdd = (now - (user.nextLiveAt - settings.lifeUpdateInterval)) / settings.lifeUpdateInterval;
                 user.lives = Math.Min(settings.maxLives, user.lives + timesWeNeedToAdd);
-                user.nextLiveAt = now + settings.lifeUpdateInterval;
+                user.nextLiveAt = now + settings.lifeUpdateInterval - (now - (user.nextLiveAt - settings.lifeUpdateInterval)) % settings.lifeUpdateInterval;
                 saveUser.Dispatch(true);
             }
         }
