@@ -794,7 +794,7 @@ namespace Alsanor.Hex4
 
 			AddSerialization("colors", colors.GetColorCode(layerColor.id));
 			AddSerialization("types", "y");
-			AddSerialization("hitpoints", hitpoints.ToString());
+			AddSerialization("hitpoints", hps.ToString());
 			InitializeHitpointsView(hps);
 			AddItemView("Prefabs/Game/Items/LockPrefab_" + spriteId);
 			AddSound(CId.PlaySoundAtLayerHit, AudioId.RemoveCage);
@@ -1273,6 +1273,10 @@ namespace Alsanor.Hex4
 			if (initFromLevelData)
 			{
 				moves = GetMovesFromLevel(LayerId.Items);
+			}
+			else
+			{
+				AddMoves(moves);
 			}
 			InitializeAddMovesView(moves);
 			AddSerialization("types", "H");
