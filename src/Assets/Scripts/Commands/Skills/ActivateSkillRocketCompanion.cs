@@ -247,7 +247,7 @@ namespace Alsanor.Hex4
 			if (_hitableIndices.Count < hitCount) {
 				List<int> possibleColorrIndices = CollectIndicesForColor ();
 				possibleColorrIndices.Shuffle ();
-				_hitableIndices.AddRange(possibleColorrIndices);
+				_hitableIndices.AddRange(possibleColorrIndices.Where(idx => !_hitableIndices.Contains(idx)).ToList());
 			}
 			if(_hitableIndices.Count < hitCount) {
 				List<int> possibleRandomIndex = new List<int> ();
