@@ -12,7 +12,7 @@ namespace Alsanor.Hex4
 			skillType = CompanionTypeId.S_ReplaceTriLine;
 			var newItem = RemoveItem (index);
 			initItem.Dispatch (newItem, "Z", GetMoveStartIndex() ,  new InitItemOptionsVO() {initFromLevelData = false} );
-			item.AddComponent (CId.Companion_Skill_Add);
+			newItem.AddComponent (CId.Companion_Skill_Add);
 			AddMoveAnimation (newItem, index, GetMoveDelay(0));
 		}
 
