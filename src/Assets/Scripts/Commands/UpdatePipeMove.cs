@@ -99,7 +99,7 @@ namespace Alsanor.Hex4 {
 				var pipeIndices = new List<int>();
 				var pipeNextIndex = pipeStartIndices[i];
 				// get pipe chain
-				while (pipeNextIndex > 0) {
+				while (pipeNextIndex >= 0) {
 					var pipeField = board.GetItemAt(LayerId.Fields, pipeNextIndex);
 					var pipeType = pipeField.GetComponent<PipeType>(CId.Pipe);
 					if (pipeType == null) {
