@@ -59,7 +59,7 @@ public class WorldMapActivityLevel : WorldMapActivity
 						openObj.gameObject.SetActive (reward);
 						closeObj.gameObject.SetActive (!reward);
 						if (containerLevelStars != null) {
-							containerLevelStars.transform.FindChild("star").GetComponent<UISprite>().spriteName = reward? "star_yellow" : "star_gray";
+							containerLevelStars.transform.FindChild(child.name).FindChild("star").GetComponent<UISprite>().spriteName = reward? "star_yellow" : "star_gray";
 						}
 					}
 				}
