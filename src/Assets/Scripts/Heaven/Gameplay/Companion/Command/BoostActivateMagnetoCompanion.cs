@@ -89,7 +89,9 @@ namespace Alsanor.Hex4
 
         // From the start, the swappable magnetic cells around it, breadth first, until there are enough.
         private void CollectTargets(int maxCount, int startIndex, List<int> targetIndices) {
-            targetIndices.Add(startIndex);
+            if (!targetIndices.Contains(startIndex)) {
+                targetIndices.Add(startIndex);
+            }
 
             Queue<int> open = new Queue<int>();
             open.Enqueue(startIndex);
