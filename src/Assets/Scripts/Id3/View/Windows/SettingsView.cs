@@ -558,7 +558,7 @@ namespace Alsanor.Hex4
         public void OnPrivacyPolicy()
         {
             NGUIMask.CurrentInstance.LockUI();
-            Application.OpenURL ("www.publisher.example/policy/policy.html");
+            Application.OpenURL ("https://www.publisher.example/policy/policy.html");
         }
 
         public void OnTermsOfService()
