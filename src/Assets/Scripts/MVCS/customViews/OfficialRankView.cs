@@ -46,6 +46,7 @@ namespace Alsanor.Hex4
 			Vector3 pos = Vector3.zero;
 			Vector3 ListShift = new Vector3(0, -292);
 			officialRankItemViews.Clear();
+			scores.Clear();
 
 			OfficialRankItemData chineseData = new OfficialRankItemData();
 			chineseData.official_id = "player_id";
