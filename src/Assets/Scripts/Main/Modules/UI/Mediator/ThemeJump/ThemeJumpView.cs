@@ -72,7 +72,8 @@ namespace Alsanor.Hex4 {
 					}
 					activeCount++;
 				}
-				closestIndex = Mathf.Clamp(closestIndex, SHOW_COUNT/2, sortedItems.Count - 1 - SHOW_COUNT / 2);
+				if (sortedItems.Count == 0) return;
+				closestIndex = Mathf.Min(Mathf.Clamp(closestIndex, SHOW_COUNT/2, sortedItems.Count - 1 - SHOW_COUNT / 2), sortedItems.Count - 1);
 				var closeObj = sortedItems[closestIndex];
 				CenterOn(closeObj, panelCenter);
 				CheckBtnActvie(closestIndex);
