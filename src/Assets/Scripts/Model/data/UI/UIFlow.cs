@@ -272,12 +272,10 @@ namespace Alsanor.Hex4
 		private string HideLastScreen ()
 		{
 			string result = string.Empty;
-			string[] visibleScreensSplit = screenStack.Split(UIFlow.VISIBLE_SCREENS_SEPARATOR [0]);
-			string iSeparator = string.Empty;
-			for (int i = 0, iMax = visibleScreensSplit.Length-1; i < iMax; i++)
+			int cut = Math.Max(screenStack.LastIndexOf(UIFlow.VISIBLE_SCREENS_SEPARATOR [0]), screenStack.LastIndexOf(UIFlow.SCREEN_STACK_SEPARATOR [0]));
+			if (cut >= 0)
 			{
-				result = result + iSeparator + visibleScreensSplit[i];
-				iSeparator = VISIBLE_SCREENS_SEPARATOR;
+				result = screenStack.Substring(0, cut);
 			}
 
 			return result;
