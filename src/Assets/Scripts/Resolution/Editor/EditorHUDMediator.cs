@@ -106,6 +106,7 @@ namespace Alsanor.Hex4 {
 			// we wait a bit to give the input system time to recover
 			if (Time.time > _activateTime) {
 				activateEditorInput.Dispatch(true);
+				view.isVisible = true;
 				_activateTime = float.MaxValue;
 			}
 		}
@@ -129,6 +130,8 @@ namespace Alsanor.Hex4 {
 			BrushCategory brushes = levelEditor.brushCategory;
 			int brushCount = brushes.types.Length - 1;
 			levelEditor.brushIndex = Mathf.Clamp(value, 0, brushCount);
+			string spriteId = string.IsNullOrEmpty(levelEditor.currentBrush.editor_spriteId)? levelEditor.currentBrush.spriteId : levelEditor.currentBrush.editor_spriteId;
+			view.SetBrush(spriteId);
 		}
 
 		private void CycleCategory (int dir) {
@@ -136,6 +139,8 @@ namespace Alsanor.Hex4 {
 			levelEditor.categoryIndex = Mathf.Clamp(levelEditor.categoryIndex + dir, 0, maxIndex);
 			// categories need not be the same length so we reset the brushIndex to the start of the category
 			levelEditor.brushIndex = levelEditor.brushCategory.startIndex;
+			string spriteId = string.IsNullOrEmpty(levelEditor.currentBrush.editor_spriteId)? levelEditor.currentBrush.spriteId : levelEditor.currentBrush.editor_spriteId;
+			view.SetBrush(spriteId);
 		}
 
 		private void OnSetCategory (int index) {
@@ -144,6 +149,7 @@ namespace Alsanor.Hex4 {
 				levelEditor.categoryIndex = Mathf.Clamp(index, 0, maxIndex);
 				// categories need not be the same length so we reset the brushIndex to the start of the category
 				levelEditor.brushIndex = levelEditor.brushCategory.startIndex;
+				CycleBrush(0);
 			} else{
 				CycleBrush(1);
 			}
