@@ -93,10 +93,10 @@ namespace Alsanor.Hex4 {
 		}
 
 		private void OnNew () {
-			ILevel current = levels.levels[editor.selectedIndex];
+			ILevel current = editor.selectedIndex >= 0 ? levels.levels[editor.selectedIndex] : null;
 			Level level = new Level(settings, gameConfig, colors);
 			level.id		= CreateNewLevelId();
-			level.levelNum	= current.levelNum + 1;
+			level.levelNum	= current != null ? current.levelNum + 1 : 1;
 			levels.SetLevel(level);
 			int newIndex	= levels.levels.IndexOf(level);
 			editor.selectedIndex = newIndex;
