@@ -122,6 +122,7 @@ namespace Alsanor.Hex4
 		{
 			this.gameObject.SetActive(true);
 			base.StopAllCoroutines();
+			this.gameObject.transform.localPosition = Vector3.zero;
 			this.conflictView.gameObject.SetActive(true);
 			this.firstVerifiedView.gameObject.SetActive(false);
 			this.waitView.gameObject.SetActive(false);
@@ -131,6 +132,7 @@ namespace Alsanor.Hex4
 		{
 			this.gameObject.SetActive(true);
 			base.StopAllCoroutines();
+			this.gameObject.transform.localPosition = Vector3.zero;
 			this.conflictView.gameObject.SetActive(false);
 			this.firstVerifiedView.gameObject.SetActive(true);
 			this.waitView.gameObject.SetActive(false);
@@ -140,6 +142,7 @@ namespace Alsanor.Hex4
 		{
 			this.gameObject.SetActive(true);
 			base.StopAllCoroutines();
+			this.gameObject.transform.localPosition = Vector3.zero;
 			this.conflictView.gameObject.SetActive(false);
 			this.firstVerifiedView.gameObject.SetActive(false);
 			this.waitView.gameObject.SetActive(true);
