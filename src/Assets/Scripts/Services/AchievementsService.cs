@@ -36,7 +36,7 @@ namespace Alsanor.Hex4
 			{
 				if(_persistentData != null)
 				{
-					_persistentData.data.amountAdSpins += value;
+					_persistentData.data.amountAdSpins = value;
 								}
 			}
 		}
