@@ -404,6 +404,7 @@ namespace Alsanor.Hex4
             showCharacterSignal.Dispatch(CharacterPosition.off,0f,null);
             view.Hide();
             companion.Reset();
+            _companionPrechargeGotAdded=false;
         }
 
         private void OnShowTutorialStep(TutorialViewData data)
