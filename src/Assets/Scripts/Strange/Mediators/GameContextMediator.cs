@@ -118,7 +118,7 @@ namespace Alsanor.Hex4
                 cv.gameObject.SetActive(false);
             }
             cv=_companionCharacterView as MediatableView;
-            if(_companionView!=null||_tutorialView!=null)
+            if(level.companionType != CompanionTypeId.None||tutorial.hasSteps)
             {
                 cv.gameObject.SetActive(true);
             }
