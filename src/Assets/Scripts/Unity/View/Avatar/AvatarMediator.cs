@@ -348,7 +348,7 @@ namespace Alsanor.Hex4
 			updateAvatarProfileSignal.Dispatch (user.avatarData.currentFightAvatarID);
 
 			if (uiState.avatarState.currentLevelIndex > 0 && LevelType.IsEventLevel (uiState.avatarState.currentLevelIndex) && activityConfig.levelBindToAvatar) {
-				int ava = activityConfig.GetAvatarByLevel (levelList.currentLevelIndex);
+				int ava = activityConfig.GetAvatarByLevel (uiState.avatarState.currentLevelIndex);
 				int avatarType = user.avatarData.GetAvatarType (user.avatarData.currentFightAvatarID);
 				if (ava == avatarType) {
 					managedViewEvent.Dispatch ("!Cancel");
