@@ -200,6 +200,9 @@ public class PolyBezier : MonoBehaviour {
         nodes = (Vector3[]) nodesArray.ToArray (typeof (Vector3));
         handlesA = (Vector3[]) handlesAArray.ToArray (typeof (Vector3));
         handlesB = (Vector3[]) handlesBArray.ToArray (typeof (Vector3));
+
+        if (nodes.Length > 0)
+            RecalculateLength ();
     }
 
     public void InsertNode (int i, Vector3 p, Vector3 h1, Vector3 h2) {
