@@ -26,6 +26,7 @@ namespace GalveTor {
                 if (!_started && onStarted!=null)
                 {
                     onStarted();
+                    _started = true;
                 }
 
                 float value = 0.0f;
