@@ -383,6 +383,8 @@ namespace Alsanor.Hex4
             rewardLevelCanPlayedTimes = 1;
             treasureRewardUpRatio = 1;
             isCallBackOldPlayer = false;
+            isDiamondPackagesShopOpened = false;
+            isOpendFirstGoldBox = false;
             foreach (IActivity activity in _activitys)
             {
                 if (activity.start_time > now || activity.over_time < now)
@@ -464,7 +466,7 @@ namespace Alsanor.Hex4
                             string[] pa = activity.arg.Split(',');
                             if (pa.Length == 4)
                             {
-                                toysScoreUpRate = float.Parse(pa[0]);
+                                toysScoreUpRate = float.Parse(pa[0], System.Globalization.CultureInfo.InvariantCulture);
                                 toysScoreUpAvatar = int.Parse(pa[1]) / 1000;
                                 toysScoreupLevelMin = int.Parse(pa[2]);
                                 toysScoreupLevelMax = int.Parse(pa[3]);
@@ -500,7 +502,7 @@ namespace Alsanor.Hex4
                             {
                                 themeScoreUpLevel = int.Parse(pa[0]);
                                 themeScoreUpAvatar = int.Parse(pa[1]) / 1000;
-                                themeScoreUpRate = float.Parse(pa[2]);
+                                themeScoreUpRate = float.Parse(pa[2], System.Globalization.CultureInfo.InvariantCulture);
                             }
                         }
                         break;
