@@ -106,11 +106,11 @@ namespace Alsanor.Hex4
         {
             if (reward.award.type == 0)
             {
-                pitaya.syncEcnomicLaw(user.HandleCurrency(reward.num),"ShareR" + reward.award.id);
+                pitaya.syncEcnomicLaw(user.HandleCurrency(reward.num * reward.award.num),"ShareR" + reward.award.id);
             }
             else if (reward.award.type == 1)
             {
-                user.energy += reward.award.num;
+                user.energy += reward.num * reward.award.num;
             }
             updateUI.Dispatch();
         }
@@ -257,7 +257,6 @@ namespace Alsanor.Hex4
                     data.state = ShareAward.State.Avilable;
                     data.num = 1;
                     data.leftNum = 0;
-                    user.inviteReward.friendNumReward[i] = 1;
                 }
                 else
                 {
