@@ -20,7 +20,7 @@ namespace Alsanor.Hex4
 		}
 
 		public int Count(){
-			return users.Split(new char[]{ ',' }).Length;
+			return users.Length == 0 ? 0 : users.Split(new char[]{ ',' }).Length;
 		}
 
 		public List<string> UserList(){
