@@ -33,10 +33,12 @@ namespace Alsanor.Hex4
             return new int[] { CId.CreatingSuperGem };
         }
 
+        private ItemTypeId mergeTypeId;
+
         private void TryAddMergedBomb(Entity oldItem, Entity newItem, int index, ItemTypeId oldItemTypeID)
         {
             Hitpoints       hitpoints = oldItem.GetComponent<Hitpoints>(CId.Hitpoints);
-            string          mergedItem = BombMergeConstants.GetMergedType(ItemTypeId.Rainbow, oldItemTypeID);
+            string          mergedItem = BombMergeConstants.GetMergedType(mergeTypeId, oldItemTypeID);
             if (!string.IsNullOrEmpty(mergedItem))
             {
                 initItem.Dispatch(newItem, mergedItem, index, new InitItemOptionsVO { hitpoints = hitpoints.amount, initFromLevelData = false });
@@ -87,6 +89,7 @@ namespace Alsanor.Hex4
                 {
                     ItemType oldItemType = oldItem.GetComponent<ItemType>(CId.ItemType);
                     if (oldItemType != null && BombMergeConstants.IsBomb(oldItemType.id)) {
+                        mergeTypeId = ItemTypeId.Rainbow;
                         TryAddMergedBomb(oldItem, item, index, oldItemType.id);
                     } else {
                         itemFactory.InitRainbow(item, index);
@@ -98,6 +101,7 @@ namespace Alsanor.Hex4
                 {
                     ItemType oldItemType = oldItem.GetComponent<ItemType>(CId.ItemType);
                     if (oldItemType != null && BombMergeConstants.IsBomb(oldItemType.id)) {
+                        mergeTypeId = ItemTypeId.Bomb;
                         TryAddMergedBomb(oldItem, item, index, oldItemType.id);
                     } else {
                         itemFactory.InitBomb(item, index);
@@ -109,6 +113,7 @@ namespace Alsanor.Hex4
                 {
                     ItemType oldItemType = oldItem.GetComponent<ItemType>(CId.ItemType);
                     if (oldItemType != null && BombMergeConstants.IsBomb(oldItemType.id)) {
+                        mergeTypeId = ItemTypeId.Bullet;
                         TryAddMergedBomb(oldItem, item, index, oldItemType.id);
                     } else {
                         itemFactory.InitBullet(item, index);
