@@ -55,7 +55,7 @@ namespace Alsanor.Hex4
 
                 int maxDebugCount = 1000;
                 int curDebugCount = 0;
-                while(moveIndex > 0)
+                while(moveIndex >= 0)
                 {
                     curDebugCount++;
                     if(curDebugCount >= maxDebugCount)
