@@ -25,6 +25,17 @@ namespace Pitaya.Utils
 				{
 					message.Content = new StringContent(request.body, Encoding.UTF8, "application/json");
 				}
+				if (request.headers != null)
+				{
+					foreach (var header in request.headers)
+					{
+						if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null)
+						{
+							message.Content.Headers.Remove(header.Key);
+							message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+						}
+					}
+				}
 				using (HttpResponseMessage answer = _client.Send(message))
 				{
 					var headers = new Dictionary<string, string>();
