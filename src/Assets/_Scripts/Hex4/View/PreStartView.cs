@@ -129,7 +129,7 @@ namespace Alsanor.Hex4
 				private void OnDisable ()
 				{
 						if (AdService.Instance != null) {
-								AdService.Instance.onFinishVedio -= onVedioAdFinish;
+								AdService.Instance.onFinishVedio -= HandleVedioAdFinish;
 						}
 				}
 
@@ -643,7 +643,14 @@ namespace Alsanor.Hex4
 				private void OnEnable ()
 				{
 						if (AdService.Instance != null) {
-								AdService.Instance.onFinishVedio += onVedioAdFinish;
+								AdService.Instance.onFinishVedio += HandleVedioAdFinish;
+						}
+				}
+
+				private void HandleVedioAdFinish ()
+				{
+						if (onVedioAdFinish != null) {
+								onVedioAdFinish ();
 						}
 				}
 			
