@@ -60,7 +60,7 @@ namespace Alsanor.Hex4
 			Texture2D texture = new Texture2D(4, 4);
 			texture.LoadImage(data);
 
-			if (image == null)
+			if (image == null || image.sprite.rect.width != texture.width || image.sprite.rect.height != texture.height)
 			{
 				if (_xoffset + texture.width > _texture.width)
 				{
@@ -97,8 +97,8 @@ namespace Alsanor.Hex4
 			// 複製內容至資源包
 			Color[] pixels = texture.GetPixels();
 			Rect sourceRect = image.sprite.rect;
-			_texture.SetPixels((int)sourceRect.x, (int)sourceRect.y, (int)sourceRect.width, (int)sourceRect.height, pixels);
-			_texture.Apply();
+			image.sprite.texture.SetPixels((int)sourceRect.x, (int)sourceRect.y, (int)sourceRect.width, (int)sourceRect.height, pixels);
+			image.sprite.texture.Apply();
 
 			return image;
 		}
