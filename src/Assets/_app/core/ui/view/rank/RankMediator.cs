@@ -283,6 +283,8 @@ namespace Alsanor.Hex4
 					FriendData officalAcount = new FriendData();
 					string id = user.officialAccouts[i];
 					int idx = settings.officialAccouts.IndexOf(id);
+					if(idx < 0)
+						continue;
 					officalAcount.name = settings.officialAccout_names[idx];
 					officalAcount.uid = id;
 					officalAcount.stars = settings.officialAccout_stars[idx];
