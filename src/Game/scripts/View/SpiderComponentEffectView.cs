@@ -65,7 +65,7 @@ public class SpiderComponentEffectView : ComponentEventReceiverBase {
 			if (!HasEffectRunning (effectViewComponent.id)) {
 				var spwanTransform = GamePool.instance.Spawn (effectPrefab.transform);
 				if (spwanTransform == null)
-					spwanTransform = Instantiate (effectPrefab, Vector3.zero, Quaternion.identity) as Transform;
+					spwanTransform = Instantiate (effectPrefab.transform, Vector3.zero, Quaternion.identity) as Transform;
 				effectViewComponent = spwanTransform.GetComponent<EffectView> ();
 				if (effectViewComponent != null) {
 					var offset = Vector3.zero;
@@ -83,7 +83,7 @@ public class SpiderComponentEffectView : ComponentEventReceiverBase {
 
 					if (!effectViewComponent.destroyWhenFinished) {
 						_currentEffects.Add (effectViewComponent.id, spwanTransform.gameObject);
-						RemoveDelayed (spwanTransform.gameObject, effectViewComponent.duration);
+						StartCoroutine (RemoveDelayed (spwanTransform.gameObject, effectViewComponent.duration));
 					}
 
 					RemovePreviousEffects (effectViewComponent);
