@@ -101,6 +101,7 @@ namespace Alsanor.Hex4
                 if (direction == BoardNeighbors.NORTH && cover.HasComponent(CId.PortalExit))
                 {
                     neighborIndex = connections.GetConnection(LayerId.Covers, neighborIndex);
+                    if (neighborIndex == -1) continue;
                     neighborIndex = board.GetNeighborIndex(neighborIndex, BoardNeighbors.NORTH);
                     isPortal = true;
                 }

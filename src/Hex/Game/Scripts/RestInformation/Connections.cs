@@ -36,7 +36,10 @@ namespace Alsanor.Hex4
         public int GetConnection(LayerId layerId, int index)
         {
             int connectedTo = -1;
-            _connectionMap[layerId].TryGetValue(index, out connectedTo);
+            if (!_connectionMap[layerId].TryGetValue(index, out connectedTo))
+            {
+                connectedTo = -1;
+            }
             return connectedTo;
         }
     }

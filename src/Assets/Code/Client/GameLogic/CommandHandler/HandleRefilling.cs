@@ -31,6 +31,7 @@ namespace Alsanor.Hex4
             if (neighbor.HasComponent(CId.Empty))
             {
                 int entranceIndex = connections.GetConnection(LayerId.Covers, exitIndex);
+                if (entranceIndex == -1) return;
                 int indexOfFallableNeighbor = board.GetNeighborIndex(entranceIndex, BoardNeighbors.NORTH);
                 Entity fallableNeighbor = board.GetItemAt(LayerId.Items, indexOfFallableNeighbor);
 
