@@ -19,6 +19,7 @@ namespace Alsanor.Hex4
 		FacebookMFSSubService mfsService { get; }
 		FacebookCompanionPrechargeSubService companionPrechargeService { get; }
 		void Login();
+		void Logout();
 		List<FacebookUser> GetUsersWithScoresForLevel(int levelIndex);
 		void SavePersistentData();
 	}

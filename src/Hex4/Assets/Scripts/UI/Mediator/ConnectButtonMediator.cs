@@ -40,7 +40,11 @@ namespace Alsanor.Hex4
 		}
 		
 		void OnClick () {
-			facebook.Login();
+			if (facebook.state == FacebookState.LoggedIn) {
+				facebook.Logout();
+			} else {
+				facebook.Login();
+			}
 		}
 	}
 }
