@@ -346,7 +346,7 @@ namespace Alsanor.Hex4
                 var colorIndices = CollectIndicesForColor();
                 colorIndices.Shuffle();
 
-                _hitableIndices.AddRange(colorIndices);
+                _hitableIndices.AddRange(colorIndices.Where(idx => !_hitableIndices.Contains(idx)).ToList());
             }
 
             // if still not enough, we hit some random items as long as they're valid.
