@@ -122,7 +122,16 @@ namespace Alsanor.Hex4
             goTransform.parent = animNode.transform;
             movie = source.GetComponent<GAFMovieClip>();
             if (movie == null)
+            {
                 GameObject.Destroy(source);
+                blackTochNode.SetActive(false);
+                this.SetEventWorldMapDrag( true );
+                if( callback != null )
+                {
+                    callback();
+                }
+                return;
+            }
 
             TriggerAnimation(animNode, ANIMATION_STATE_TRIGGER_SHOW);
             movie.settings.playAutomatically = true;
