@@ -50,6 +50,7 @@ namespace Alsanor.Hex4
                 return;
             }
             lastIsDiscount = isDiscount;
+            gameObjectAd.transform.SetParent(grid.transform.parent);
             NGUITools.DestroyChildren (grid.transform);
             isInited = true;
             Vector3 firstEnergyPosition = Vector3.zero;
