@@ -158,8 +158,8 @@ namespace Alsanor.Hex4
                 bool needShowSale=false;
 
                 if ((discount > 0)
-				    || originPackage.amountGained != discountPackage.amountGained
-				    || originPackage.subGained != discountPackage.subGained) {
+				    || (discountPackage != null && (originPackage.amountGained != discountPackage.amountGained
+				    || originPackage.subGained != discountPackage.subGained))) {
 					needShowSale=true;
 				}
 				item.saleNode.SetActive(needShowSale);
