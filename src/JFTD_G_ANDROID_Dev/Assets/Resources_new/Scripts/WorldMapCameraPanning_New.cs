@@ -54,15 +54,15 @@ namespace Alsanor.Hex4
 
 		public Vector3 ConstrainToMoveArea(Vector3 p)
 		{
-			p.x = 0f;
-			p.y = Mathf.Clamp(p.y, _lowerMinPosition, _upperMaxPosition);
+			p.x = Mathf.Clamp(p.x, _lowerMinPosition, _upperMaxPosition);
+			p.y = transform.localPosition.y;
 			p.z = _fixedZPosition;
 			return p;
 		}
 
 		void Update()
 		{           
-			_idealPos.x = transform.localPosition.x - _force;
+			_idealPos.x = Mathf.Clamp(transform.localPosition.x - _force, _lowerMinPosition, _upperMaxPosition);
 			_idealPos.y = transform.localPosition.y;
             transform.localPosition = Vector3.Lerp(transform.localPosition, _idealPos, Time.deltaTime * 20f);
 			
