@@ -53,7 +53,7 @@ namespace Alsanor.Hex4
             {
                 itemBox = boxList[i];
                 baseWeight += itemBox.weight;
-                if (baseWeight >= rand)
+                if (baseWeight > rand)
                 {
                     break;
                 }
