@@ -31,10 +31,11 @@ public class AvatarContainer : MonoBehaviour {
             if (_enable != value)
             {
                 
-                _enable = value;
-                if(!_enable)
+                _enable = true;
+                if(!value)
                 {
                     SetState(AvatarState.Disabled);
+                    _enable = false;
                 }
                 else
                 {
