@@ -34,6 +34,7 @@ namespace Alsanor.Hex4
         public float bottom_Y_Offset = 80;
         private Dictionary<CharacterState, float> companionChargePositionMapping;
         private SkeletonAnimation currentSpineAnim;
+        private Coroutine containerRoutine;
 
         #endregion
 
@@ -159,7 +160,7 @@ namespace Alsanor.Hex4
 
         public void SetCharacterPosition(CharacterPosition position, float delay, Action callback)
         {
-            if (delay == 0.0f && this.gameObject.activeInHierarchy)
+            if (this.gameObject.activeInHierarchy)
             {
                 if (_positionContainer != null)
                 {
@@ -167,7 +168,7 @@ namespace Alsanor.Hex4
                     float duration = Mathf.Abs(distance / MAX_DISTANCE * MAX_DURATION);
                     if (callback != null)
                     {
-                        StartCoroutine(DelayCallback(callback, duration));
+                        StartCoroutine(DelayCallback(callback, duration + delay));
                     }
                     SetCharactersVerticalPosition(duration, positionMapping[position], delay);
                 }
@@ -198,8 +199,11 @@ namespace Alsanor.Hex4
 
         private void SetCharactersVerticalPosition(float time, float targetPosition, float delay = 0)
         {
-            StopCoroutine("AnimateContainer");
-            StartCoroutine(AnimateContainer(time, _positionContainer.transform.localPosition.y, targetPosition, Equations.QuadEaseInOut, delay));
+            if (containerRoutine != null)
+            {
+                StopCoroutine(containerRoutine);
+            }
+            containerRoutine = StartCoroutine(AnimateContainer(time, _positionContainer.transform.localPosition.y, targetPosition, Equations.QuadEaseInOut, delay));
         }
 
         IEnumerator AnimateContainer(float duration, float startValue, float endValue, EquationDelegate equation, float delay = 0)
