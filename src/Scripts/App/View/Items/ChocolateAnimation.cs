@@ -30,7 +30,6 @@ namespace Alsanor.Hex4
 
             if (GetComponent<Animation>()[ani_name])
             {
-                yield return new WaitForSeconds(delay);
                 GetComponent<Animation>()[ani_name].speed = 1;
                 GetComponent<Animation>().Play(ani_name, PlayMode.StopAll);
 
