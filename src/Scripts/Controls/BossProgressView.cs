@@ -12,6 +12,7 @@ public class BossProgressView : MonoBehaviour
 	public Animation avatarAnimation;
 
 	private float _currentProgress = 0f;
+	private Coroutine _progressRoutine;
     
 	public void UpdateProgress(ObjectiveProgress progressItem)
 	{
@@ -26,8 +27,13 @@ public class BossProgressView : MonoBehaviour
 			_currentProgress = progress;
 			progress = Mathf.Lerp(MIN_BAR_PROGRESS, 1f, progress);
 
+			if (_progressRoutine != null) {
+				StopCoroutine(_progressRoutine);
+				_progressRoutine = null;
+			}
+
 			if (progress < bossProgressBar.fillAmount && gameObject.activeInHierarchy) {
-				StartCoroutine(AnimateProgress(bossProgressBar.fillAmount, progress));
+				_progressRoutine = StartCoroutine(AnimateProgress(bossProgressBar.fillAmount, progress));
 			}
 			else {
 				bossProgressBar.fillAmount = progress;
