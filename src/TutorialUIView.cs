@@ -32,6 +32,7 @@ namespace Alsanor.Hex4
 		public TutorialSpeechBubble speechBubble;
 		public GameObject teacher;
 		CharacterPosition lastPosition;
+		private Coroutine animateContainerRoutine;
 		private string currentText = string.Empty;
 		
 		public void Show(string text, CharacterPosition position)
@@ -106,8 +107,8 @@ namespace Alsanor.Hex4
 		{
 			if (!gameObject.activeInHierarchy) return;
 			
-			StopCoroutine("AnimateContainer");
-			StartCoroutine(AnimateContainer(time, targetPosition));
+			if (animateContainerRoutine != null) StopCoroutine(animateContainerRoutine);
+			animateContainerRoutine = StartCoroutine(AnimateContainer(time, targetPosition));
 		}
 		
 		System.Collections.IEnumerator AnimateContainer(float duration, float endValue)
