@@ -87,12 +87,13 @@ public class PositionGrid : MonoBehaviour
 
 	bool IsContainForbiddenPos(int start, int num, List<int> forbiddenPos)
 	{
+		AStartIndex startPos = GetPositionByName(index_keys[start]);
 		for(int i=0;i<num;++i)
 		{
-			int index = start+i;
-			if(index < index_keys.Count)
+			int tarCol = startPos.j + i;
+			if(tarCol < column && grid[startPos.i, tarCol] != null)
 			{
-				int value = int.Parse(index_keys[index].Trim());
+				int value = int.Parse(grid[startPos.i, tarCol].name.Trim());
 				if(forbiddenPos != null && forbiddenPos.Contains(value))
 					return true;
 			}
