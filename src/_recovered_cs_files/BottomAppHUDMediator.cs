@@ -187,6 +187,10 @@ namespace Alsanor.Hex4
 						Debug.LogError("AppsFlyer:trackRichEvent Error");
 					}
 				}
+				else
+				{
+					return;
+				}
 
 				user.AddLocalMail(adConfig.mid, -1);
 
