@@ -35,7 +35,7 @@ namespace Alsanor.Hex4
             for (int i = 0; i < ids.Count; i++)
             {
                 IMiniChar mini = getMiniCharByID(ids[i]);
-                ret.Add(mini);
+                if (mini != null) ret.Add(mini);
             }
             if (ret.Count > 0)
             {
