@@ -383,6 +383,7 @@ namespace Alsanor.Hex4
 			}
 			view.buttonText = localizationService.GetText("button_play", new object[0]);
 			view.energyButtonText = localizationService.GetText("button_play", new object[0]);
+			InitCustomLevel();
 			view.energyAmountText = localizationService.GetText("ui_energy_prefix", new object[]
 			{
 				this.GetRequiredEnergy()
