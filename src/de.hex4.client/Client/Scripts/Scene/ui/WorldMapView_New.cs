@@ -343,7 +343,7 @@ namespace Alsanor.Hex4
             }
             else if (dir < 0)
             {
-                if (mapList.CanMovePre())
+                if (mapList.nextMap != null)
                     return true;
                 return false;
             }
