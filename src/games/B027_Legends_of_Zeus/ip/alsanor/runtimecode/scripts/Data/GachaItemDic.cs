@@ -138,6 +138,8 @@ namespace Alsanor.Hex4
 		{
 			gachaItemDic.Clear();
 			themeItemDic.Clear();
+			theme_rate_map.Clear();
+			allGachaItems.Clear();
 			JSONArray array = data.GetCollection("content");
 			foreach(var node in array)
 			{	
@@ -206,7 +208,7 @@ namespace Alsanor.Hex4
 		public  List<int> GetAllGachaPoolID()
 		{
             List<int> ids = new List<int>();
-            ids.AddRange(themeItemDic.Keys);
+            ids.AddRange(gachaItemDic.Keys);
             return ids;
 		}
 	}
