@@ -119,9 +119,9 @@ namespace Alsanor.Hex4
 				colliderObj.SetActive(false);
 
 				Clear();
-				DelayInvoke(()=>{
+				StartCoroutine(DelayInvoke(()=>{
 					bg.SetActive(false);
-				}, 0.5f);
+				}, 0.5f));
 				Loom.QueueOnMainThread(()=>{
 					onEnableMap(true);
 				},0.3f);
@@ -150,9 +150,9 @@ namespace Alsanor.Hex4
 
 					Clear();
 
-					DelayInvoke(()=>{
+					StartCoroutine(DelayInvoke(()=>{
 						bg.SetActive(false);
-					}, 0.5f);
+					}, 0.5f));
 				}
 				else
 				{
