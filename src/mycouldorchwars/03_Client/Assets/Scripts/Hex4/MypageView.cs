@@ -212,6 +212,9 @@ namespace Alsanor.Hex4
 				AddAvatar (avatar_id, items, animation, pos,recipeID, reward);
 			} else {
 				AStartIndex pos = GetPositionOfCurrentBg (forbiddenPos, animation.space);
+				if (pos == null) {
+					return;
+				}
 				last_avatar_pos_map.Add (avatar_id, pos.gameObject.name);
 				AddAvatar (avatar_id, items, animation, pos,recipeID, reward);
 			}
@@ -221,6 +224,9 @@ namespace Alsanor.Hex4
 		{
 			ShowAvatarGroup ();
 			AStartIndex pos = GetPositionOfCurrentBg (forbiddenPos, animation.space);
+			if (pos == null) {
+				return;
+			}
 			AddAvatar (avatar_id, items, animation, pos,recipeID, reward);
 		}
 
@@ -464,8 +470,10 @@ namespace Alsanor.Hex4
 		public void OnBGCancel()
 		{
 			HideTantouAvatar ();
+			if (IsBgModify ()) {
+				SetBg (currentBgID.ToString ());
+			}
 			tmpCurrentBgID = 0;
-			SetBg (currentBgID.ToString ());
 
 			ClearScrollView (UI_TYPE.BGUI);
 			if (isModified) {
