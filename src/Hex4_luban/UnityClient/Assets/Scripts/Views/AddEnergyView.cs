@@ -108,13 +108,19 @@ namespace Alsanor.Hex4
                 
         void OnEnable(){
             if(AdService.Instance != null){
-                AdService.Instance.onFinishVedio += onVedioAdFinish;
+                AdService.Instance.onFinishVedio += HandleVedioAdFinish;
             }
         }
 
         void OnDisable(){
             if(AdService.Instance != null){
-                AdService.Instance.onFinishVedio -= onVedioAdFinish;
+                AdService.Instance.onFinishVedio -= HandleVedioAdFinish;
+            }
+        }
+
+        void HandleVedioAdFinish(){
+            if(onVedioAdFinish != null){
+                onVedioAdFinish();
             }
         }
       

@@ -78,13 +78,19 @@ namespace Alsanor.Hex4
 				void OnEnable ()
 				{
 						if(AdService.Instance!=null)
-						AdService.Instance.onFinishVedio += onVedioAdFinish;
+						AdService.Instance.onFinishVedio += HandleVedioAdFinish;
 				}
 
 				void OnDisable ()
 				{
 						if(AdService.Instance!=null)
-						AdService.Instance.onFinishVedio -= onVedioAdFinish;
+						AdService.Instance.onFinishVedio -= HandleVedioAdFinish;
+				}
+
+				private void HandleVedioAdFinish ()
+				{
+						if (onVedioAdFinish != null)
+						onVedioAdFinish ();
 				}
 
 				public void SetVedioAdActive (bool active,DateTime nowDate, DateTime openDate)
