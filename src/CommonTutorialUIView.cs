@@ -58,6 +58,7 @@ namespace Alsanor.Hex4
 		private GAF.Core.GAFMovieClip[] goalClip;
 
 		private bool acceptInput;
+		private Coroutine animateContainerRoutine;
 		private string currentText = string.Empty;
 		
 		void OnEnable ()
@@ -235,8 +236,8 @@ namespace Alsanor.Hex4
 		
 		void SetCharactersVerticalPosition(float time, float targetPosition)
 		{	
-			StopCoroutine("AnimateContainer");
-			StartCoroutine(AnimateContainer(time, targetPosition));
+			if (animateContainerRoutine != null) StopCoroutine(animateContainerRoutine);
+			animateContainerRoutine = StartCoroutine(AnimateContainer(time, targetPosition));
 		}
 		
 		System.Collections.IEnumerator AnimateContainer(float duration, float endValue)
