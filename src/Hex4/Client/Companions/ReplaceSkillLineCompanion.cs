@@ -30,7 +30,7 @@ namespace Alsanor.Hex4
             Entity replacedItem = RemoveItem(index);
             initItem.Dispatch(replacedItem, "s", GetMoveStartIndex(), new InitItemOptionsVO { initFromLevelData = false });
 
-            item.AddComponent(CId.Companion_Skill_Add);
+            replacedItem.AddComponent(CId.Companion_Skill_Add);
 
             AddMoveAnimation(replacedItem,index, GetMoveDelay(0));
         }

@@ -20,7 +20,7 @@ namespace Alsanor.Hex4
 			skillType = CompanionTypeId.S_ReplaceCrossLine;
 			var associatedItem = RemoveItem (index);
 			initItem.Dispatch (associatedItem, ">", GetMoveStartIndex(), new InitItemOptionsVO { initFromLevelData = false });
-			item.AddComponent (CId.Companion_Skill_Add);
+			associatedItem.AddComponent (CId.Companion_Skill_Add);
 			AddMoveAnimation(associatedItem, index, GetMoveDelay(0));
 		}
 	}
