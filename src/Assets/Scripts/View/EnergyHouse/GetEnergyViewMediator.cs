@@ -211,6 +211,8 @@ namespace Alsanor.Hex4
                 FriendData info = new FriendData();
                 string uuid = user.officialAccouts[i];
                 int index = settings.officialAccouts.IndexOf(uuid);
+                if (index < 0)
+                    continue;
                 info.name = settings.officialAccout_names[index];
                 info.uid = uuid;
                 info.stars = settings.officialAccout_stars[index];

@@ -267,6 +267,8 @@ namespace Alsanor.Hex4
                 FriendData friend = new FriendData();
                 string uid = user.officialAccouts[i];
                 int index = this.settings.officialAccouts.IndexOf(uid);
+                if (index < 0)
+                    continue;
                 friend.name = this.settings.officialAccout_names[index];
                 friend.uid = uid;
                 friend.stars = this.settings.officialAccout_stars[index];
