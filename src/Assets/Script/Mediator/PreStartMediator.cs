@@ -264,6 +264,7 @@ namespace Alsanor.Hex4
             
             view.buttonText = localizationService.GetText("button_play");
             view.energyButtonText = localizationService.GetText("button_play");
+            InitCustomLevel();
             view.energyAmountText = localizationService.GetText("ui_energy_prefix", GetRequiredEnergy());
             view.energyAmount = GetRequiredEnergy();
             
