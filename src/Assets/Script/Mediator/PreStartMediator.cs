@@ -1056,6 +1056,10 @@ namespace Alsanor.Hex4
                         Debug.LogError("AppsFlyer:trackRichEvent Error");
                     }
                 }
+                else
+                {
+                    return;
+                }
                 view.ConfirmShowVedioAd();
                 view.isAdOpen = true;
                 OnUpdateUI();

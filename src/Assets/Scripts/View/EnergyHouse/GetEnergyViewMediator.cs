@@ -350,6 +350,10 @@ namespace Alsanor.Hex4
                     , 0.2f);
                     audioService.SetUserPreferences(false, false);
                 }
+                else
+                {
+                    return;
+                }
                 
                 rewardHelper.AddRewardByID(reward.id);
                 view.ConfirmShowVedioAd();
