@@ -91,12 +91,15 @@ namespace Hex4.Tests
 			Assert.Equal("2000_idle_01", place.Find("2000/1").GetComponent<UISprite>().spriteName);
 			Assert.NotNull(GameObject.Find(MYPAGE + "Avatars/2000"));
 
-			// its present (reward 5, coins) is offered once: the box goes with the tap
+			// its present (reward 5, 500 coins) is given once: the box goes with the tap
+			var user = CrossContext.firstContext.injectionBinder.GetInstance<IUser>();
+			int coins = user.coin;
 			Program.Tap(MYPAGE + "Bg/BG_2(Clone)/Avatars/" + place.name + "/RecipeBox");
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("X500", Text("CommonViewScreen/Common/Item/Num"));
+			Assert.Equal(coins + 500, user.coin);
 			Assert.Null(GameObject.Find(MYPAGE + "Bg/BG_2(Clone)/Avatars/" + place.name + "/RecipeBox"));
-			Assert.Equal(0, CrossContext.firstContext.injectionBinder.GetInstance<IUser>().myPageData.GetRewardID(2000));
+			Assert.Equal(0, user.myPageData.GetRewardID(2000));
 		}
 
 	}

@@ -82,6 +82,10 @@ namespace Hex4.Tests
 			Program.Tap("BottomAppHUDScreen/BottomAppHUD/EventIn");
 			PlayerLoop.RunFrames(300);
 			Assert.Equal("0", Text(OFFICIAL + "List/4/Score"));
+			// a sync's answer refreshes the open rank: it lists the same four again
+			CrossContext.firstContext.injectionBinder.GetInstance<UpdateAppUISignal>().Dispatch();
+			PlayerLoop.RunFrames(10);
+			Assert.Equal("0", Text(OFFICIAL + "List/4/Score"));
 			Program.Tap(OFFICIAL + "Close");
 			PlayerLoop.RunFrames(60);
 
