@@ -5,7 +5,5 @@ public enum ContinuousGesturePhase
 {
 	Started,
 	Updated,
-	// The name WorldMapView_New uses for Updated.
-	Updating = Updated,
 	Ended,
 }

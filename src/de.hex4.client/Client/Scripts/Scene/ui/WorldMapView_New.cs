@@ -212,7 +212,7 @@ namespace Alsanor.Hex4
             {
               
             }
-            else if (dragGesture.Phase == ContinuousGesturePhase.Updating)
+            else if (dragGesture.Phase == ContinuousGesturePhase.Updated)
             {
                 mapTween.currentTweenState = WorldMapTween.TweenState.Dragging;
                 mapTween.dragMap = mapList.currentMap.GetComponent<WorldMapPath_New>();
