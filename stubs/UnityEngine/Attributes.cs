@@ -31,7 +31,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+	public enum RuntimeInitializeLoadType { BeforeSceneLoad }
 
 	// The player loop calls a static method with this attribute before the first frame of a fresh start.
 	[AttributeUsage(AttributeTargets.Method)]
