@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Alsanor.Hex4
 {
-    public class ChoclateAnimation : ComponentEventReceiverBase
+    public class ChocolateAnimation : ComponentEventReceiverBase
     {
 	    public override float OnEvent (ItemEvents.Event itemEvent)
 		{
